@@ -1,0 +1,50 @@
+// The start: does what Unity does at launch (paths, the first scene), then runs the player loop
+// at about 30 frames a second, prints the game's log and reads key names, one a line, from
+// standard input into the engine stand-in's keyboard.
+// Usage: dotnet run --project host [frames]   (no count: until the game quits)
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+static class Program
+{
+    static int Main(string[] args)
+    {
+        int frames = args.Length > 0 ? int.Parse(args[0]) : int.MaxValue;
+        string root = FindRoot();
+        string data = Path.Combine(root, ".data");
+        Engine.Reset(data, Path.Combine(root, "StreamingAssets"));
+
+        ConcurrentQueue<string> keys = new ConcurrentQueue<string>();
+        Thread reader = new Thread(() =>
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null) keys.Enqueue(line.Trim());
+        });
+        reader.IsBackground = true;
+        reader.Start();
+
+        for (int frame = 0; frame < frames && !Engine.QuitRequested; frame++)
+        {
+            string key;
+            while (keys.TryDequeue(out key))
+            {
+                KeyCode code;
+                if (Enum.TryParse(key, true, out code)) Engine.Press(code);
+                else if (key.Length > 0) Console.WriteLine("unknown key: " + key);
+            }
+            Engine.Step(1f / 30f);
+            Thread.Sleep(33);
+        }
+        return 0;
+    }
+
+    static string FindRoot()
+    {
+        string dir = AppContext.BaseDirectory;
+        while (dir != null && !File.Exists(Path.Combine(dir, "Game.csproj"))) dir = Path.GetDirectoryName(dir);
+        return dir ?? Directory.GetCurrentDirectory();
+    }
+}
