@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using jsonDataTypes;
 
 /// <summary>
 /// Sends the player back to level select when the app resumes after a long pause, or when tracking

@@ -35,7 +35,7 @@ public class PurchaseButtonHandler : BaseUIHandler
         canvas.enabled = false;
 
         // generate mutiple button issue
-        if (LevelSelectManager.Instance.SelectLvMode == LevelSelectManager.LevelSelectMode.LSM_BOOK)
+        if (LevelSelectManager.Instance.SelectLvMode == (int)AppManager.SECTION.BASE)
         {
             LevelSelectManager.Instance.SwitchLvSelectMode();
         }

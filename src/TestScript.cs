@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using NativeSystem;
 using UnityStandardAssets.ImageEffects;
 using System;
 using UnityEngine.XR;
@@ -170,7 +169,7 @@ public class TestScript : MonoBehaviour
                                     level1Obj.transform.Find("showText").gameObject.SetActive(true);
                                     //------------语言修改
                                     
-                                    GameData.UI_Language_Data item_64_Data = (GameData.UI_Language_Data)GameData.UI_Language_Data.GetData(64);
+                                    GameData.UI_Language_Data.Meta item_64_Data = (GameData.UI_Language_Data.Meta)GameData.UI_Language_Data.GetData(64);
                                     level1Obj.transform.Find("showText").GetComponent<Text>().text =
                                     GameData.GameDataParser.GetValue<string>(item_64_Data, language);
                                     //------------语言修改
@@ -224,7 +223,7 @@ public class TestScript : MonoBehaviour
         if (level1Obj != null && level1Obj.GetComponent<Canvas>().enabled == true)
         {
             //------------语言修改
-            GameData.UI_Language_Data item_64_Data = (GameData.UI_Language_Data)GameData.UI_Language_Data.GetData(64);
+            GameData.UI_Language_Data.Meta item_64_Data = (GameData.UI_Language_Data.Meta)GameData.UI_Language_Data.GetData(64);
             level1Obj.transform.Find("showText").GetComponent<Text>().text =
             GameData.GameDataParser.GetValue<string>(item_64_Data, language);
             //------------语言修改
@@ -275,7 +274,7 @@ public class TestScript : MonoBehaviour
                     if (interval <= 0f){
                         interval = 4f;
 
-                        GameData.UI_Language_Data item_111_Data = (GameData.UI_Language_Data)GameData.UI_Language_Data.GetData(61);
+                        GameData.UI_Language_Data.Meta item_111_Data = (GameData.UI_Language_Data.Meta)GameData.UI_Language_Data.GetData(61);
                         string showtext = GameData.GameDataParser.GetValue<string>(item_111_Data, language);
                         Debug.Log(showtext);
                         NativeFunctions.ShowToast(showtext, 4.0f);

@@ -41,6 +41,7 @@ namespace UnityEngine
             logMessageReceived = null;
             onBeforeRender = null;
             persistentDataPath = dataPath;
+            Directory.CreateDirectory(dataPath);  // a device's data folder is always there
             temporaryCachePath = Path.Combine(dataPath, "cache");
             streamingAssetsPath = assetsPath;
             platform = RuntimePlatform.LinuxPlayer;

@@ -40,6 +40,7 @@ namespace UnityEngine
         /// data (PlayerPrefs) under the given folder, StreamingAssets at the given path.</summary>
         public static void Reset(string persistentDataPath, string streamingAssetsPath)
         {
+            foreach (GameObject go in _objects) go.destroyed = true;  // the last run's singletons read null
             _objects.Clear();
             _behaviours.Clear();
             _coroutines.Clear();
