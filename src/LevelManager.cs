@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using LitJson;
 using Slate;
 using UnityEngine;
 

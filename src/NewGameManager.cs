@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using LitJson;
 
 /// <summary>
 /// Persistent singleton for game state, level loading, saved progress, the paid-level lock and

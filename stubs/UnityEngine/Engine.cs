@@ -40,6 +40,7 @@ namespace UnityEngine
         /// data (PlayerPrefs) under the given folder, StreamingAssets at the given path.</summary>
         public static void Reset(string persistentDataPath, string streamingAssetsPath)
         {
+            foreach (GameObject go in _objects) go.destroyed = true;
             _objects.Clear();
             _behaviours.Clear();
             _coroutines.Clear();
@@ -55,6 +56,7 @@ namespace UnityEngine
             Application.Reset(persistentDataPath, streamingAssetsPath);
             PlayerPrefs.Reload();
             SceneManagement.SceneManager.Reset();
+            BrivoRix.Unity3d.SdkU3d.Reset();
         }
 
         /// <summary>A blank prefab: a hierarchy kept inactive off the scene until Instantiate copies it.</summary>
@@ -104,12 +106,15 @@ namespace UnityEngine
             Time.Advance(deltaTime);
             Input.BeginFrame();
             SceneManagement.SceneManager.Tick();
+            BrivoRix.Unity3d.SdkU3d.Deliver();
             foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "FixedUpdate", null, true);
             RunStarts();
             foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "Update", null, true);
             ResumeCoroutines(false);
             RunInvokes();
             foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "LateUpdate", null, true);
+            GUI.BeginFrame();
+            foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "OnGUI", null, true);
             Application.RaiseBeforeRender();
             if (Rendering != null) Guard(Rendering);
             ResumeCoroutines(true);

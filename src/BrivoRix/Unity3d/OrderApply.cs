@@ -1,3 +1,4 @@
+using LitJson;
 using System.Text;
 using System.IO;
 using System.Collections.Generic;
