@@ -1,4 +1,3 @@
-using DG.Tweening;
 using GameData;
 using UnityEngine;
 using UnityEngine.UI;

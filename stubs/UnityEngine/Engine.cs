@@ -55,6 +55,8 @@ namespace UnityEngine
             Application.Reset(persistentDataPath, streamingAssetsPath);
             PlayerPrefs.Reload();
             SceneManagement.SceneManager.Reset();
+            Shader.Reset();
+            AudioListener.volume = 1f;
         }
 
         /// <summary>A blank prefab: a hierarchy kept inactive off the scene until Instantiate copies it.</summary>
@@ -112,6 +114,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "LateUpdate", null, true);
             Application.RaiseBeforeRender();
             if (Rendering != null) Guard(Rendering);
+            foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "OnGUI", null, true);
             ResumeCoroutines(true);
             RunDestroys();
             Time.EndFrame();

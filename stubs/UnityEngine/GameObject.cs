@@ -11,7 +11,7 @@ namespace UnityEngine
         bool _activeSelf = true;
         internal bool keep;
         internal int sceneHandle;
-        readonly Transform _transform;
+        Transform _transform;
 
         public string tag { get; set; }
         public int layer { get; set; }
@@ -74,6 +74,19 @@ namespace UnityEngine
         internal Component AddComponentQuiet(Type componentType)
         {
             if (componentType == typeof(Transform)) return _transform;
+            if (componentType == typeof(RectTransform))
+            {
+                // A RectTransform takes the place of the Transform, as in Unity.
+                if (!(_transform is RectTransform))
+                {
+                    RectTransform rect = new RectTransform();
+                    rect.Attach(this);
+                    rect.TakeOver(_transform);
+                    components[components.IndexOf(_transform)] = rect;
+                    _transform = rect;
+                }
+                return _transform;
+            }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             Serialization.FillDefaults(c, 0);
             c.Attach(this);

@@ -147,6 +147,8 @@ namespace UnityEngine
             dst.tag = src.tag;
             dst.layer = src.layer;
             dst.SetActiveQuiet(src.activeSelf);
+            RectTransform rect = src.transform as RectTransform;
+            if (rect != null) ((RectTransform)dst.AddComponentQuiet(typeof(RectTransform))).CopyRect(rect);
             map[src] = dst;
             map[src.transform] = dst.transform;
             if (parent != null) dst.transform.SetParent(parent, false);

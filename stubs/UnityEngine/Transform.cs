@@ -40,6 +40,19 @@ namespace UnityEngine
             if (wasActive != nowActive) Engine.ActivationChanged(gameObject, nowActive);
         }
 
+        // A RectTransform takes this one's place in the hierarchy.
+        internal void TakeOver(Transform old)
+        {
+            _parent = old._parent;
+            if (_parent != null) _parent.children[_parent.children.IndexOf(old)] = this;
+            children.AddRange(old.children);
+            foreach (Transform c in children) c._parent = this;
+            _localPosition = old._localPosition;
+            _localRotation = old._localRotation;
+            _localScale = old._localScale;
+            old.destroyed = true;
+        }
+
         internal void Unlink()
         {
             if (_parent != null) _parent.children.Remove(this);

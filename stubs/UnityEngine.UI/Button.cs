@@ -1,0 +1,56 @@
+// Stand-in for UnityEngine.UI's Selectable, Button and CanvasScaler (Unity is not on this
+// machine): a click (ExecuteEvents with pointerClickHandler) on an active, enabled button calls
+// its onClick listeners.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour
+    {
+        [SerializeField] Graphic m_TargetGraphic;
+
+        // The target graphic, else the Image on the same object.
+        public Image image { get { return m_TargetGraphic as Image ?? GetComponent<Image>(); } }
+
+        public void Select()
+        {
+            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent { }
+
+        ButtonClickedEvent m_OnClick;
+        int _onClickOwner;
+
+        // Listeners are added at run time and belong to this button: a copy made by Instantiate
+        // starts with none.
+        public ButtonClickedEvent onClick
+        {
+            get
+            {
+                if (_onClickOwner != GetInstanceID())
+                {
+                    m_OnClick = new ButtonClickedEvent();
+                    _onClickOwner = GetInstanceID();
+                }
+                return m_OnClick;
+            }
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled) onClick.Invoke();
+        }
+    }
+
+    public class CanvasScaler : UIBehaviour
+    {
+        public float referencePixelsPerUnit { get; set; } = 100f;
+    }
+}
