@@ -57,6 +57,8 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             SceneManagement.SceneManager.Reset();
             BrivoRix.Unity3d.SdkU3d.Reset();
+            Shader.Reset();
+            AudioListener.volume = 1f;
         }
 
         /// <summary>A blank prefab: a hierarchy kept inactive off the scene until Instantiate copies it.</summary>
