@@ -39,7 +39,9 @@ namespace UnityEngine
 
         public void SendMessageUpwards(string methodName, object value)
         {
-            for (Transform t = transform; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value);
+            int received = 0;
+            for (Transform t = transform; t != null; t = t.parent) received += t.gameObject.Deliver(methodName, value);
+            if (received == 0) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
 
@@ -94,6 +96,7 @@ namespace UnityEngine
         internal bool done;
         internal object waitingOn;
         internal float resumeAt;
+        internal int frame;
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; }
     }
 

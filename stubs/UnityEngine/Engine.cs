@@ -209,13 +209,13 @@ namespace UnityEngine
         }
 
         // Calls a message by name if the script has it; a Start that returns IEnumerator runs as a coroutine.
-        internal static void Send(MonoBehaviour b, string message, object arg, bool optional)
+        internal static bool Send(MonoBehaviour b, string message, object arg, bool optional)
         {
             MethodInfo m = Method(b.GetType(), message);
             if (m == null)
             {
                 if (!optional) Debug.LogError("SendMessage " + message + " has no receiver!");
-                return;
+                return false;
             }
             try
             {
@@ -225,6 +225,7 @@ namespace UnityEngine
                 if (routine != null) StartCoroutine(b, routine);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            return true;
         }
 
         static MethodInfo Method(Type t, string name)
@@ -279,6 +280,7 @@ namespace UnityEngine
             }
             object y = co.routine.Current;
             co.waitingOn = y;
+            co.frame = Time.frameCount;
             WaitForSeconds w = y as WaitForSeconds;
             if (w != null) co.resumeAt = Time.time + w.seconds;
             IEnumerator nested = y as IEnumerator;
@@ -311,7 +313,7 @@ namespace UnityEngine
         {
             foreach (Coroutine co in _coroutines.ToArray())
             {
-                if (co.done || !Ready(co, endOfFrame)) continue;
+                if (co.done || (!endOfFrame && co.frame == Time.frameCount) || !Ready(co, endOfFrame)) continue;
                 if (!co.owner.IsAlive() || !co.owner.gameObject.activeInHierarchy) { Finish(co); continue; }
                 Advance(co);
             }

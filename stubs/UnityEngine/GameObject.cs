@@ -170,8 +170,15 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value)
         {
+            if (Deliver(methodName, value) == 0) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        internal int Deliver(string methodName, object value)
+        {
+            int received = 0;
             foreach (Component c in components.ToArray())
-                if (c is MonoBehaviour) Engine.Send((MonoBehaviour)c, methodName, value, false);
+                if (c is MonoBehaviour && Engine.Send((MonoBehaviour)c, methodName, value, true)) received++;
+            return received;
         }
 
         // Active objects only; "a/b" finds b whose parent is a ("/a/b": a is a root).
