@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// The first instance becomes the singleton, and later copies destroy their own GameObject.

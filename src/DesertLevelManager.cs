@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Slate;
-using AK.Wwise;
 
 /// <summary>
 /// Desert stage. Two steps end in chained cutscenes, and the step is marked FINISH only when the

@@ -1,4 +1,3 @@
-using Boomlagoon.JSON;
 using LitJson;
 using System;
 using System.Collections.Generic;

@@ -6,6 +6,7 @@ using UnityStandardAssets.ImageEffects;
 using System;
 using UnityEngine.XR;
 using ArabicSupport;
+using LitJson;
 
 /// <summary>
 /// Pause and options menu. Each button plays a Slate cutscene section, and its callback then swaps

@@ -61,6 +61,7 @@ namespace UnityEngine
 
         public Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
         public int childCount { get { return children.Count; } }
+        [System.Obsolete] public int GetChildCount() { return children.Count; }
         public Transform GetChild(int index) { return children[index]; }
         public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
 
