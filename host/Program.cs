@@ -1,6 +1,7 @@
 // The start: does what Unity does at launch (paths, the first scene), then runs the player loop
 // at about 30 frames a second, prints the game's log and reads key names, one a line, from
-// standard input into the engine stand-in's keyboard.
+// standard input into the engine stand-in's keyboard. Once the scan has found a plane it taps
+// the Home button for the player, so a launch runs up to the map.
 // Usage: dotnet run --project host [frames]   (no count: until the game quits)
 using System;
 using System.Collections.Concurrent;
@@ -16,6 +17,8 @@ static class Program
         string root = FindRoot();
         string data = Path.Combine(root, ".data");
         Engine.Reset(data, Path.Combine(root, "StreamingAssets"));
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
 
         ConcurrentQueue<string> keys = new ConcurrentQueue<string>();
         Thread reader = new Thread(() =>
@@ -35,6 +38,8 @@ static class Program
                 if (Enum.TryParse(key, true, out code)) Engine.Press(code);
                 else if (key.Length > 0) Console.WriteLine("unknown key: " + key);
             }
+            HomeButton home = UnityEngine.Object.FindObjectOfType<HomeButton>();
+            if (home != null && home._chixuEffect.activeSelf) home.HomePress();
             Engine.Step(1f / 30f);
             Thread.Sleep(33);
         }

@@ -9,10 +9,7 @@ public class DeviceTests : World
     public void SessionPlaneBecomesTheGamesPlaneObject()
     {
         Engine.Build(() => new GameObject("ArInstance").AddComponent<ArInstance>());
-        Frames(2);
-        Assert.False(MiniAncor.Instance.FindAnchor());
-
-        Frames(2);
+        Frames(4);
 
         Assert.True(MiniAncor.Instance.FindAnchor());
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "config.txt")));

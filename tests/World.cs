@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -22,9 +23,30 @@ public abstract class World : IDisposable
         Restart();
     }
 
+    // The game's static fields that start out null, a number, a flag or a string, as a new
+    // process has them (singletons, "coming back from a level" flags ...).
+    static readonly List<KeyValuePair<FieldInfo, object>> _statics = new List<KeyValuePair<FieldInfo, object>>();
+
+    static World()
+    {
+        Engine.Reset(Path.GetTempPath(), StreamingAssets);
+        foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+        {
+            if (t.ContainsGenericParameters) continue;
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (f.IsLiteral || f.IsInitOnly) continue;
+                object v = f.GetValue(null);
+                if (v == null || v is string || f.FieldType.IsPrimitive || f.FieldType.IsEnum)
+                    _statics.Add(new KeyValuePair<FieldInfo, object>(f, v));
+            }
+        }
+    }
+
     // A new run of the game on the same data folder.
     protected void Restart()
     {
+        foreach (KeyValuePair<FieldInfo, object> s in _statics) s.Key.SetValue(null, s.Value);
         Engine.Reset(DataPath, StreamingAssets);
         Application.logMessageReceived += (condition, stack, type) =>
         {
@@ -36,6 +58,13 @@ public abstract class World : IDisposable
     protected void Frames(int count, float deltaTime = 1f / 30f)
     {
         for (int i = 0; i < count; i++) Engine.Step(deltaTime);
+    }
+
+    // Runs frames until the condition holds; fails past the given count.
+    protected void Until(Func<bool> condition, int maxFrames = 900)
+    {
+        for (int i = 0; i < maxFrames && !condition(); i++) Engine.Step(1f / 30f);
+        Assert.True(condition(), "condition not met in " + maxFrames + " frames");
     }
 
     public virtual void Dispose()

@@ -43,6 +43,13 @@ namespace InsightAR
         /// <summary>Settable by the host or a test, as a device losing or regaining track.</summary>
         public InsightARState CurrentState { get; set; }
 
+        // A new process: no session and no one listening.
+        internal static void Reset()
+        {
+            planeAddedAction = planeUpdatedAction = planeRemovedAction = null;
+            _interface = null;
+        }
+
         public static InsightARInterface GetInterface()
         {
             if (_interface == null)

@@ -57,6 +57,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             SceneManagement.SceneManager.Reset();
             BrivoRix.Unity3d.SdkU3d.Reset();
+            InsightAR.InsightARInterface.Reset();
             Shader.Reset();
             AudioListener.volume = 1f;
         }

@@ -118,7 +118,6 @@ namespace UnityEngine
             }
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
-            List<Component> created = new List<Component>();
             Engine.BeginBuild();
             GameObject copy;
             try
@@ -130,10 +129,10 @@ namespace UnityEngine
                 if (rotation.HasValue) copy.transform.rotation = rotation.Value;
                 foreach (KeyValuePair<Component, Component> p in pairs)
                 {
-                    if (p.Key is Transform) continue;
-                    CopyFields(p.Key, p.Value, map);
                     ISerializationCallbackReceiver before = p.Key as ISerializationCallbackReceiver;
                     if (before != null) before.OnBeforeSerialize();
+                    CopyFields(p.Key, p.Value, map);
+                    Engine.Added(p.Value);
                 }
             }
             finally { Engine.EndBuild(); }

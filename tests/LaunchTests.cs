@@ -1,0 +1,125 @@
+// Jobs 1, 2, 3, 12 and 14: the launch through the host's scenes up to the map, the map's unlock
+// rules and a tap on a level selector.
+using System.Collections.Generic;
+using Slate;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class LaunchTests : World
+{
+    HomeButton _home;
+
+    void Launch()
+    {
+        Scenes.Register();
+        SceneManager.LoadScene(0);
+        Until(() => (_home = Object.FindObjectOfType<HomeButton>()) != null);
+        Assert.Equal(Scenes.Home, SceneManager.GetActiveScene().name);
+    }
+
+    // The scan finds the stand-in's plane, the player taps Home, the map's intro plays.
+    LevelSelectManager ToMap()
+    {
+        Launch();
+        Until(() => _home._chixuEffect.activeSelf);
+        _home.HomePress();
+        Lv100Switcher switcher = _home.GetComponent<Lv100Switcher>();
+        Until(() => switcher.SwitchRoot.activeSelf);
+        return LevelSelectManager.Instance;
+    }
+
+    static bool Playing(string cutscene)
+    {
+        return GameObject.Find(cutscene).GetComponent<Cutscene>().isActive;
+    }
+
+    static string Text(string textId)
+    {
+        return GameManager.instance.ProcessString(GameManager.instance.SetUIText((GameManager.UIText)System.Enum.Parse(typeof(GameManager.UIText), textId)));
+    }
+
+    [Fact]
+    public void LaunchReachesTheHomeSceneAndSendsFirstLaunchAnalyticsOnce()
+    {
+        Launch();
+        Assert.True(SaveLoadManager.Instance.FirstOpenFlag.HasSavedValue());
+
+        Restart();
+        Launch();
+
+        Assert.Single(Log.FindAll(line => line.StartsWith("send activation log")));
+    }
+
+    [Fact]
+    public void HomeLoadsTablesAndMusicAndThePlaneOpensTheMap()
+    {
+        Launch();
+        Assert.Equal("English", GameManager.instance.language);
+        Assert.Equal(12, GameManager.instance.lastLevel);
+        Assert.True(GameManager.instance.GetComponent<AudioSource>().isPlaying);
+        Text scan = GameObject.Find("showText").GetComponent<Text>();
+        Assert.Equal(Text("SCAN_TEXT"), scan.text);
+
+        Until(() => _home._chixuEffect.activeSelf);
+        Assert.Equal(Text("SCAN_SUCCESS_TEXT"), scan.text);
+        _home.HomePress();
+
+        Until(() => GameObject.Find("root/level_100/base/board/LevelItem1") != null);
+        Assert.True(Playing("Cutscene"));
+    }
+
+    [Fact]
+    public void BaseLevelsOpenUpToOnePastTheClearedOne()
+    {
+        SaveLoadManager.Instance.RecLevel.Save(3);
+        LevelSelectManager map = ToMap();
+        GameObject switcher = _home.GetComponent<Lv100Switcher>().NoticeRedSpot;
+        Frames(1);
+        Assert.True(switcher.activeSelf);
+        Assert.NotNull(GameObject.Find("root/level_100/base/board/LevelItem4"));
+        Assert.Null(GameObject.Find("root/level_100/base/board/LevelItem5"));
+
+        map.OnSelectLevel(5);
+        Assert.Contains("############level select get a wrong level id: 5", Log);
+        map.OnSelectLevel(4);
+        Assert.True(Playing("Level4Cutscene"));
+    }
+
+    [Fact]
+    public void DlcLevelsFromThreeShakeAndStayShutWhileUnpaid()
+    {
+        SaveLoadManager.Instance.PlaySection.Save((int)AppManager.SECTION.DLC);
+        SaveLoadManager.Instance.DlcRecLevel.Save(8);
+        LevelSelectManager map = ToMap();
+
+        map.OnSelectLevel(3);
+        Assert.True(Playing("Level203Shake"));
+        Until(() => NewUIManager.instance.CheckUI(NewUIManager.UITYPE.UI_PURCHASE_STORE_DETERMINE));
+        Assert.Equal(3, NewGameManager.instance.tmpScene);
+
+        map.OnSelectLevel(10);
+        Assert.True(Playing("Level210Shake"));
+        Until(() => !Playing("Level210Shake"));
+        map.OnSelectLevel(2);
+        Assert.True(Playing("Level202Cutscene"));
+    }
+
+    [Fact]
+    public void ATapOnALevelSelectorSelectsThatLevel()
+    {
+        SaveLoadManager.Instance.RecLevel.Save(2);
+        ToMap();
+        Transform item = GameObject.Find("root/level_100/base/board/LevelItem2").transform;
+        Camera.main.transform.LookAt(item);
+        Vector3 centre = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+
+        Engine.Mouse(centre, true);
+        Frames(1);
+        Engine.Mouse(centre, false);
+        Frames(1);
+
+        Assert.True(Playing("Level2Cutscene"));
+    }
+}
