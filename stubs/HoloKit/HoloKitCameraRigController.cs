@@ -18,7 +18,7 @@ namespace HoloKit
         {
             get
             {
-                GameObject cam = GameObject.FindWithTag("MainCamera");
+                Camera cam = Camera.main;
                 return cam == null ? null : cam.transform;
             }
         }

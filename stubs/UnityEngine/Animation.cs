@@ -7,13 +7,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public struct AnimatorStateInfo
-    {
-        internal string name;
-
-        public bool IsName(string name) { return this.name == name; }
-    }
-
     public sealed class Animator : Behaviour
     {
         Dictionary<string, bool> _bools = new Dictionary<string, bool>();
@@ -23,16 +16,8 @@ namespace UnityEngine
         public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime) { _state = stateName; }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { name = _state }; }
-
         // A copy made by Instantiate gets its own parameters.
         public void SetBool(string name, bool value) { _bools = new Dictionary<string, bool>(_bools) { [name] = value }; }
-
-        public bool GetBool(string name)
-        {
-            bool v;
-            return _bools.TryGetValue(name, out v) && v;
-        }
     }
 
     public sealed class ParticleSystem : Component

@@ -35,7 +35,7 @@ namespace UnityEngine
             get
             {
                 foreach (Camera c in Active())
-                    if (c.CompareTag("MainCamera")) return c;
+                    if (c.tag == "MainCamera") return c;
                 return null;
             }
         }

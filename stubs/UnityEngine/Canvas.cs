@@ -21,11 +21,10 @@ namespace UnityEngine
     public sealed class CanvasRenderer : Component
     {
         internal Mesh mesh;
-        float _alpha = 1f;
+        internal float alpha = 1f;
 
         public void SetMesh(Mesh mesh) { this.mesh = mesh; }
-        public void SetAlpha(float alpha) { _alpha = alpha; }
-        public float GetAlpha() { return _alpha; }
+        public void SetAlpha(float alpha) { this.alpha = alpha; }
     }
 
     public interface ICanvasRaycastFilter

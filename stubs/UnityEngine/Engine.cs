@@ -27,7 +27,7 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public float at, repeat;
+            public float at;
         }
 
         /// <summary>Set by Application.Quit.</summary>
@@ -196,7 +196,7 @@ namespace UnityEngine
                 else
                 {
                     if (b.enabled && b.awoken) Send(b, "OnDisable", null, true);
-                    StopCoroutine(b, null, null);
+                    StopCoroutines(b);
                 }
             }
         }
@@ -320,26 +320,15 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co, IEnumerator routine)
+        static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in _coroutines.ToArray())
-                if (c.owner == (object)owner && (co == null || c == co) && (routine == null || c.routine == routine))
-                    Finish(c);
+                if (c.owner == (object)owner) Finish(c);
         }
 
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string method, float time)
         {
-            _invokes.Add(new InvokeEntry { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            _invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return _invokes.Exists(i => i.owner == (object)owner && i.method == method);
+            _invokes.Add(new InvokeEntry { owner = owner, method = method, at = Time.time + time });
         }
 
         static void RunInvokes()
@@ -347,9 +336,8 @@ namespace UnityEngine
             foreach (InvokeEntry i in _invokes.ToArray())
             {
                 if (Time.time < i.at) continue;
-                if (!i.owner.IsAlive()) { _invokes.Remove(i); continue; }
-                if (i.repeat > 0f) i.at += i.repeat;
-                else _invokes.Remove(i);
+                _invokes.Remove(i);
+                if (!i.owner.IsAlive()) continue;
                 if (i.owner.isActiveAndEnabled) Send(i.owner, i.method, null, false);
             }
         }
@@ -414,8 +402,8 @@ namespace UnityEngine
             MonoBehaviour b = c as MonoBehaviour;
             if (b == null) return;
             _behaviours.Remove(b);
-            StopCoroutine(b, null, null);
-            CancelInvoke(b, null);
+            StopCoroutines(b);
+            _invokes.RemoveAll(i => i.owner == (object)b);
         }
 
         // A scene load destroys every root object that was not kept.

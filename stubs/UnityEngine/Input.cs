@@ -32,8 +32,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
-        public static int touchCount { get { return _touches.Length; } }
-        public static Touch GetTouch(int index) { return _touches[index]; }
 
         public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && _buttonDown; }

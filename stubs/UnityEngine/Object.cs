@@ -18,13 +18,13 @@ namespace UnityEngine
 
         public HideFlags hideFlags { get; set; }
 
+        public int GetInstanceID() { return _id; }
+
         public virtual string name
         {
             get { return _name; }
             set { _name = value; }
         }
-
-        public int GetInstanceID() { return _id; }
 
         // Alive as Unity sees it: not destroyed (a component must also sit on a GameObject).
         internal virtual bool IsAlive() { return !destroyed; }
@@ -73,14 +73,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return null;
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> found = new List<T>();
-            foreach (GameObject go in Engine.AllObjects())
-                if (go.activeInHierarchy) found.AddRange(go.GetComponents<T>());
-            return found.ToArray();
         }
 
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null, null); }

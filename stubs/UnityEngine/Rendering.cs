@@ -56,16 +56,7 @@ namespace UnityEngine
         public void SetTextureScale(string name, Vector2 value) { _values[name + "_Scale"] = value; }
 
         public float GetFloat(string name) { return Get<float>(name); }
-        public Vector4 GetVector(string name) { return Get<Vector4>(name); }
         public Color GetColor(string name) { return Get<Color>(name); }
-        public Texture GetTexture(string name) { return Get<Texture>(name); }
-        public Vector2 GetTextureOffset(string name) { return Get<Vector2>(name + "_Offset"); }
-
-        public Vector2 GetTextureScale(string name)
-        {
-            object v;
-            return _values.TryGetValue(name + "_Scale", out v) ? (Vector2)v : new Vector2(1f, 1f);
-        }
 
         T Get<T>(string name)
         {
