@@ -83,6 +83,9 @@ public static class Scenes
         game.bgms.Add(new AudioClip());
         game.normalHomeUIPrefab = HomeUIPrefab();
         game.normalUIPrefab = MenuUIPrefab();
+        // The collect panel the menu finds by name at its Start: a scene object, since the menu's
+        // own dialogs and panels come wired in its inspector and this one alone is looked up.
+        Add<Canvas>("ItemCollectUI");
 
         Add<NewGameManager>("NewGameManager");
         Panels.Fill(Add<NewUIManager>("NewUIManager"));
@@ -181,15 +184,47 @@ public static class Scenes
         return ui;
     }
 
-    // The in-level UI: share, main menu and trigger buttons.
+    // The in-level UI: the main menu (mainUI, its TestScript and the buttons it hides), the menu's
+    // dialogs (inactive) and panels (canvas off) as closed at the start, the share buttons.
     static GameObject MenuUIPrefab()
     {
         GameObject ui = Engine.NewPrefab("UI");
+        Transform root = ui.transform;
+        GameObject main = Obj("mainUI", root);
+        main.AddComponent<Canvas>();
+        main.AddComponent<TriggerUIManager>();
+        main.AddComponent<Animator>();
+        main.AddComponent<UIFocus>();
+        TestScript menu = main.AddComponent<TestScript>();
+        menu.backCanvas = Add<Canvas>("BackUI", root);
+        menu.resetCanvas = Add<Canvas>("ResetUI", root);
+        menu.settingCanvas = Add<Canvas>("SettingUI", root);
+        menu.pictureCanvas = Add<Canvas>("PictureUI", root);
+        menu.helpCanvas = Add<Canvas>("HelpUI", root);
+        menu.modeCanvas = Add<Canvas>("ModeUI", root);
+        menu.backCanvas.gameObject.SetActive(false);
+        menu.resetCanvas.gameObject.SetActive(false);
+        foreach (Canvas panel in new[] { menu.settingCanvas, menu.pictureCanvas, menu.helpCanvas, menu.modeCanvas })
+            panel.enabled = false;
         foreach (string path in new[] { "PictureUI/SharePlatform/Wechat", "PictureUI/SharePlatform/Weibo", "PictureUI/SharePlatform/Facebook",
-            "mainUI/ListBtn", "mainUI/HelpBtn", "mainUI/triggerBtn/triggerOutline", "mainUI/triggerBtn/Effect_button_tianchong_end",
+            "mainUI/triggerBtn/triggerOutline", "mainUI/triggerBtn/Effect_button_tianchong_end",
             "mainUI/triggerBtn/Effect_button_tianchong_dianji", "mainUI/triggerBtn/Effect_button_tianchong" })
-            Obj(path, ui.transform);
-        Add<TriggerUIManager>("mainUI", ui.transform);
+            Obj(path, root);
+        foreach (string path in new[] { "mainUI/ListLayer/settingBtn", "mainUI/ListLayer/usrCenterBtn" })
+            Add<RectTransform>(path, root);
+        Inactive("mainUI/ListCancelLayer", root);
+        Inactive("mainUI/HelpBtn/Image/RedSpot", root);
+        menu.triggerBtn = Obj("mainUI/triggerBtn", root);
+        menu.listBtn = Obj("mainUI/ListBtn", root);
+        menu.voiceOpenBtn = Add<Image>("mainUI/ListLayer/voiceOpenBtn", root).gameObject.AddComponent<Button>();
+        menu.voiceCloseBtn = Add<Image>("mainUI/ListLayer/voiceCloseBtn", root).gameObject.AddComponent<Button>();
+        menu.backText = Add<Text>("BackUI/BackText", root);
+        menu.coverYes = Add<Image>("BackUI/coverYes", root);
+        menu.coverNO = Add<Image>("BackUI/coverNO", root);
+        menu.resetText = Add<Text>("ResetUI/ResetText", root);
+        menu.ImageActYes = Add<Image>("ResetUI/ImageActYes", root);
+        menu.ImageActNo = Add<Image>("ResetUI/ImageActNo", root);
+        menu.modeText = Add<Text>("ModeUI/ModeText", root);
         return ui;
     }
 }

@@ -122,4 +122,19 @@ public class LaunchTests : World
 
         Assert.True(Playing("Level2Cutscene"));
     }
+
+    [Fact]
+    public void EscapeTwiceWithinFourSecondsAtTheMapQuits()
+    {
+        ToMap();
+        Engine.Press(KeyCode.Escape);
+        Frames(150);
+        Engine.Press(KeyCode.Escape);
+        Frames(1);
+        Assert.False(Engine.QuitRequested);
+
+        Engine.Press(KeyCode.Escape);
+        Frames(1);
+        Assert.True(Engine.QuitRequested);
+    }
 }
