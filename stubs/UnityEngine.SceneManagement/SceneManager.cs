@@ -86,7 +86,12 @@ namespace UnityEngine.SceneManagement
             Engine.Build(_buildList[IndexOf(op.sceneName)].Value);
             op.progress = 1f;
             op.isDone = true;
-            if (sceneLoaded != null) sceneLoaded(GetActiveScene(), LoadSceneMode.Single);
+            if (sceneLoaded == null) return;
+            foreach (UnityAction<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
+            {
+                try { handler(GetActiveScene(), LoadSceneMode.Single); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
     }
 }

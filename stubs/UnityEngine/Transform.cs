@@ -62,13 +62,19 @@ namespace UnityEngine
         [System.Obsolete] public int GetChildCount() { return children.Count; }
         public Transform GetChild(int index) { return children[index]; }
 
-        // Children by name, including inactive ones; "a/b" descends.
+        // Children by name, including inactive ones; "a/b" descends, ".." climbs to the parent.
         public Transform Find(string n)
         {
             Transform t = this;
             foreach (string part in n.Split('/'))
             {
                 if (part.Length == 0) continue;
+                if (part == "..")
+                {
+                    t = t._parent;
+                    if (t == null) return null;
+                    continue;
+                }
                 Transform next = null;
                 foreach (Transform c in t.children)
                     if (c.name == part) { next = c; break; }
