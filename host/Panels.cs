@@ -157,17 +157,6 @@ static class Panels
     // The object at path below root, made with any missing parents.
     static GameObject Child(GameObject root, string path)
     {
-        Transform parent = root.transform;
-        foreach (string part in path.Split('/'))
-        {
-            Transform child = parent.Find(part);
-            if (child == null)
-            {
-                child = new GameObject(part).transform;
-                child.SetParent(parent, false);
-            }
-            parent = child;
-        }
-        return parent.gameObject;
+        return Scenes.Obj(path, root.transform);
     }
 }

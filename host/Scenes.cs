@@ -20,7 +20,7 @@ public static class Scenes
         SceneManager.AddToBuild(Home, BuildHome);
     }
 
-    static GameObject Obj(string path, Transform parent = null)
+    internal static GameObject Obj(string path, Transform parent = null)
     {
         GameObject go = null;
         foreach (string name in path.Split('/'))
