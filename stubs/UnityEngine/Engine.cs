@@ -118,7 +118,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "LateUpdate", null, true);
             GUI.BeginFrame();
             foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "OnGUI", null, true);
-            Application.RaiseBeforeRender();
+            Guard(Application.RaiseBeforeRender);
             if (Rendering != null) Guard(Rendering);
             ResumeCoroutines(true);
             RunDestroys();
