@@ -136,7 +136,7 @@ static class Panels
     // An effect object the handler turns on later.
     static GameObject Inactive(GameObject root, string path)
     {
-        Child(root, path).SetActive(false);
+        Scenes.Inactive(path, root.transform);
         return root;
     }
 

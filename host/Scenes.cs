@@ -38,7 +38,7 @@ public static class Scenes
         return Obj(path, parent).AddComponent<T>();
     }
 
-    static GameObject Inactive(string path, Transform parent = null)
+    internal static GameObject Inactive(string path, Transform parent = null)
     {
         GameObject go = Obj(path, parent);
         go.SetActive(false);

@@ -161,14 +161,8 @@ namespace UnityEngine
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
             bool standIn = src.GetType().Assembly == typeof(Object).Assembly;
-            for (Type t = src.GetType(); t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!standIn && !Serialization.IsSerialized(f)) continue;
-                    f.SetValue(dst, CopyValue(f.GetValue(src), map, standIn));
-                }
-            }
+            foreach (FieldInfo f in Serialization.Fields(src.GetType()))
+                if (standIn || Serialization.IsSerialized(f)) f.SetValue(dst, CopyValue(f.GetValue(src), map, standIn));
         }
 
         static object CopyValue(object v, Dictionary<Object, Object> map, bool shallow)
@@ -198,9 +192,8 @@ namespace UnityEngine
             if (Serialization.IsSerializableClass(t))
             {
                 object n = Activator.CreateInstance(t, true);
-                for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
-                    foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (Serialization.IsSerialized(f)) f.SetValue(n, CopyValue(f.GetValue(v), map, false));
+                foreach (FieldInfo f in Serialization.Fields(t))
+                    if (Serialization.IsSerialized(f)) f.SetValue(n, CopyValue(f.GetValue(v), map, false));
                 return n;
             }
             return v;
@@ -211,6 +204,14 @@ namespace UnityEngine
     // [NonSerialized], readonly or const.
     static class Serialization
     {
+        // The instance fields a type declares and inherits, below Component (or Object).
+        internal static IEnumerable<FieldInfo> Fields(Type type)
+        {
+            for (Type t = type; t != null && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    yield return f;
+        }
+
         internal static bool IsSerialized(FieldInfo f)
         {
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
@@ -229,22 +230,19 @@ namespace UnityEngine
         internal static void FillDefaults(object target, int depth)
         {
             if (depth > 7) return;
-            for (Type t = target.GetType(); t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+            foreach (FieldInfo f in Fields(target.GetType()))
             {
-                if (t.Assembly == typeof(Object).Assembly) break;
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                // The stand-in's own components keep their fields as they make them.
+                if (f.DeclaringType.Assembly == typeof(Object).Assembly || !IsSerialized(f) || f.GetValue(target) != null) continue;
+                Type ft = f.FieldType;
+                if (ft == typeof(string)) f.SetValue(target, "");
+                else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (ft.IsGenericType) f.SetValue(target, Activator.CreateInstance(ft));
+                else if (IsSerializableClass(ft))
                 {
-                    if (!IsSerialized(f) || f.GetValue(target) != null) continue;
-                    Type ft = f.FieldType;
-                    if (ft == typeof(string)) f.SetValue(target, "");
-                    else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
-                    else if (ft.IsGenericType) f.SetValue(target, Activator.CreateInstance(ft));
-                    else if (IsSerializableClass(ft))
-                    {
-                        object v = Activator.CreateInstance(ft, true);
-                        FillDefaults(v, depth + 1);
-                        f.SetValue(target, v);
-                    }
+                    object v = Activator.CreateInstance(ft, true);
+                    FillDefaults(v, depth + 1);
+                    f.SetValue(target, v);
                 }
             }
         }
