@@ -1,7 +1,7 @@
 // The start: does what Unity does at launch (paths, the first scene), then runs the player loop
-// at about 30 frames a second, prints the game's log and reads key names, one a line, from
-// standard input into the engine stand-in's keyboard. Once the scan has found a plane it taps
-// the Home button for the player, so a launch runs up to the map.
+// at about 30 frames a second, prints the game's log and reads the player's input, one line at a
+// time (Player has the forms), from standard input. Once the scan has found a plane it taps the
+// Home button for the player, so a launch runs up to the map.
 // Usage: dotnet run --project host [frames]   (no count: until the game quits)
 using System;
 using System.Collections.Concurrent;
@@ -20,24 +20,21 @@ static class Program
         Scenes.Register();
         UnityEngine.SceneManagement.SceneManager.LoadScene(0);
 
-        ConcurrentQueue<string> keys = new ConcurrentQueue<string>();
+        ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
         Thread reader = new Thread(() =>
         {
             string line;
-            while ((line = Console.In.ReadLine()) != null) keys.Enqueue(line.Trim());
+            while ((line = Console.In.ReadLine()) != null) lines.Enqueue(line);
         });
         reader.IsBackground = true;
         reader.Start();
 
+        Player player = new Player();
         for (int frame = 0; frame < frames && !Engine.QuitRequested; frame++)
         {
-            string key;
-            while (keys.TryDequeue(out key))
-            {
-                KeyCode code;
-                if (Enum.TryParse(key, true, out code)) Engine.Press(code);
-                else if (key.Length > 0) Console.WriteLine("unknown key: " + key);
-            }
+            string line;
+            while (lines.TryDequeue(out line)) player.Add(line);
+            player.BeforeFrame();
             HomeButton home = UnityEngine.Object.FindObjectOfType<HomeButton>();
             if (home != null && home._chixuEffect.activeSelf) home.HomePress();
             Engine.Step(1f / 30f);

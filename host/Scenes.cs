@@ -1,7 +1,8 @@
-// The scenes' part at launch, as Unity's scene files would hold it: the first scene (the title)
-// and the home scene Res/Level/level_100/level100, made of the game's real classes and only the
-// blank placeholders (named objects, prefabs as bare hierarchies) that their own start-up looks
-// up. The engine's calls into the game (animation events) are made by EngineEvents.
+// The scenes' part, as Unity's scene files would hold it: the first scene (the title), the base
+// levels 1-12 and the home scene Res/Level/level_100/level100, made of the game's real classes
+// and only the blank placeholders (named objects, prefabs as bare hierarchies) that their own
+// code looks up. The engine's calls into the game (animation events) are made by EngineEvents.
+using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Slate;
@@ -13,12 +14,55 @@ public static class Scenes
 {
     public const string Home = "Res/Level/level_100/level100";
 
-    /// <summary>The build list: the first scene at index 0, then the home scene.</summary>
+    /// <summary>The build list: the first scene at index 0, base level N at index N (GameManager
+    /// loads a level by its position + 1), then the home scene.</summary>
     public static void Register()
     {
+        // The project's script execution order: the home UI's Home button hands itself to the map
+        // before the map, back from a level, shows its switch.
+        Engine.ExecutionOrder(typeof(HomeButton), -100);
         SceneManager.AddToBuild("Start", BuildStart);
+        for (int level = 1; level <= BaseLevels.Length; level++)
+        {
+            int id = level;
+            SceneManager.AddToBuild("Res/Level/level_" + id.ToString("00") + "/level" + id.ToString("00"), () => BuildLevel(id));
+        }
         SceneManager.AddToBuild(Home, BuildHome);
     }
+
+    // What each base level's code looks up besides its key points and mechanisms (which come from
+    // its rows in the tables): first the cutscenes it plays, then "Component:path;path..." below
+    // root/level_NN.
+    static readonly string[][] BaseLevels =
+    {
+        new[] { "KeypointCutscene WhaleJumpCutscene", "ParticleSystem:hebing_effect/1/Particle System;hebing_effect/1/Particle System (2);"
+            + "hebing_effect/1/Particle System (3);hebing_effect/1/1;hebing_effect/1/1 (1);hebing_effect/1/2;hebing_effect/1/ring02 (1);"
+            + "hebing_effect/1/ring02 (2);hebing_effect/1/ring02 (3)" },
+        new[] { "JiguanFallCutscene Cutscene FallCutscene", "ParticleSystem:hebing/jiguan/ring;hebing/jiguan/saoguang;hebing/jiguan/lz;"
+            + "hebing/jiguan/ci;hebing/jiguan/gaoliang" },
+        new[] { "BlueBoyCutscene RedGirlCutscene Photo1Cutscene RainCutscene CandlelightStopCutscene CandlelightSound Photo2Cutscene "
+            + "RainStopCutscene Photo3Cutscene Photo4Cutscene" },
+        new[] { "SunShineEffectCutscene SceneEnviromentCutscene taiyangxiaoshiCutscene yangguangCutscene taiyangStartCutscene TreeCutscene",
+            "Animator:taiyang_effect_start/1;shuiliu_effect/1;taiyang_effect_end/1", "WaterEffectHandler:shuiliu_effect/1",
+            "ParticleSystem:tree_grow/tree_grow/leaf" },
+        new[] { "IntoTheClassCutscene LittleGirlCutscene LittleGirlWalkToIdleCutscene LittleGirlIdleCutscene LittleGirlCutscene1 "
+            + "LittleGirlIdleCutscene2 LittleGirlCutscene2 LittleGirlIdleCutscene3 HeartDoorCutscene HeartCutscene TouchHeartCutscene "
+            + "cube_01_merge_fall cube_02_merge cube_02_fall" },
+        new[] { "GlobeCutscene PaintingCutscene ShieldCutscene ChairDieCutscene MaceDieCutscene wutai_1Cutscene SaluteCutscene" },
+        new[] { "candlelightCutscene apple_starCutscene stone_blinkCutscene StoneExplosionCutscene BookCutscene houseCutscene "
+            + "scene_07_004Cutscene scene_07_002Cutscene goddess_showCutscene", ":stone_blink;scene_07_005" },
+        new[] { "Sand1Cutscene Sand1StopCutscene Sand2Cutscene Sand2StopCutscene Sand3Cutscene Sand3StopCutscene LiquidPath1Cutscene "
+            + "LiquidPath2Cutscene LiquidPath3Cutscene Star1Cutscene Star2Cutscene Star3Cutscene Star4Cutscene Star5Cutscene "
+            + "Star6Cutscene HeartCutscene" },
+        new[] { "001Cutscene 002Cutscene 004Cutscene 005Cutscene 006Cutscene 0050061Cutscene 0050062Cutscene SunShineCutscene" },
+        new[] { "BonFireStartCutscene ChessboardDieCutscene MirrorDieCutscene LuteDieCutscene PaintingDieCutscene PhotoFireCutscene "
+            + "ManLaughCutscene scene_10_003Cutscene scene_10_004Cutscene scene_10_005Cutscene scene_10_003StopCutscene "
+            + "scene_10_004StopCutscene scene_10_005StopCutscene" },
+        new[] { "EnvironmentCutscene BottomLayerComplete MiddleLayerComplete1 MiddleLayerComplete2 TopLayerPre TopLayerComplete "
+            + "EndCut_Loop EndCut1_TowerDown EndCut2_Heart" },
+        new[] { "ArchitectureUpCutscene LittleIdleCutscene 007floatCutscene 10001Cutscene1 10001Cutscene2 10001Cutscene3 "
+            + "HeartCompleteCutscene 10001Cutscene4 TurnedCutscene 10006Cutscene1 10006Cutscene2" },
+    };
 
     internal static GameObject Obj(string path, Transform parent = null)
     {
@@ -56,10 +100,77 @@ public static class Scenes
         Add<EngineEvents>("EngineEvents");
     }
 
+    // What every scene after the title holds: the AR session's managers and the scene loader, the
+    // sky, the lens dirt, the old item panel's canvas, the trigger button's click cutscene and the
+    // text the scan and the AR notices write to.
+    static void BuildRig()
+    {
+        GameObject arkit = Obj("ARManager ARkit");
+        arkit.AddComponent<SceneLoader>();
+        arkit.AddComponent<ARManager>();
+        Add<UnityARCameraManager>("UnityARCameraManager");
+        Add<SkyboxController>("Skybox");
+        Add<DirtlensManager>("Dirtlens");
+        Add<Canvas>("ItemCollectUI");
+        Add<Cutscene>("TriggerClick");
+        Add<Text>("showText");
+    }
+
+    // A base level: the rig, root (SceneData) with root/level_NN holding the key points of the
+    // level's steps, its mechanisms in a row (their state cutscenes from the mechanism table) and
+    // the parts listed in BaseLevels, then the level's cutscenes.
+    static void BuildLevel(int level)
+    {
+        BuildRig();
+        Transform content = Obj("root/level_" + level.ToString("00")).transform;
+        content.parent.gameObject.AddComponent<SceneData>();
+        List<string> cutscenes = new List<string>(BaseLevels[level - 1][0].Split(' '));
+        foreach (Dictionary<string, string> step in Table("NewLevelProcessInfo", level))
+            foreach (string key in new[] { "A", "B", "C" })
+                Obj("newKeyObj" + key + step["stepId"], content);
+        List<int> mechanisms = new List<int>();
+        GameManager.LuaTableToList(Table("LevelInfo", level)[0]["mechanisms"], mechanisms);
+        for (int i = 0; i < mechanisms.Count; i++)
+        {
+            GameObject mechanism = Obj("mechanism" + mechanisms[i], content);
+            mechanism.transform.localPosition = new Vector3(-0.3f + 0.1f * i, 0.05f, 0f);
+            mechanism.AddComponent<SphereCollider>().radius = 0.04f;
+            ClickTargetObject target = mechanism.AddComponent<ClickTargetObject>();
+            target.type = ClickTargetObject.ClickTargetType.MmechanismObj;
+            target.id = mechanisms[i];
+            Dictionary<string, string> states = Table("MechanismInfo", mechanisms[i])[0];
+            for (int state = 1; state <= 4; state++)
+                cutscenes.Add(states["state" + state + "Cut"]);
+        }
+        for (int i = 1; i < BaseLevels[level - 1].Length; i++)
+        {
+            string[] part = BaseLevels[level - 1][i].Split(':');
+            foreach (string path in part[1].Split(';'))
+            {
+                GameObject go = Obj(path, content);
+                if (part[0].Length > 0) go.AddComponent(Type.GetType("UnityEngine." + part[0] + ", Stubs") ?? Type.GetType(part[0] + ", Assembly-CSharp"));
+            }
+        }
+        foreach (string name in cutscenes)
+            if (name.Length > 0) Add<Cutscene>(name);
+    }
+
+    // A level's rows of one of the game's CSV tables, read as GameManager reads them.
+    static List<Dictionary<string, string>> Table(string name, int id)
+    {
+        Dictionary<int, List<Dictionary<string, string>>> rows = new Dictionary<int, List<Dictionary<string, string>>>();
+        GameManager.DecodeCSV(GameManager.LoadCSV(Application.streamingAssetsPath + "/" + name + ".csv"), rows);
+        return rows.ContainsKey(id) ? rows[id] : new List<Dictionary<string, string>>();
+    }
+
     static void BuildHome()
     {
-        Obj("Main Camera").AddComponent<Camera>().tag = "MainCamera";
-        Add<EngineEvents>("EngineEvents");
+        // The AR camera, kept across scene loads with its session (CameraController, ArInstance).
+        GameObject camera = Obj("Main Camera_ARkit");
+        camera.AddComponent<Camera>().tag = "MainCamera";
+        camera.AddComponent<CameraController>()._cameraGroup = camera;
+        camera.AddComponent<ArInstance>();
+        BuildRig();
         foreach (string name in new[] { "showTextCS", "Cutscene", "DLCStartCutscene", "MapButterfly10Cutscene", "MapButterfly11Cutscene",
             "PurchaseButtonNotice", "LoadingCS", "PBPurchaseButtonClick", "PUICloseButtonClick", "PUIPurchaseButtonClick",
             "PDConfirmButtonClick", "PDCancleButtonClick", "guochangCutscene", "guochangBackCutscene" })
@@ -73,6 +184,7 @@ public static class Scenes
         }
 
         GameManager game = Add<GameManager>("GameManager");
+        game.enableListBtn = game.enableHelpBtn = game.enableTriggerBtn = true;
         game.gameObject.AddComponent<AudioSource>();
         foreach (string se in new[] { "Awake", "Mist", "Picture", "Mechanism", "Drop" })
             Add<AudioSource>("SoundEffects/" + se, game.transform);
@@ -83,19 +195,14 @@ public static class Scenes
         game.bgms.Add(new AudioClip());
         game.normalHomeUIPrefab = HomeUIPrefab();
         game.normalUIPrefab = MenuUIPrefab();
-        // The collect panel the menu finds by name at its Start: a scene object, since the menu's
-        // own dialogs and panels come wired in its inspector and this one alone is looked up.
-        Add<Canvas>("ItemCollectUI");
+        game.loadSubtitlePrefab = SubtitlePrefab("LoadSubtitle", 4, "Title/ChapterText", "Title/StageName");
+        game.endSubtitlePrefab = SubtitlePrefab("EndSubtitle", 6);
+        game.triggerUIPrefab = ProgressBarPrefab();
 
         Add<NewGameManager>("NewGameManager");
         Panels.Fill(Add<NewUIManager>("NewUIManager"));
         Add<SaveLoadManager>("SaveLoadManager");
-        Add<ArInstance>("ArInstance");
         Add<MiniAncor>("MiniAncor");
-        Add<UnityARCameraManager>("UnityARCameraManager");
-        GameObject arkit = Obj("ARManager ARkit");
-        arkit.AddComponent<SceneLoader>();
-        arkit.AddComponent<ARManager>();
         ClickManager click = Add<ClickManager>("ClickManager");
         click._clickEffect1 = Engine.NewPrefab("ClickEffect");
         HoloKitCursor cursor = Add<HoloKitCursor>("HoloKitCursor");
@@ -109,8 +216,7 @@ public static class Scenes
         Add<BrivoRix.Unity3d.SdkU3dCallbackMessage>("RObj");
         Add<PurchaseManager>("PurchaseManager");
         Add<PreGameActiveProc>("PreGameActiveProc");
-        Add<SkyboxController>("Skybox");
-        Add<MistState>("ui_animafog").anim = Obj("ui_animafog").AddComponent<Animator>();
+        Add<MistState>("ui_animafog").gameObject.AddComponent<Animator>();
         Add<LevelSelectEvent>("LevelSelectEvent")._fadeInMask = Add<Image>("FadeInMask", Obj("LevelSelectEvent").transform);
         BuildMap();
     }
@@ -168,7 +274,6 @@ public static class Scenes
     {
         GameObject ui = Engine.NewPrefab("HomeUI");
         HomeButton home = ui.AddComponent<HomeButton>();
-        Add<Text>("showText", ui.transform);
         home._chixuEffect = Obj("chixuEffect", ui.transform);
         home._dianjiEffect = Obj("dianjiEffect", ui.transform);
         home.HealthyText = Add<Text>("HealthyText", ui.transform);
@@ -192,7 +297,7 @@ public static class Scenes
         Transform root = ui.transform;
         GameObject main = Obj("mainUI", root);
         main.AddComponent<Canvas>();
-        main.AddComponent<TriggerUIManager>();
+        TriggerUIManager trigger = main.AddComponent<TriggerUIManager>();
         main.AddComponent<Animator>();
         main.AddComponent<UIFocus>();
         TestScript menu = main.AddComponent<TestScript>();
@@ -215,6 +320,13 @@ public static class Scenes
         Inactive("mainUI/ListCancelLayer", root);
         Inactive("mainUI/HelpBtn/Image/RedSpot", root);
         menu.triggerBtn = Obj("mainUI/triggerBtn", root);
+        Engine.Wire(menu.triggerBtn.AddComponent<Button>(), trigger.ClickHandler);
+        trigger._effect_full_during = Obj("mainUI/triggerBtn/Effect_button_tianchong_end", root);
+        trigger._effect_dianji = Obj("mainUI/triggerBtn/Effect_button_tianchong_dianji", root);
+        trigger._effect_tianchong = Obj("mainUI/triggerBtn/Effect_button_tianchong", root);
+        trigger._effect_tianchong_p1 = Add<MeshRenderer>("p1", trigger._effect_tianchong.transform).gameObject;
+        trigger._effect_tianchong_p2 = Add<MeshRenderer>("p2", trigger._effect_tianchong.transform).gameObject;
+        trigger._effect_full_notify = Inactive("mainUI/triggerBtn/Effect_full_notify", root);
         menu.listBtn = Obj("mainUI/ListBtn", root);
         menu.voiceOpenBtn = Add<Image>("mainUI/ListLayer/voiceOpenBtn", root).gameObject.AddComponent<Button>();
         menu.voiceCloseBtn = Add<Image>("mainUI/ListLayer/voiceCloseBtn", root).gameObject.AddComponent<Button>();
@@ -225,16 +337,71 @@ public static class Scenes
         menu.ImageActYes = Add<Image>("ResetUI/ImageActYes", root);
         menu.ImageActNo = Add<Image>("ResetUI/ImageActNo", root);
         menu.modeText = Add<Text>("ModeUI/ModeText", root);
+        // The credits after the last level: its clip's end calls onStaffScrollCallback.
+        Canvas staff = Add<Canvas>("NewStaffUI", root);
+        staff.enabled = false;
+        staff.gameObject.AddComponent<Animator>();
+        staff.gameObject.AddComponent<StaffUIManager>();
+        Add<Text>("ToBeContinued", staff.transform);
         return ui;
+    }
+
+    // A level's captions: SubtitleManager with its clips (Animator) and one Text a line under
+    // Texts (Text0 ...), plus the title texts of the load captions.
+    static GameObject SubtitlePrefab(string name, int lines, params string[] titles)
+    {
+        GameObject prefab = Engine.NewPrefab(name);
+        prefab.AddComponent<SubtitleManager>();
+        prefab.AddComponent<Animator>();
+        for (int i = 0; i < lines; i++) Inactive("Texts/Text" + i, prefab.transform).AddComponent<Text>();
+        foreach (string title in titles) Add<Text>(title, prefab.transform);
+        return prefab;
+    }
+
+    // The key point's bar in headset mode (one per step, placed at its trigger position).
+    static GameObject ProgressBarPrefab()
+    {
+        GameObject prefab = Engine.NewPrefab("ProgressBar");
+        ProgressBar bar = prefab.AddComponent<ProgressBar>();
+        bar._waveLine = Add<MeshRenderer>("WaveLine", prefab.transform).gameObject;
+        bar._blueWater = Add<MeshRenderer>("BlueWater", prefab.transform).gameObject;
+        bar._background = Add<MeshRenderer>("Background", prefab.transform).gameObject;
+        bar._FullEffect = Obj("FullEffect", prefab.transform);
+        bar._ClickEffect = Obj("ClickEffect", prefab.transform);
+        bar._fadeTime = 0.5f;
+        return prefab;
     }
 }
 
-/// <summary>The engine's calls into the game that an animation's events would make.</summary>
+/// <summary>The engine's calls into the game that an animation's events would make: the title's
+/// logo, the map's board show, and the call at the end of each clip an animator plays (on the
+/// animator's object). Kept across scene loads, as the engine is.</summary>
 public class EngineEvents : MonoBehaviour
 {
     const float LogoClipLength = 2f;
+    const float ClipLength = 1f;
+    // The state played -> the method its clip's last event calls ("Appear0" ... as "Appear").
+    static readonly Dictionary<string, string> ClipEnds = new Dictionary<string, string>
+    {
+        { "appear", "onFinishPlayAppear" }, { "disappear", "onFinishPlayDispear" }, { "BackAppear", "onFinishPlayBackAppear" },
+        { "Appear", "onFinishPlayAppear" }, { "Dispear", "onFinishPlayDispear" }, { "StaffPanelAppear", "onStaffScrollCallback" },
+        { "liushui_a_1", "onFinishWaterEffect" },
+    };
+    readonly Dictionary<Animator, KeyValuePair<string, float>> _clips = new Dictionary<Animator, KeyValuePair<string, float>>();
     float _started;
     bool _boardShown;
+
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+        Engine.AnimatorPlayed += (animator, state) =>
+        {
+            string method;
+            _clips.Remove(animator);
+            if (ClipEnds.TryGetValue(state, out method) || ClipEnds.TryGetValue(state.TrimEnd("0123456789".ToCharArray()), out method))
+                _clips[animator] = new KeyValuePair<string, float>(method, Time.time + ClipLength);
+        };
+    }
 
     void Start()
     {
@@ -248,10 +415,20 @@ public class EngineEvents : MonoBehaviour
             start.LogoAniCallback();
 
         // The board-show clip of the map's intro cutscene (base or DLC) shows the level items.
-        if (!_boardShown && (Playing("Cutscene") || Playing("DLCStartCutscene")))
+        BoardshowScript board = FindObjectOfType<BoardshowScript>();
+        bool showing = board != null && (Playing("Cutscene") || Playing("DLCStartCutscene"));
+        if (showing && !_boardShown) board.ShowLevelSelectItems();
+        _boardShown = showing;
+    }
+
+    // As the animators update, after the scripts' Update.
+    void LateUpdate()
+    {
+        foreach (KeyValuePair<Animator, KeyValuePair<string, float>> clip in new List<KeyValuePair<Animator, KeyValuePair<string, float>>>(_clips))
         {
-            _boardShown = true;
-            FindObjectOfType<BoardshowScript>().ShowLevelSelectItems();
+            if (Time.time < clip.Value.Value) continue;
+            _clips.Remove(clip.Key);
+            if (clip.Key != null && clip.Key.isActiveAndEnabled) clip.Key.gameObject.SendMessage(clip.Value.Key);
         }
     }
 

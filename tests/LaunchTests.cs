@@ -9,27 +9,6 @@ using Xunit;
 
 public class LaunchTests : World
 {
-    HomeButton _home;
-
-    void Launch()
-    {
-        Scenes.Register();
-        SceneManager.LoadScene(0);
-        Until(() => (_home = Object.FindObjectOfType<HomeButton>()) != null);
-        Assert.Equal(Scenes.Home, SceneManager.GetActiveScene().name);
-    }
-
-    // The scan finds the stand-in's plane, the player taps Home, the map's intro plays.
-    LevelSelectManager ToMap()
-    {
-        Launch();
-        Until(() => _home._chixuEffect.activeSelf);
-        _home.HomePress();
-        Lv100Switcher switcher = _home.GetComponent<Lv100Switcher>();
-        Until(() => switcher.SwitchRoot.activeSelf);
-        return LevelSelectManager.Instance;
-    }
-
     static bool Playing(string cutscene)
     {
         return GameObject.Find(cutscene).GetComponent<Cutscene>().isActive;
@@ -62,9 +41,9 @@ public class LaunchTests : World
         Text scan = GameObject.Find("showText").GetComponent<Text>();
         Assert.Equal(Text("SCAN_TEXT"), scan.text);
 
-        Until(() => _home._chixuEffect.activeSelf);
+        Until(() => Home._chixuEffect.activeSelf);
         Assert.Equal(Text("SCAN_SUCCESS_TEXT"), scan.text);
-        _home.HomePress();
+        Home.HomePress();
 
         Until(() => GameObject.Find("root/level_100/base/board/LevelItem1") != null);
         Assert.True(Playing("Cutscene"));
@@ -75,7 +54,7 @@ public class LaunchTests : World
     {
         SaveLoadManager.Instance.RecLevel.Save(3);
         LevelSelectManager map = ToMap();
-        GameObject switcher = _home.GetComponent<Lv100Switcher>().NoticeRedSpot;
+        GameObject switcher = Home.GetComponent<Lv100Switcher>().NoticeRedSpot;
         Frames(1);
         Assert.True(switcher.activeSelf);
         Assert.NotNull(GameObject.Find("root/level_100/base/board/LevelItem4"));

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -14,6 +15,9 @@ public abstract class World : IDisposable
 {
     protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     protected readonly List<string> Log = new List<string>();
+    // The player's input in the host's forms (Player), applied before each frame.
+    protected Player Player = new Player();
+    protected HomeButton Home;
     readonly List<string> _exceptions = new List<string>();
 
     protected static readonly string StreamingAssets = FindStreamingAssets();
@@ -48,6 +52,7 @@ public abstract class World : IDisposable
     {
         foreach (KeyValuePair<FieldInfo, object> s in _statics) s.Key.SetValue(null, s.Value);
         Engine.Reset(DataPath, StreamingAssets);
+        Player = new Player();
         Application.logMessageReceived += (condition, stack, type) =>
         {
             Log.Add(condition);
@@ -57,14 +62,40 @@ public abstract class World : IDisposable
 
     protected void Frames(int count, float deltaTime = 1f / 30f)
     {
-        for (int i = 0; i < count; i++) Engine.Step(deltaTime);
+        for (int i = 0; i < count; i++) Step(deltaTime);
     }
 
     // Runs frames until the condition holds; fails past the given count.
     protected void Until(Func<bool> condition, int maxFrames = 900)
     {
-        for (int i = 0; i < maxFrames && !condition(); i++) Engine.Step(1f / 30f);
+        for (int i = 0; i < maxFrames && !condition(); i++) Step(1f / 30f);
         Assert.True(condition(), "condition not met in " + maxFrames + " frames");
+    }
+
+    void Step(float deltaTime)
+    {
+        Player.BeforeFrame();
+        Engine.Step(deltaTime);
+    }
+
+    // The host's launch up to the home scene.
+    protected void Launch()
+    {
+        Scenes.Register();
+        SceneManager.LoadScene(0);
+        Until(() => (Home = UnityEngine.Object.FindObjectOfType<HomeButton>()) != null);
+        Assert.Equal(Scenes.Home, SceneManager.GetActiveScene().name);
+    }
+
+    // The scan finds the stand-in's plane, the player taps Home, the map's intro plays.
+    protected LevelSelectManager ToMap()
+    {
+        Launch();
+        Until(() => Home._chixuEffect.activeSelf);
+        Home.HomePress();
+        Lv100Switcher switcher = Home.GetComponent<Lv100Switcher>();
+        Until(() => switcher.SwitchRoot.activeSelf);
+        return LevelSelectManager.Instance;
     }
 
     public virtual void Dispose()

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI's Selectable, Button and CanvasScaler (Unity is not on this
 // machine): a click (ExecuteEvents with pointerClickHandler) on an active, enabled button calls
-// its onClick listeners.
+// the method wired in the inspector (Engine.Wire), then its onClick listeners.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -27,6 +27,9 @@ namespace UnityEngine.UI
 
         ButtonClickedEvent m_OnClick;
         int _onClickOwner;
+        // The call wired in the inspector (Engine.Wire), copied with the button.
+        internal MonoBehaviour persistentTarget;
+        internal string persistentMethod;
 
         // Listeners are added at run time and belong to this button: a copy made by Instantiate
         // starts with none.
@@ -45,7 +48,9 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (isActiveAndEnabled) onClick.Invoke();
+            if (!isActiveAndEnabled) return;
+            if (persistentTarget != null) Engine.Send(persistentTarget, persistentMethod, null, false);
+            onClick.Invoke();
         }
     }
 

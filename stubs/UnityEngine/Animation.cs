@@ -14,7 +14,11 @@ namespace UnityEngine
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-        public void Play(string stateName, int layer, float normalizedTime) { _state = stateName; }
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            _state = stateName;
+            Engine.StatePlayed(this, stateName);
+        }
 
         // A copy made by Instantiate gets its own parameters.
         public void SetBool(string name, bool value) { _bools = new Dictionary<string, bool>(_bools) { [name] = value }; }

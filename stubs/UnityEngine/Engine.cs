@@ -5,6 +5,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -19,6 +20,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
         static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<Type, int> _order = new Dictionary<Type, int>();
         static List<Component> _building;
         static int _buildDepth;
         static GameObject _shelf;
@@ -36,6 +38,10 @@ namespace UnityEngine
         /// <summary>Called after each frame's LateUpdate, where a camera would render.</summary>
         public static event Action Rendering;
 
+        /// <summary>Called when an animator plays a state: the host makes the calls that the
+        /// state's clip events would make.</summary>
+        public static event Action<Animator, string> AnimatorPlayed;
+
         /// <summary>A fresh, empty world: no objects, time 0, no input, no registered scenes;
         /// data (PlayerPrefs) under the given folder, StreamingAssets at the given path.</summary>
         public static void Reset(string persistentDataPath, string streamingAssetsPath)
@@ -46,10 +52,12 @@ namespace UnityEngine
             _coroutines.Clear();
             _destroyQueue.Clear();
             _invokes.Clear();
+            _order.Clear();
             _building = null;
             _buildDepth = 0;
             _shelf = null;
             Rendering = null;
+            AnimatorPlayed = null;
             QuitRequested = false;
             Time.Reset();
             Input.Reset();
@@ -131,6 +139,23 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Live()) Send(b, "OnApplicationPause", paused, true);
         }
 
+        /// <summary>The project's script execution order: scripts of a lower order get their
+        /// messages first (0 for the rest); scripts of the same order keep the order they came in.</summary>
+        public static void ExecutionOrder(Type script, int order) { _order[script] = order; }
+
+        /// <summary>Wires a button's click to a script's method, as the inspector does: the call
+        /// is kept in the button and a copy made by Instantiate calls the copy's script.</summary>
+        public static void Wire(UI.Button button, Events.UnityAction call)
+        {
+            button.persistentTarget = (MonoBehaviour)call.Target;
+            button.persistentMethod = call.Method.Name;
+        }
+
+        internal static void StatePlayed(Animator animator, string state)
+        {
+            if (AnimatorPlayed != null) Guard(() => AnimatorPlayed(animator, state));
+        }
+
         /// <summary>Input for the next frame: a key pressed (down this frame, up the next).</summary>
         public static void Press(KeyCode key) { Input.QueueKey(key); }
 
@@ -149,7 +174,9 @@ namespace UnityEngine
             List<MonoBehaviour> live = new List<MonoBehaviour>();
             foreach (MonoBehaviour b in _behaviours)
                 if (b.IsAlive() && b.awoken && b.enabled && b.gameObject.activeInHierarchy) live.Add(b);
-            return live;
+            if (_order.Count == 0) return live;
+            int none = 0;
+            return live.OrderBy(b => _order.TryGetValue(b.GetType(), out none) ? none : 0).ToList();
         }
 
         static void RunStarts()

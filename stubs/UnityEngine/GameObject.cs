@@ -164,6 +164,11 @@ namespace UnityEngine
             return received;
         }
 
+        public void SendMessage(string methodName)
+        {
+            if (Deliver(methodName, null) == 0) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
         // Active objects only; "a/b" finds b whose parent is a ("/a/b": a is a root).
         public static GameObject Find(string name)
         {
