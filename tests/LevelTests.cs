@@ -68,6 +68,19 @@ public class LevelTests : World
         Assert.Equal(1, SaveLoadManager.Instance.RecLevel.Load(0));
     }
 
+    [Fact]
+    public void ASwipeTurnsTheLevelAroundItsAnchor()
+    {
+        Enter(1);
+        Transform root = GameObject.Find("root").transform;
+        float before = root.eulerAngles.y;
+
+        Player.Add("swipe 600 540 1000 540");
+        Frames(15);
+
+        Assert.Equal((before - 160f + 360f) % 360f, root.eulerAngles.y, 1);
+    }
+
     // Each level's own puzzle, played to its end: "k N" stands at key point N and presses the
     // trigger, "m N" taps mechanism N.
     [Theory]
