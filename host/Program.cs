@@ -17,6 +17,8 @@ static class Program
         string root = FindRoot();
         string data = Path.Combine(root, ".data");
         Engine.Reset(data, Path.Combine(root, "StreamingAssets"));
+        // The cache (the screenshots) outside the checkout.
+        Application.temporaryCachePath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-cache")).FullName;
         Scenes.Register();
         UnityEngine.SceneManagement.SceneManager.LoadScene(0);
 

@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
     public const string Home = "Res/Level/level_100/level100";
 
@@ -111,7 +111,7 @@ public static class Scenes
         Add<UnityARCameraManager>("UnityARCameraManager");
         Add<SkyboxController>("Skybox");
         Add<DirtlensManager>("Dirtlens");
-        Add<Canvas>("ItemCollectUI");
+        ItemPanel();
         Add<Cutscene>("TriggerClick");
         Add<Text>("showText");
     }
@@ -195,6 +195,9 @@ public static class Scenes
         game.bgms.Add(new AudioClip());
         game.normalHomeUIPrefab = HomeUIPrefab();
         game.normalUIPrefab = MenuUIPrefab();
+        game.normFont = new Font { name = "normFont" };
+        game.thaiFont = new Font { name = "thaiFont" };
+        game.russianFont = new Font { name = "russianFont" };
         game.loadSubtitlePrefab = SubtitlePrefab("LoadSubtitle", 4, "Title/ChapterText", "Title/StageName");
         game.endSubtitlePrefab = SubtitlePrefab("EndSubtitle", 6);
         game.triggerUIPrefab = ProgressBarPrefab();
@@ -289,72 +292,15 @@ public static class Scenes
         return ui;
     }
 
-    // The in-level UI: the main menu (mainUI, its TestScript and the buttons it hides), the menu's
-    // dialogs (inactive) and panels (canvas off) as closed at the start, the share buttons.
-    static GameObject MenuUIPrefab()
-    {
-        GameObject ui = Engine.NewPrefab("UI");
-        Transform root = ui.transform;
-        GameObject main = Obj("mainUI", root);
-        main.AddComponent<Canvas>();
-        TriggerUIManager trigger = main.AddComponent<TriggerUIManager>();
-        main.AddComponent<Animator>();
-        main.AddComponent<UIFocus>();
-        TestScript menu = main.AddComponent<TestScript>();
-        menu.backCanvas = Add<Canvas>("BackUI", root);
-        menu.resetCanvas = Add<Canvas>("ResetUI", root);
-        menu.settingCanvas = Add<Canvas>("SettingUI", root);
-        menu.pictureCanvas = Add<Canvas>("PictureUI", root);
-        menu.helpCanvas = Add<Canvas>("HelpUI", root);
-        menu.modeCanvas = Add<Canvas>("ModeUI", root);
-        menu.backCanvas.gameObject.SetActive(false);
-        menu.resetCanvas.gameObject.SetActive(false);
-        foreach (Canvas panel in new[] { menu.settingCanvas, menu.pictureCanvas, menu.helpCanvas, menu.modeCanvas })
-            panel.enabled = false;
-        foreach (string path in new[] { "PictureUI/SharePlatform/Wechat", "PictureUI/SharePlatform/Weibo", "PictureUI/SharePlatform/Facebook",
-            "mainUI/triggerBtn/triggerOutline", "mainUI/triggerBtn/Effect_button_tianchong_end",
-            "mainUI/triggerBtn/Effect_button_tianchong_dianji", "mainUI/triggerBtn/Effect_button_tianchong" })
-            Obj(path, root);
-        foreach (string path in new[] { "mainUI/ListLayer/settingBtn", "mainUI/ListLayer/usrCenterBtn" })
-            Add<RectTransform>(path, root);
-        Inactive("mainUI/ListCancelLayer", root);
-        Inactive("mainUI/HelpBtn/Image/RedSpot", root);
-        menu.triggerBtn = Obj("mainUI/triggerBtn", root);
-        Engine.Wire(menu.triggerBtn.AddComponent<Button>(), trigger.ClickHandler);
-        trigger._effect_full_during = Obj("mainUI/triggerBtn/Effect_button_tianchong_end", root);
-        trigger._effect_dianji = Obj("mainUI/triggerBtn/Effect_button_tianchong_dianji", root);
-        trigger._effect_tianchong = Obj("mainUI/triggerBtn/Effect_button_tianchong", root);
-        trigger._effect_tianchong_p1 = Add<MeshRenderer>("p1", trigger._effect_tianchong.transform).gameObject;
-        trigger._effect_tianchong_p2 = Add<MeshRenderer>("p2", trigger._effect_tianchong.transform).gameObject;
-        trigger._effect_full_notify = Inactive("mainUI/triggerBtn/Effect_full_notify", root);
-        menu.listBtn = Obj("mainUI/ListBtn", root);
-        menu.voiceOpenBtn = Add<Image>("mainUI/ListLayer/voiceOpenBtn", root).gameObject.AddComponent<Button>();
-        menu.voiceCloseBtn = Add<Image>("mainUI/ListLayer/voiceCloseBtn", root).gameObject.AddComponent<Button>();
-        menu.backText = Add<Text>("BackUI/BackText", root);
-        menu.coverYes = Add<Image>("BackUI/coverYes", root);
-        menu.coverNO = Add<Image>("BackUI/coverNO", root);
-        menu.resetText = Add<Text>("ResetUI/ResetText", root);
-        menu.ImageActYes = Add<Image>("ResetUI/ImageActYes", root);
-        menu.ImageActNo = Add<Image>("ResetUI/ImageActNo", root);
-        menu.modeText = Add<Text>("ModeUI/ModeText", root);
-        // The credits after the last level: its clip's end calls onStaffScrollCallback.
-        Canvas staff = Add<Canvas>("NewStaffUI", root);
-        staff.enabled = false;
-        staff.gameObject.AddComponent<Animator>();
-        staff.gameObject.AddComponent<StaffUIManager>();
-        Add<Text>("ToBeContinued", staff.transform);
-        return ui;
-    }
-
     // A level's captions: SubtitleManager with its clips (Animator) and one Text a line under
-    // Texts (Text0 ...), plus the title texts of the load captions.
+    // Texts (Text0 ...), plus the title texts of the load captions; each Text shaped in Arabic.
     static GameObject SubtitlePrefab(string name, int lines, params string[] titles)
     {
         GameObject prefab = Engine.NewPrefab(name);
         prefab.AddComponent<SubtitleManager>();
         prefab.AddComponent<Animator>();
-        for (int i = 0; i < lines; i++) Inactive("Texts/Text" + i, prefab.transform).AddComponent<Text>();
-        foreach (string title in titles) Add<Text>(title, prefab.transform);
+        for (int i = 0; i < lines; i++) Label("Texts/Text" + i, prefab.transform).gameObject.SetActive(false);
+        foreach (string title in titles) Label(title, prefab.transform);
         return prefab;
     }
 
@@ -385,7 +331,7 @@ public class EngineEvents : MonoBehaviour
     {
         { "appear", "onFinishPlayAppear" }, { "disappear", "onFinishPlayDispear" }, { "BackAppear", "onFinishPlayBackAppear" },
         { "Appear", "onFinishPlayAppear" }, { "Dispear", "onFinishPlayDispear" }, { "StaffPanelAppear", "onStaffScrollCallback" },
-        { "liushui_a_1", "onFinishWaterEffect" },
+        { "liushui_a_1", "onFinishWaterEffect" }, { "ScreenCapture", "AfterScreenCapture" },
     };
     readonly Dictionary<Animator, KeyValuePair<string, float>> _clips = new Dictionary<Animator, KeyValuePair<string, float>>();
     float _started;

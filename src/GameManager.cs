@@ -361,6 +361,7 @@ public class GameManager : MonoBehaviour
         if (languageList.IndexOf(_language) == -1)
         {
             _language = "English";
+            SaveLoadManager.Instance.Language.Save(_language);
         }
         Debug.Log("init language: " + _language);
     }

@@ -613,6 +613,7 @@ public class NewMenuBarUIManager : MonoBehaviour
 	    pictureCanvas.enabled = false;
 	    mainCanvas.enabled = true;
 	    triggerBtn.SetActive(true);
+	    ClickManager.Instance.EnableControl();
     }
 
     public void onPictureShareWechatBtnClick()

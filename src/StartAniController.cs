@@ -125,6 +125,7 @@ public class StartAniController : MonoBehaviour
 
         string language = string.Empty;
         language = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
+        if(!_uiTextInfo[1][0].ContainsKey(language)) language = "English";
         if(language == "Thai")
         {
             transform.Find("Text").GetComponent<Text>().font = thaiFont;

@@ -950,7 +950,7 @@ public class TestScript : MonoBehaviour
         pictureCanvas.enabled = false;
         mainCanvas.enabled = true;
         triggerBtn.SetActive(true);
-
+        ClickManager.Instance.EnableControl();
     }
 
     public void onPictureShareWechatBtnClick(){

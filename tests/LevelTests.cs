@@ -1,63 +1,11 @@
 // Job 4: the base levels, played from the map as a player plays them, in the host's input forms:
 // the device's pose, taps on level selectors and mechanisms, the trigger button.
-using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 public class LevelTests : World
 {
-    const string TriggerButton = "button UI(Clone)/mainUI/triggerBtn";
-
-    static string Level(int id)
-    {
-        return "Res/Level/level_" + id.ToString("00") + "/level" + id.ToString("00");
-    }
-
-    // The camera at position, looking at target, as a pose line.
-    void Pose(Vector3 position, Vector3 target)
-    {
-        Vector3 angles = Quaternion.LookRotation(target - position).eulerAngles;
-        Player.Add(string.Format(CultureInfo.InvariantCulture, "pose {0} {1} {2} {3} {4} {5}",
-            position.x, position.y, position.z, angles.x, angles.y, angles.z));
-    }
-
-    // Looks at the object from where the camera stands and taps the screen's centre.
-    void Tap(string path)
-    {
-        Until(() => GameObject.Find(path) != null);
-        Pose(Camera.main.transform.position, GameObject.Find(path).transform.position);
-        Player.Add("tap 960 540");
-        Frames(3);
-    }
-
-    // Stands on step id's axis behind its key point, looking at it, and presses the trigger once
-    // the meter is full.
-    void Trigger(int level, int id)
-    {
-        string content = "root/level_" + level.ToString("00") + "/newKeyObj";
-        Vector3 a = GameObject.Find(content + "A" + id).transform.position;
-        Vector3 b = GameObject.Find(content + "B" + id).transform.position;
-        Pose(a + (b - a) * 0.8f, a);
-        Until(() => GameManager.instance.UIObj.transform.Find("mainUI/triggerBtn/Effect_full_notify").gameObject.activeSelf);
-        Player.Add(TriggerButton);
-        Frames(3);
-    }
-
-    // From the map with the levels before it cleared: a tap on the level enters it, its captions
-    // play and the fog clears.
-    void Enter(int level)
-    {
-        SaveLoadManager.Instance.RecLevel.Save(level - 1);
-        ToMap();
-        Player.Add("pose 0 0 0 0 0 0");
-        Tap("root/level_100/base/board/LevelItem" + level);
-        Player.Add("pose 0 0 0 0 0 0");
-        Until(() => SceneManager.GetActiveScene().name == Level(level));
-        Until(() => GameManager.instance.gameState == GameManager.GameState.STARTING_LEVEL);
-        Assert.Equal(level, GameManager.instance.curLevel);
-    }
-
     [Fact]
     public void ATapOnLevelOneEntersItAndItsEndSavesTheRecordAndLoadsLevelTwo()
     {

@@ -3,6 +3,7 @@
 // exception. Tests run one at a time: the stand-in is one static world.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -96,6 +97,58 @@ public abstract class World : IDisposable
         Lv100Switcher switcher = Home.GetComponent<Lv100Switcher>();
         Until(() => switcher.SwitchRoot.activeSelf);
         return LevelSelectManager.Instance;
+    }
+
+    // The base levels as a player plays them, in the host's input forms.
+    const string TriggerButton = "button UI(Clone)/mainUI/triggerBtn";
+
+    protected static string Level(int id)
+    {
+        return "Res/Level/level_" + id.ToString("00") + "/level" + id.ToString("00");
+    }
+
+    // The camera at position, looking at target, as a pose line.
+    protected void Pose(Vector3 position, Vector3 target)
+    {
+        Vector3 angles = Quaternion.LookRotation(target - position).eulerAngles;
+        Player.Add(string.Format(CultureInfo.InvariantCulture, "pose {0} {1} {2} {3} {4} {5}",
+            position.x, position.y, position.z, angles.x, angles.y, angles.z));
+    }
+
+    // Looks at the object from where the camera stands and taps the screen's centre.
+    protected void Tap(string path)
+    {
+        Until(() => GameObject.Find(path) != null);
+        Pose(Camera.main.transform.position, GameObject.Find(path).transform.position);
+        Player.Add("tap 960 540");
+        Frames(3);
+    }
+
+    // Stands on step id's axis behind its key point, looking at it, and presses the trigger once
+    // the meter is full.
+    protected void Trigger(int level, int id)
+    {
+        string content = "root/level_" + level.ToString("00") + "/newKeyObj";
+        Vector3 a = GameObject.Find(content + "A" + id).transform.position;
+        Vector3 b = GameObject.Find(content + "B" + id).transform.position;
+        Pose(a + (b - a) * 0.8f, a);
+        Until(() => GameManager.instance.UIObj.transform.Find("mainUI/triggerBtn/Effect_full_notify").gameObject.activeSelf);
+        Player.Add(TriggerButton);
+        Frames(3);
+    }
+
+    // From the map with the levels before it cleared: a tap on the level enters it, its captions
+    // play and the fog clears.
+    protected void Enter(int level)
+    {
+        SaveLoadManager.Instance.RecLevel.Save(level - 1);
+        ToMap();
+        Player.Add("pose 0 0 0 0 0 0");
+        Tap("root/level_100/base/board/LevelItem" + level);
+        Player.Add("pose 0 0 0 0 0 0");
+        Until(() => SceneManager.GetActiveScene().name == Level(level));
+        Until(() => GameManager.instance.gameState == GameManager.GameState.STARTING_LEVEL);
+        Assert.Equal(level, GameManager.instance.curLevel);
     }
 
     public virtual void Dispose()

@@ -43,6 +43,7 @@ namespace UnityEngine
             persistentDataPath = dataPath;
             Directory.CreateDirectory(dataPath);  // a device's data folder is always there
             temporaryCachePath = Path.Combine(dataPath, "cache");
+            Directory.CreateDirectory(temporaryCachePath);  // and so is its cache folder
             streamingAssetsPath = assetsPath;
             platform = RuntimePlatform.LinuxPlayer;
             systemLanguage = FromCulture(CultureInfo.CurrentUICulture);
