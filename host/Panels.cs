@@ -15,7 +15,7 @@ static class Panels
     // Cutscenes the handlers play by name (the scene author makes each an active object with a blank
     // Slate.Cutscene): LoadingCS (loading); PBPurchaseButtonClick, PurchaseButtonNotice (purchase button);
     // PUICloseButtonClick, PUIPurchaseButtonClick (purchase menu); PDConfirmButtonClick, PDCancleButtonClick
-    // (store dialog); guochangCutscene, guochangBackCutscene (DlcSubTitleAni, shown by the subtitles).
+    // (store dialog). The fade's own two, guochangCutscene and guochangBackCutscene, ride in its prefab.
     public static void Fill(NewUIManager ui)
     {
         ui.UIDataList = new List<NewUIManager.UIDataDictListEntry>();
@@ -75,8 +75,9 @@ static class Panels
             ui.UIFontList.Add(new NewUIManager.UIFontDictListEntry(type, new Font { name = type.ToString() }));
         }
 
-        // The subtitles' fade (LoadDLCSubtitleAni): DlcSubTitleAni with its two effect objects.
-        GameObject fade = Prefab("DLCSubtitleAni", "FadeInAni", "FadeOutAni");
+        // The subtitles' fade (LoadDLCSubtitleAni): DlcSubTitleAni with its two effect objects, each
+        // holding the cutscene it plays once turned on (found by name, so only while it is on).
+        GameObject fade = With<Slate.Cutscene>(Prefab("DLCSubtitleAni"), "FadeInAni/guochangCutscene", "FadeOutAni/guochangBackCutscene");
         DlcSubTitleAni ani = fade.AddComponent<DlcSubTitleAni>();
         ani.FadeInAni = Child(fade, "FadeInAni");
         ani.FadeOutAni = Child(fade, "FadeOutAni");

@@ -1,21 +1,23 @@
 // The scenes' part, as Unity's scene files would hold it: the first scene (the title), the base
-// levels 1-12 and the home scene Res/Level/level_100/level100, made of the game's real classes
-// and only the blank placeholders (named objects, prefabs as bare hierarchies) that their own
-// code looks up. The engine's calls into the game (animation events) are made by EngineEvents.
+// levels 1-12, the home scene Res/Level/level_100/level100 and the DLC levels (DlcScenes.cs),
+// made of the game's real classes and only the blank placeholders (named objects, prefabs as bare
+// hierarchies) that their own code looks up. The engine's calls into the game (animation and
+// cutscene events) are made by EngineEvents.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using Slate;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
     public const string Home = "Res/Level/level_100/level100";
 
     /// <summary>The build list: the first scene at index 0, base level N at index N (GameManager
-    /// loads a level by its position + 1), then the home scene.</summary>
+    /// loads a level by its position + 1), then the home scene, then the DLC levels.</summary>
     public static void Register()
     {
         // The project's script execution order: the home UI's Home button hands itself to the map
@@ -28,6 +30,7 @@ public static class Scenes
             SceneManager.AddToBuild("Res/Level/level_" + id.ToString("00") + "/level" + id.ToString("00"), () => BuildLevel(id));
         }
         SceneManager.AddToBuild(Home, BuildHome);
+        RegisterDlc();
     }
 
     // What each base level's code looks up besides its key points and mechanisms (which come from
@@ -130,6 +133,22 @@ public static class Scenes
                 Obj("newKeyObj" + key + step["stepId"], content);
         List<int> mechanisms = new List<int>();
         GameManager.LuaTableToList(Table("LevelInfo", level)[0]["mechanisms"], mechanisms);
+        TapTargets(mechanisms, content);
+        foreach (int id in mechanisms)
+        {
+            Dictionary<string, string> states = Table("MechanismInfo", id)[0];
+            for (int state = 1; state <= 4; state++)
+                cutscenes.Add(states["state" + state + "Cut"]);
+        }
+        for (int i = 1; i < BaseLevels[level - 1].Length; i++)
+            Part(BaseLevels[level - 1][i], content);
+        foreach (string name in cutscenes)
+            if (name.Length > 0) Add<Cutscene>(name);
+    }
+
+    // The level's mechanisms stand in a row: tap targets named mechanism<id>.
+    static void TapTargets(List<int> mechanisms, Transform content)
+    {
         for (int i = 0; i < mechanisms.Count; i++)
         {
             GameObject mechanism = Obj("mechanism" + mechanisms[i], content);
@@ -138,21 +157,21 @@ public static class Scenes
             ClickTargetObject target = mechanism.AddComponent<ClickTargetObject>();
             target.type = ClickTargetObject.ClickTargetType.MmechanismObj;
             target.id = mechanisms[i];
-            Dictionary<string, string> states = Table("MechanismInfo", mechanisms[i])[0];
-            for (int state = 1; state <= 4; state++)
-                cutscenes.Add(states["state" + state + "Cut"]);
         }
-        for (int i = 1; i < BaseLevels[level - 1].Length; i++)
+    }
+
+    // "Component:path;path..." below content: the component at each path (Paths), plain objects
+    // for an empty name. Returns the last component added.
+    static Component Part(string part, Transform content)
+    {
+        string[] words = part.Split(':');
+        Component added = null;
+        foreach (string path in Paths(words[1]))
         {
-            string[] part = BaseLevels[level - 1][i].Split(':');
-            foreach (string path in part[1].Split(';'))
-            {
-                GameObject go = Obj(path, content);
-                if (part[0].Length > 0) go.AddComponent(Type.GetType("UnityEngine." + part[0] + ", Stubs") ?? Type.GetType(part[0] + ", Assembly-CSharp"));
-            }
+            GameObject go = Obj(path, content);
+            if (words[0].Length > 0) added = go.AddComponent(Type.GetType("UnityEngine." + words[0] + ", Stubs") ?? Type.GetType(words[0] + ", Assembly-CSharp"));
         }
-        foreach (string name in cutscenes)
-            if (name.Length > 0) Add<Cutscene>(name);
+        return added;
     }
 
     // A level's rows of one of the game's CSV tables, read as GameManager reads them.
@@ -170,10 +189,11 @@ public static class Scenes
         camera.AddComponent<Camera>().tag = "MainCamera";
         camera.AddComponent<CameraController>()._cameraGroup = camera;
         camera.AddComponent<ArInstance>();
+        camera.AddComponent<UnityStandardAssets.ImageEffects.Bloom>();
         BuildRig();
         foreach (string name in new[] { "showTextCS", "Cutscene", "DLCStartCutscene", "MapButterfly10Cutscene", "MapButterfly11Cutscene",
             "PurchaseButtonNotice", "LoadingCS", "PBPurchaseButtonClick", "PUICloseButtonClick", "PUIPurchaseButtonClick",
-            "PDConfirmButtonClick", "PDCancleButtonClick", "guochangCutscene", "guochangBackCutscene" })
+            "PDConfirmButtonClick", "PDCancleButtonClick" })
             Add<Cutscene>(name);
         for (int i = 1; i <= 12; i++)
             Add<Cutscene>("Level" + i + "Cutscene");
@@ -199,8 +219,16 @@ public static class Scenes
         game.endSubtitlePrefab = SubtitlePrefab("EndSubtitle", 6);
         game.triggerUIPrefab = ProgressBarPrefab();
 
-        Add<NewGameManager>("NewGameManager");
-        Panels.Fill(Add<NewUIManager>("NewUIManager"));
+        NewGameManager newGame = Add<NewGameManager>("NewGameManager");
+        newGame.sceneList = DlcSceneList();
+        newGame.fogObject = Obj("Fog", newGame.transform);
+        newGame.CESUIPrefab = CesUIPrefab();
+        Add<NewStepManager>("NewStepManager");
+        Add<NewKeyPointManager>("NewKeyPointManager");
+        Add<NewMechanismManager>("NewMechanismManager");
+        NewUIManager ui = Add<NewUIManager>("NewUIManager");
+        Panels.Fill(ui);
+        ui.HomeUIPrefab = game.normalHomeUIPrefab;
         Add<SaveLoadManager>("SaveLoadManager");
         Add<MiniAncor>("MiniAncor");
         ClickManager click = Add<ClickManager>("ClickManager");
@@ -209,7 +237,11 @@ public static class Scenes
         cursor.Point = Obj("Point", cursor.transform);
         cursor.Frame = Obj("Frame", cursor.transform);
         cursor._frame = cursor.Frame.transform;
-        Add<CollectManager>("CollectManager");
+        CollectManager collect = Add<CollectManager>("CollectManager");
+        collect.itemPrefab = Engine.NewPrefab("CollectItem");
+        collect.itemPrefab.AddComponent<BoxCollider>().size = new Vector3(0.05f, 0.05f, 0.05f);
+        Obj("Story_Item_Loop_Effect", collect.itemPrefab.transform);
+        Inactive("Story_Item_Collected_Effect", collect.itemPrefab.transform);
         Add<MusicManager>("MusicManager").gameObject.AddComponent<AudioSource>();
         LoginManager login = Add<LoginManager>("LoginManager");
         login.BgMask = Add<Image>("BgMask", login.transform);
@@ -269,7 +301,7 @@ public static class Scenes
         }
     }
 
-    // The home UI: the Home button, its scan text and the base/DLC switch.
+    // The home UI: the Home button, its scan text and the base/DLC switch (either button presses it).
     static GameObject HomeUIPrefab()
     {
         GameObject ui = Engine.NewPrefab("HomeUI");
@@ -282,6 +314,8 @@ public static class Scenes
         switcher.SwitchRoot = Inactive("Switch", ui.transform);
         switcher.SwitchBtnBase = Add<Image>("BaseBtn", switcher.SwitchRoot.transform).gameObject;
         switcher.SwitchBtnDlc = Add<Image>("DlcBtn", switcher.SwitchRoot.transform).gameObject;
+        Engine.Wire(switcher.SwitchBtnBase.AddComponent<Button>(), switcher.OnPress);
+        Engine.Wire(switcher.SwitchBtnDlc.AddComponent<Button>(), switcher.OnPress);
         switcher.BaseToDlcBtnEF = Obj("BaseToDlcBtnEF", switcher.SwitchRoot.transform);
         switcher.DlcToBaseBtnEF = Obj("DlcToBaseBtnEF", switcher.SwitchRoot.transform);
         switcher.NoticeRedSpot = Obj("NoticeRedSpot", switcher.SwitchRoot.transform);
@@ -321,12 +355,7 @@ public static class Scenes
         Inactive("mainUI/HelpBtn/Image/RedSpot", root);
         menu.triggerBtn = Obj("mainUI/triggerBtn", root);
         Engine.Wire(menu.triggerBtn.AddComponent<Button>(), trigger.ClickHandler);
-        trigger._effect_full_during = Obj("mainUI/triggerBtn/Effect_button_tianchong_end", root);
-        trigger._effect_dianji = Obj("mainUI/triggerBtn/Effect_button_tianchong_dianji", root);
-        trigger._effect_tianchong = Obj("mainUI/triggerBtn/Effect_button_tianchong", root);
-        trigger._effect_tianchong_p1 = Add<MeshRenderer>("p1", trigger._effect_tianchong.transform).gameObject;
-        trigger._effect_tianchong_p2 = Add<MeshRenderer>("p2", trigger._effect_tianchong.transform).gameObject;
-        trigger._effect_full_notify = Inactive("mainUI/triggerBtn/Effect_full_notify", root);
+        TriggerEffects(trigger, root);
         menu.listBtn = Obj("mainUI/ListBtn", root);
         menu.voiceOpenBtn = Add<Image>("mainUI/ListLayer/voiceOpenBtn", root).gameObject.AddComponent<Button>();
         menu.voiceCloseBtn = Add<Image>("mainUI/ListLayer/voiceCloseBtn", root).gameObject.AddComponent<Button>();
@@ -337,13 +366,32 @@ public static class Scenes
         menu.ImageActYes = Add<Image>("ResetUI/ImageActYes", root);
         menu.ImageActNo = Add<Image>("ResetUI/ImageActNo", root);
         menu.modeText = Add<Text>("ModeUI/ModeText", root);
-        // The credits after the last level: its clip's end calls onStaffScrollCallback.
+        StaffUI(root);
+        return ui;
+    }
+
+    // The trigger button's effects (fields TriggerUIManager and NewTriggerUIManager share): the
+    // full glow, the click, the fill (its two halves drawn) and the full notice, off at first.
+    static void TriggerEffects(MonoBehaviour trigger, Transform root)
+    {
+        Transform button = Obj("mainUI/triggerBtn", root).transform;
+        Add<MeshRenderer>("Effect_button_tianchong/p1", button);
+        Add<MeshRenderer>("Effect_button_tianchong/p2", button);
+        Inactive("Effect_full_notify", button);
+        foreach (string field in new[] { "_effect_full_during=Effect_button_tianchong_end", "_effect_dianji=Effect_button_tianchong_dianji",
+            "_effect_tianchong=Effect_button_tianchong", "_effect_tianchong_p1=Effect_button_tianchong/p1",
+            "_effect_tianchong_p2=Effect_button_tianchong/p2", "_effect_full_notify=Effect_full_notify" })
+            Set(trigger, field, button);
+    }
+
+    // The credits after the last level: its clip's end calls onStaffScrollCallback.
+    static void StaffUI(Transform root)
+    {
         Canvas staff = Add<Canvas>("NewStaffUI", root);
         staff.enabled = false;
         staff.gameObject.AddComponent<Animator>();
         staff.gameObject.AddComponent<StaffUIManager>();
         Add<Text>("ToBeContinued", staff.transform);
-        return ui;
     }
 
     // A level's captions: SubtitleManager with its clips (Animator) and one Text a line under
@@ -374,8 +422,9 @@ public static class Scenes
 }
 
 /// <summary>The engine's calls into the game that an animation's events would make: the title's
-/// logo, the map's board show, and the call at the end of each clip an animator plays (on the
-/// animator's object). Kept across scene loads, as the engine is.</summary>
+/// logo, the map's board show, the call at the end of each clip an animator plays (on the
+/// animator's object), and the messages of the cutscenes' event tracks. Kept across scene loads,
+/// as the engine is.</summary>
 public class EngineEvents : MonoBehaviour
 {
     const float LogoClipLength = 2f;
@@ -387,6 +436,19 @@ public class EngineEvents : MonoBehaviour
         { "Appear", "onFinishPlayAppear" }, { "Dispear", "onFinishPlayDispear" }, { "StaffPanelAppear", "onStaffScrollCallback" },
         { "liushui_a_1", "onFinishWaterEffect" },
     };
+    // The cutscenes' event tracks, "cutscene seconds message [argument]": the message goes up from
+    // the cutscene's object (to the DLC level's manager above it) when a play passes that time.
+    static readonly string[] CutsceneEvents =
+    {
+        "carp_Cutscene 1 EnableFlag", "carp_Cutscene 5 StopCarpCutscene", "SunActivateCutscene 0 SetSunFlag true",
+        "MoonActivateCutscene 0 SetMoonFlag true", "HeroineIdleCutscene 0 ActivateMechanism", "MasterCutscene 0 PlayCutsceneEvent",
+        "ToOutHole1 0 MoveBallToOutHole 0", "ToOutHole2 0 MoveBallToOutHole 1", "ToOutHole3 0 MoveBallToOutHole 2", "ToOutHole4 0 MoveBallToOutHole 3",
+        "FromOutHole1 0 MoveBallFromOutHole 0", "FromOutHole2 0 MoveBallFromOutHole 1", "FromOutHole3 0 MoveBallFromOutHole 2",
+        "FromOutHole4 0 MoveBallFromOutHole 3",
+    };
+    readonly Dictionary<string, float> _eventTimes = new Dictionary<string, float>();
+    // Those cutscenes in the scene loaded last, looked up once.
+    readonly Dictionary<string, Cutscene> _eventCutscenes = new Dictionary<string, Cutscene>();
     readonly Dictionary<Animator, KeyValuePair<string, float>> _clips = new Dictionary<Animator, KeyValuePair<string, float>>();
     float _started;
     bool _boardShown;
@@ -394,6 +456,7 @@ public class EngineEvents : MonoBehaviour
     void Awake()
     {
         DontDestroyOnLoad(gameObject);
+        SceneManager.sceneLoaded += (scene, mode) => _eventCutscenes.Clear();
         Engine.AnimatorPlayed += (animator, state) =>
         {
             string method;
@@ -429,6 +492,21 @@ public class EngineEvents : MonoBehaviour
             if (Time.time < clip.Value.Value) continue;
             _clips.Remove(clip.Key);
             if (clip.Key != null && clip.Key.isActiveAndEnabled) clip.Key.gameObject.SendMessage(clip.Value.Key);
+        }
+        foreach (string line in CutsceneEvents)
+        {
+            string[] words = line.Split(' ');
+            Cutscene cutscene;
+            if (!_eventCutscenes.TryGetValue(words[0], out cutscene))
+            {
+                GameObject go = GameObject.Find(words[0]);
+                _eventCutscenes[words[0]] = cutscene = go == null ? null : go.GetComponent<Cutscene>();
+            }
+            float at = float.Parse(words[1], CultureInfo.InvariantCulture), last;
+            float now = cutscene != null && cutscene.isActive ? cutscene.currentTime : -1f;
+            if (!_eventTimes.TryGetValue(line, out last) || now < last) last = -1f;
+            _eventTimes[line] = now;
+            if (last < at && at <= now) cutscene.SendMessageUpwards(words[2], words.Length < 4 ? null : words[3] == "true" ? (object)true : int.Parse(words[3]));
         }
     }
 

@@ -272,6 +272,12 @@ public class LevelSelectManager : MonoBehaviour
                     {
                         cutscene = "Level" + (200 + levelId) + "Cutscene";
                     }
+                    else
+                    {
+                        // Bought but not open yet: the pick is refused and the switch released.
+                        _switchLock = false;
+                        return;
+                    }
                     Debug.Log("########MapButterfly" + levelId + "Cutscene");
                     NewGameManager.StopCutscene("MapButterfly" + levelId + "Cutscene");
                 }
@@ -296,7 +302,6 @@ public class LevelSelectManager : MonoBehaviour
                 break;
         }
 
-        // If neither special-level branch set a name, the cutscene name stays empty here.
         _selectedLevelId = levelId;
         _state = LevelSelectState.EnterLevel;
         Debug.Log("cut scene name: " + cutscene);

@@ -1,6 +1,5 @@
 // Job 4: the base levels, played from the map as a player plays them, in the host's input forms:
 // the device's pose, taps on level selectors and mechanisms, the trigger button.
-using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -12,23 +11,6 @@ public class LevelTests : World
     static string Level(int id)
     {
         return "Res/Level/level_" + id.ToString("00") + "/level" + id.ToString("00");
-    }
-
-    // The camera at position, looking at target, as a pose line.
-    void Pose(Vector3 position, Vector3 target)
-    {
-        Vector3 angles = Quaternion.LookRotation(target - position).eulerAngles;
-        Player.Add(string.Format(CultureInfo.InvariantCulture, "pose {0} {1} {2} {3} {4} {5}",
-            position.x, position.y, position.z, angles.x, angles.y, angles.z));
-    }
-
-    // Looks at the object from where the camera stands and taps the screen's centre.
-    void Tap(string path)
-    {
-        Until(() => GameObject.Find(path) != null);
-        Pose(Camera.main.transform.position, GameObject.Find(path).transform.position);
-        Player.Add("tap 960 540");
-        Frames(3);
     }
 
     // Stands on step id's axis behind its key point, looking at it, and presses the trigger once

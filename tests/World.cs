@@ -3,6 +3,7 @@
 // exception. Tests run one at a time: the stand-in is one static world.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -96,6 +97,25 @@ public abstract class World : IDisposable
         Lv100Switcher switcher = Home.GetComponent<Lv100Switcher>();
         Until(() => switcher.SwitchRoot.activeSelf);
         return LevelSelectManager.Instance;
+    }
+
+    // The camera at position, looking at target, as a pose line.
+    protected void Pose(Vector3 position, Vector3 target)
+    {
+        Vector3 angles = Quaternion.LookRotation(target - position).eulerAngles;
+        Player.Add(string.Format(CultureInfo.InvariantCulture, "pose {0} {1} {2} {3} {4} {5}",
+            position.x, position.y, position.z, angles.x, angles.y, angles.z));
+    }
+
+    // Looks at the object and taps the screen's centre: from where the camera stands, or from
+    // that offset to the object.
+    protected void Tap(string path, Vector3 offset = default(Vector3))
+    {
+        Until(() => GameObject.Find(path) != null);
+        Vector3 target = GameObject.Find(path).transform.position;
+        Pose(offset == Vector3.zero ? Camera.main.transform.position : target + offset, target);
+        Player.Add("tap 960 540");
+        Frames(3);
     }
 
     public virtual void Dispose()

@@ -1,8 +1,10 @@
 // Stand-in for Slate's Cutscene component (Slate is not on this machine): a blank cutscene with no
-// tracks, so its length is 0 and a section of any name exists. A play, whatever its range, section
-// or direction, runs until the cutscene's first Update on a later frame, then ends and calls its
-// callback, never inside the call that started it. Pause holds a play until Resume; Stop ends it
-// without calling back; a new play replaces the one running.
+// tracks, so a section of any name exists and its length is 0 unless the scene sets one. A play,
+// whatever its range, section or direction, runs for the length (seconds of unpaused play,
+// currentTime counting them) and at least until the cutscene's first Update on a later frame, then
+// ends and calls its callback, never inside the call that started it; in Loop wrap mode it starts
+// again instead and never ends by itself. Pause holds a play until Resume; Stop ends it without
+// calling back; a new play replaces the one running.
 using System;
 using UnityEngine;
 
@@ -10,7 +12,7 @@ namespace Slate
 {
     public class Cutscene : MonoBehaviour
     {
-        public enum WrapMode { Once }
+        public enum WrapMode { Once, Loop }
 
         public enum StopMode { Skip }
 
@@ -22,9 +24,12 @@ namespace Slate
         bool _active;
         bool _paused;
         int _startFrame;
+        float _time;
+        WrapMode _wrapMode;
         Action _callback;
 
-        public float length { get { return 0f; } }
+        public float length { get; set; }
+        public float currentTime { get { return _time; } }
         public bool isActive { get { return _active; } }
         public bool isPaused { get { return _paused; } }
 
@@ -40,6 +45,8 @@ namespace Slate
             _active = true;
             _paused = false;
             _startFrame = Time.frameCount;
+            _time = 0f;
+            _wrapMode = wrapMode;
             _callback = callback;
         }
 
@@ -85,6 +92,13 @@ namespace Slate
         void Update()
         {
             if (!_active || _paused || Time.frameCount == _startFrame) return;
+            _time += Time.deltaTime;
+            if (_time < length) return;
+            if (_wrapMode == WrapMode.Loop)
+            {
+                _time = 0f;
+                return;
+            }
             _active = false;
             Action callback = _callback;
             _callback = null;
