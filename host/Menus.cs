@@ -60,12 +60,7 @@ public static partial class Scenes
             Obj(path, root);
         menu.triggerBtn = Obj("mainUI/triggerBtn", root);
         Engine.Wire(menu.triggerBtn.AddComponent<Button>(), trigger.ClickHandler);
-        trigger._effect_full_during = Obj("mainUI/triggerBtn/Effect_button_tianchong_end", root);
-        trigger._effect_dianji = Obj("mainUI/triggerBtn/Effect_button_tianchong_dianji", root);
-        trigger._effect_tianchong = Obj("mainUI/triggerBtn/Effect_button_tianchong", root);
-        trigger._effect_tianchong_p1 = Add<MeshRenderer>("p1", trigger._effect_tianchong.transform).gameObject;
-        trigger._effect_tianchong_p2 = Add<MeshRenderer>("p2", trigger._effect_tianchong.transform).gameObject;
-        trigger._effect_full_notify = Inactive("mainUI/triggerBtn/Effect_full_notify", root);
+        TriggerEffects(trigger, root);
 
         menu.listBtn = Wired("mainUI/ListBtn", root, menu.ListPress).gameObject;
         Wired("mainUI/ListCancelLayer", root, menu.ListCancelPress).gameObject.SetActive(false);
@@ -133,12 +128,7 @@ public static partial class Scenes
         foreach (Canvas panel in new[] { menu.settingCanvas, menu.pictureCanvas, menu.helpCanvas, menu.donateCanvas, menu.modeCanvas })
             panel.enabled = false;
 
-        // The credits after the last level: its clip's end calls onStaffScrollCallback.
-        Canvas staff = Add<Canvas>("NewStaffUI", root);
-        staff.enabled = false;
-        staff.gameObject.AddComponent<Animator>();
-        staff.gameObject.AddComponent<StaffUIManager>();
-        Add<Text>("ToBeContinued", staff.transform);
+        StaffUI(root);
         return ui;
     }
 }

@@ -115,11 +115,13 @@ public abstract class World : IDisposable
             position.x, position.y, position.z, angles.x, angles.y, angles.z));
     }
 
-    // Looks at the object from where the camera stands and taps the screen's centre.
-    protected void Tap(string path)
+    // Looks at the object and taps the screen's centre: from where the camera stands, or from
+    // that offset to the object.
+    protected void Tap(string path, Vector3 offset = default(Vector3))
     {
         Until(() => GameObject.Find(path) != null);
-        Pose(Camera.main.transform.position, GameObject.Find(path).transform.position);
+        Vector3 target = GameObject.Find(path).transform.position;
+        Pose(offset == Vector3.zero ? Camera.main.transform.position : target + offset, target);
         Player.Add("tap 960 540");
         Frames(3);
     }
