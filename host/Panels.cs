@@ -31,12 +31,13 @@ static class Panels
         Add(ui, UITYPE.UI_PURCHASE_STORE_DETERMINE, "PurchaseConfirmCancelUIHandler", p =>
             With<Button>(With<Text>(WithCanvas(p, false), "Text"), "Cancel", "Confirm"));
 
-        // Chinese and foreign captions share a handler; only the prefabs' layout differed. The slots
-        // follow the subtitle tables: subtitle1..6 at the end, loadsubtitle1..4 at the start.
-        Add(ui, UITYPE.UI_END_SUBTITLE_CHINESE, "EndSubtitleUIHandler", EndSubtitles);
-        Add(ui, UITYPE.UI_END_SUBTITLE_FOREIGN, "EndSubtitleUIHandler", EndSubtitles);
-        Add(ui, UITYPE.UI_START_SUBTITLE_CHINESE, "StartSubtitleUIHandler", StartSubtitles);
-        Add(ui, UITYPE.UI_START_SUBTITLE_FOREIGN, "StartSubtitleUIHandler", StartSubtitles);
+        // Chinese and foreign captions share a handler; only the prefabs' layout differed: the
+        // Chinese lines are set in columns (VerticalText). The slots follow the subtitle tables:
+        // subtitle1..6 at the end, loadsubtitle1..4 at the start.
+        Add(ui, UITYPE.UI_END_SUBTITLE_CHINESE, "EndSubtitleUIHandler", EndSubtitles<VerticalText>);
+        Add(ui, UITYPE.UI_END_SUBTITLE_FOREIGN, "EndSubtitleUIHandler", EndSubtitles<Text>);
+        Add(ui, UITYPE.UI_START_SUBTITLE_CHINESE, "StartSubtitleUIHandler", StartSubtitles<VerticalText>);
+        Add(ui, UITYPE.UI_START_SUBTITLE_FOREIGN, "StartSubtitleUIHandler", StartSubtitles<Text>);
 
         Add(ui, UITYPE.UI_LOADING, "LoadingUIHandler", p => p);
         Add(ui, UITYPE.UI_AUTO_RECOVER_PURCHASE_NOTIFY, "AutoRecoverPurchaseNotifyUIHandler", Notice);
@@ -110,18 +111,18 @@ static class Panels
         return WithCanvas(Notice(root), true);
     }
 
-    static GameObject EndSubtitles(GameObject root)
+    static GameObject EndSubtitles<T>(GameObject root) where T : Text
     {
         root.AddComponent<CanvasGroup>();
-        for (int i = 0; i < 6; i++) With<Text>(root, "Subtitles/TextObj" + i + "/Text");
+        for (int i = 0; i < 6; i++) With<T>(root, "Subtitles/TextObj" + i + "/Text");
         return root;
     }
 
-    static GameObject StartSubtitles(GameObject root)
+    static GameObject StartSubtitles<T>(GameObject root) where T : Text
     {
         With<CanvasGroup>(WithCanvas(root, true), "HideGroup", "HideGroup/FadeGroup");
-        With<Text>(root, "HideGroup/FadeGroup/Title");
-        for (int i = 0; i < 4; i++) With<Text>(root, "HideGroup/FadeGroup/Subtitles/TextObj" + i + "/Text");
+        With<T>(root, "HideGroup/FadeGroup/Title");
+        for (int i = 0; i < 4; i++) With<T>(root, "HideGroup/FadeGroup/Subtitles/TextObj" + i + "/Text");
         Child(root, "Panel");
         return root;
     }

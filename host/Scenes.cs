@@ -1,7 +1,8 @@
 // The scenes' part, as Unity's scene files would hold it: the first scene (the title), the base
-// levels 1-12 and the home scene Res/Level/level_100/level100, made of the game's real classes
-// and only the blank placeholders (named objects, prefabs as bare hierarchies) that their own
-// code looks up. The engine's calls into the game (animation events) are made by EngineEvents.
+// levels 1-12 and the home scene Res/Level/level_100/level100 (and, started on its own, the SDK's
+// demo screen), made of the game's real classes and only the blank placeholders (named objects,
+// prefabs as bare hierarchies) that their own code looks up. The engine's calls into the game
+// (animation events) are made by EngineEvents.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -9,8 +10,9 @@ using Slate;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
 
-public static class Scenes
+public static partial class Scenes
 {
     public const string Home = "Res/Level/level_100/level100";
 
@@ -30,6 +32,18 @@ public static class Scenes
         SceneManager.AddToBuild(Home, BuildHome);
     }
 
+    /// <summary>The SDK's demo screen on its own (no scene of the game holds it): one object RObj,
+    /// the object DEMO names for the SDK's answers, with DEMO and the game's callback class.</summary>
+    public static void RegisterDemo()
+    {
+        SceneManager.AddToBuild("Demo", () =>
+        {
+            GameObject demo = Obj("RObj");
+            demo.AddComponent<DEMO>();
+            demo.AddComponent<BrivoRix.Unity3d.SdkU3dCallbackMessage>();
+        });
+    }
+
     // What each base level's code looks up besides its key points and mechanisms (which come from
     // its rows in the tables): first the cutscenes it plays, then "Component:path;path..." below
     // root/level_NN.
@@ -44,10 +58,11 @@ public static class Scenes
             + "RainStopCutscene Photo3Cutscene Photo4Cutscene" },
         new[] { "SunShineEffectCutscene SceneEnviromentCutscene taiyangxiaoshiCutscene yangguangCutscene taiyangStartCutscene TreeCutscene",
             "Animator:taiyang_effect_start/1;shuiliu_effect/1;taiyang_effect_end/1", "WaterEffectHandler:shuiliu_effect/1",
-            "ParticleSystem:tree_grow/tree_grow/leaf" },
+            "ParticleSystem:tree_grow/tree_grow/leaf", "MeshRenderer:shuiliu_effect/water", "WaterFadeRadius:shuiliu_effect/water" },
         new[] { "IntoTheClassCutscene LittleGirlCutscene LittleGirlWalkToIdleCutscene LittleGirlIdleCutscene LittleGirlCutscene1 "
             + "LittleGirlIdleCutscene2 LittleGirlCutscene2 LittleGirlIdleCutscene3 HeartDoorCutscene HeartCutscene TouchHeartCutscene "
-            + "cube_01_merge_fall cube_02_merge cube_02_fall" },
+            + "cube_01_merge_fall cube_02_merge cube_02_fall LittleGirlShockCutscene LittleGirlDoubtCutscene",
+            "SecretPower:cube_02", "LittleGirlCutsceneController:LittleGirl" },
         new[] { "GlobeCutscene PaintingCutscene ShieldCutscene ChairDieCutscene MaceDieCutscene wutai_1Cutscene SaluteCutscene" },
         new[] { "candlelightCutscene apple_starCutscene stone_blinkCutscene StoneExplosionCutscene BookCutscene houseCutscene "
             + "scene_07_004Cutscene scene_07_002Cutscene goddess_showCutscene", ":stone_blink;scene_07_005" },
@@ -100,17 +115,17 @@ public static class Scenes
         Add<EngineEvents>("EngineEvents");
     }
 
-    // What every scene after the title holds: the AR session's managers and the scene loader, the
-    // sky, the lens dirt, the old item panel's canvas, the trigger button's click cutscene and the
-    // text the scan and the AR notices write to.
+    // What every scene after the title holds: the AR session's managers and the scene loader (and
+    // the easter egg of walking away), the sky (base and DLC), the lens dirt, the old item panel's
+    // canvas, the trigger button's click cutscene and the text the scan and the AR notices write to.
     static void BuildRig()
     {
         GameObject arkit = Obj("ARManager ARkit");
         arkit.AddComponent<SceneLoader>();
         arkit.AddComponent<ARManager>();
-        Add<UnityARCameraManager>("UnityARCameraManager");
-        Add<SkyboxController>("Skybox");
-        Add<DirtlensManager>("Dirtlens");
+        Add<UnityARCameraManager>("UnityARCameraManager")._easterEgg = Inactive("EasterEgg");
+        Add<SkyboxController>("Skybox").skyboxes = new[] { new Material(Shader.Find("Skybox/Base")), new Material(Shader.Find("Skybox/Dlc")) };
+        Add<DirtlensManager>("Dirtlens").dirtMaterial = new Material(Shader.Find("Custom/Dirtlens"));
         Add<Canvas>("ItemCollectUI");
         Add<Cutscene>("TriggerClick");
         Add<Text>("showText");
@@ -153,6 +168,7 @@ public static class Scenes
         }
         foreach (string name in cutscenes)
             if (name.Length > 0) Add<Cutscene>(name);
+        LevelEffects(level, content);
     }
 
     // A level's rows of one of the game's CSV tables, read as GameManager reads them.
@@ -170,10 +186,17 @@ public static class Scenes
         camera.AddComponent<Camera>().tag = "MainCamera";
         camera.AddComponent<CameraController>()._cameraGroup = camera;
         camera.AddComponent<ArInstance>();
+        // Its image effects: the menus' blur (on while a menu is open), the twirl and the vortex.
+        DofNoDepth blur = camera.AddComponent<DofNoDepth>();
+        blur.fastBloomShader = Shader.Find("MiniCustom/DofNoDepth");
+        blur.enabled = false;
+        camera.AddComponent<Twirl>().shader = Shader.Find("Hidden/Twirl");
+        camera.AddComponent<Vortex>().shader = Shader.Find("Hidden/Vortex");
         BuildRig();
         foreach (string name in new[] { "showTextCS", "Cutscene", "DLCStartCutscene", "MapButterfly10Cutscene", "MapButterfly11Cutscene",
             "PurchaseButtonNotice", "LoadingCS", "PBPurchaseButtonClick", "PUICloseButtonClick", "PUIPurchaseButtonClick",
-            "PDConfirmButtonClick", "PDCancleButtonClick", "guochangCutscene", "guochangBackCutscene" })
+            "PDConfirmButtonClick", "PDCancleButtonClick", "guochangCutscene", "guochangBackCutscene", "UserCenterButtonClick",
+            "UserLiscenceButtonClick" })
             Add<Cutscene>(name);
         for (int i = 1; i <= 12; i++)
             Add<Cutscene>("Level" + i + "Cutscene");
@@ -195,11 +218,21 @@ public static class Scenes
         game.bgms.Add(new AudioClip());
         game.normalHomeUIPrefab = HomeUIPrefab();
         game.normalUIPrefab = MenuUIPrefab();
+        HoloModeEntry(game.normalUIPrefab);
+        game.normalHolokitUIPrefab = HoloUIPrefab();
+        game.gazeCursorPrefab = Engine.NewPrefab("GazeCursor");
+        game.userAgreementPrefab = Engine.NewPrefab("UserAgreement");
+        UserAgreementManager agreement = game.userAgreementPrefab.AddComponent<UserAgreementManager>();
+        Wired("Agree", game.userAgreementPrefab.transform, agreement.onAgreeClick);
+        Wired("Disagree", game.userAgreementPrefab.transform, agreement.onDisagreeClick);
         game.loadSubtitlePrefab = SubtitlePrefab("LoadSubtitle", 4, "Title/ChapterText", "Title/StageName");
         game.endSubtitlePrefab = SubtitlePrefab("EndSubtitle", 6);
         game.triggerUIPrefab = ProgressBarPrefab();
 
-        Add<NewGameManager>("NewGameManager");
+        NewGameManager newGame = Add<NewGameManager>("NewGameManager");
+        newGame.fogObject = Obj("Fog", newGame.transform);
+        newGame.sceneList = new List<string> { Home };
+        for (int n = 1; n <= 11; n++) newGame.sceneList.Add("Res/Level/level_" + (200 + n) + "/level" + (200 + n));
         Panels.Fill(Add<NewUIManager>("NewUIManager"));
         Add<SaveLoadManager>("SaveLoadManager");
         Add<MiniAncor>("MiniAncor");
@@ -218,6 +251,8 @@ public static class Scenes
         Add<PreGameActiveProc>("PreGameActiveProc");
         Add<MistState>("ui_animafog").gameObject.AddComponent<Animator>();
         Add<LevelSelectEvent>("LevelSelectEvent")._fadeInMask = Add<Image>("FadeInMask", Obj("LevelSelectEvent").transform);
+        // The debug overlay, showing the game's log.
+        Add<UiLog>("UiLog").txt = Add<Text>("UiLog/Text");
         BuildMap();
     }
 
@@ -246,12 +281,23 @@ public static class Scenes
         dissolve.DlcMap = map._dlcMap;
         dissolve.BaseToDlcEF = Obj("BaseToDlcEF", root.transform);
         dissolve.DlcToBaseEF = Obj("DlcToBaseEF", root.transform);
+        dissolve.StartOffset = -1f;
+        dissolve.EndOffset = 1f;
+        dissolve.Speed = 2f;
         LevelItems(map._levelItems, map._board.transform, 12);
         LevelItems(map._dlcLevelItems, map._dlcMap.transform, 11);
+        PlanePrefabs(map);
         map.UserCenterUI = Engine.NewPrefab("UserCenterUI");
         UserCenterButton userCenter = map.UserCenterUI.AddComponent<UserCenterButton>();
         typeof(UserCenterButton).GetField("_redSpot", BindingFlags.Instance | BindingFlags.NonPublic)
             .SetValue(userCenter, Obj("RedSpot", map.UserCenterUI.transform));
+        Engine.Wire(map.UserCenterUI.AddComponent<Button>(), userCenter.OnPressed);
+        // The licence button and its panel, closed by a tap on its mask.
+        UsrLiscenceUI licence = Add<UsrLiscenceUI>("UserLiscenseButton");
+        Engine.Wire(licence.gameObject.AddComponent<Button>(), licence.OnBtnPress);
+        licence.UserLiscenseUI = Inactive("UserLiscensePanel");
+        Wired("Mask", licence.UserLiscenseUI.transform, licence.OnMaskPress);
+        map.UserLiscenseUI = licence.gameObject;
     }
 
     // The level selectors stand in a row a tenth of a metre apart on their board.
@@ -269,7 +315,7 @@ public static class Scenes
         }
     }
 
-    // The home UI: the Home button, its scan text and the base/DLC switch.
+    // The home UI: the Home button, its scan text and frame, and the base/DLC switch.
     static GameObject HomeUIPrefab()
     {
         GameObject ui = Engine.NewPrefab("HomeUI");
@@ -277,6 +323,9 @@ public static class Scenes
         home._chixuEffect = Obj("chixuEffect", ui.transform);
         home._dianjiEffect = Obj("dianjiEffect", ui.transform);
         home.HealthyText = Add<Text>("HealthyText", ui.transform);
+        // The scan frame, a canvas element with a mesh of its own.
+        Add<CanvasRenderer>("ScanFrame", ui.transform);
+        Add<CanvasMash>("ScanFrame", ui.transform)._mesh = new Mesh();
         home._fadeDuration = 1f;
         Lv100Switcher switcher = ui.AddComponent<Lv100Switcher>();
         switcher.SwitchRoot = Inactive("Switch", ui.transform);
@@ -358,7 +407,8 @@ public static class Scenes
         return prefab;
     }
 
-    // The key point's bar in headset mode (one per step, placed at its trigger position).
+    // The key point's bar in headset mode (one per step, placed at its trigger position), a logo
+    // facing the camera.
     static GameObject ProgressBarPrefab()
     {
         GameObject prefab = Engine.NewPrefab("ProgressBar");
@@ -369,6 +419,7 @@ public static class Scenes
         bar._FullEffect = Obj("FullEffect", prefab.transform);
         bar._ClickEffect = Obj("ClickEffect", prefab.transform);
         bar._fadeTime = 0.5f;
+        prefab.AddComponent<TopLogo>()._stdScale = Vector3.one;
         return prefab;
     }
 }

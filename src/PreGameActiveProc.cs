@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Runs the steps before play, one per frame: begin, then the purchase offer, then login, and it
-/// stops at the user agreement state, which has no handler.
+/// Runs the steps before play, one per frame: begin, then the purchase offer, then login, then the
+/// user agreement for a new user, and it stops at the finish state.
 /// </summary>
 public class PreGameActiveProc : MonoBehaviour {
 
@@ -58,6 +58,7 @@ public class PreGameActiveProc : MonoBehaviour {
 				break;
 
 			case PreActiveProcState.USR_AGREEMENT:
+				StateFuncAgree();
 				break;
 
 			case PreActiveProcState.FINISH:
@@ -160,7 +161,10 @@ public class PreGameActiveProc : MonoBehaviour {
 	}
 
 	void StateFuncAgree() {
-
+		if (LoginManager.Instance.IsNewUser) {
+			Instantiate(GameManager.instance.userAgreementPrefab);
+		}
+		_mainState = PreActiveProcState.FINISH;
 	}
 
 	void StateFuncFinish() {

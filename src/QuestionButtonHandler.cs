@@ -34,6 +34,7 @@ public class QuestionButtonHandler : BaseUIHandler
 
     public override void ShowUI()
     {
+        StartCoroutine(PollWhetherToShowUI());
     }
 
     /// <summary>

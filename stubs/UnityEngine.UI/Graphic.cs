@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.UI's Graphic, MaskableGraphic and VertexHelper (Unity is not on this
-// machine): a graphic keeps its colour and material and builds its mesh through OnPopulateMesh
-// into a VertexHelper; nothing is drawn.
+// machine): a graphic keeps its colour and material; once changed, before the frame is drawn, it
+// builds its mesh through OnPopulateMesh into a VertexHelper and hands it to its CanvasRenderer;
+// nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -28,6 +29,23 @@ namespace UnityEngine.UI
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.SetAlpha(alpha); }
 
         protected virtual void OnPopulateMesh(VertexHelper vh) { vh.Clear(); }
+
+        internal bool dirty = true;
+
+        public virtual void SetVerticesDirty() { dirty = true; }
+
+        // As the canvas does before drawing a changed graphic: its triangles to the canvas renderer.
+        internal void Rebuild()
+        {
+            dirty = false;
+            VertexHelper vh = new VertexHelper();
+            OnPopulateMesh(vh);
+            List<UIVertex> stream = new List<UIVertex>();
+            vh.GetUIVertexStream(stream);
+            Mesh mesh = new Mesh { vertices = stream.ConvertAll(v => v.position).ToArray(), triangles = new int[stream.Count] };
+            for (int i = 0; i < stream.Count; i++) mesh.triangles[i] = i;
+            canvasRenderer.SetMesh(mesh);
+        }
     }
 
     public abstract class MaskableGraphic : Graphic { }

@@ -8,9 +8,9 @@ namespace UnityEngine.UI
         [SerializeField] Font m_Font;
         [SerializeField] int m_FontSize = 14;
 
-        public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public Font font { get { return m_Font; } set { m_Font = value; } }
-        public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
+        public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; SetVerticesDirty(); } }
+        public Font font { get { return m_Font; } set { m_Font = value; SetVerticesDirty(); } }
+        public int fontSize { get { return m_FontSize; } set { m_FontSize = value; SetVerticesDirty(); } }
 
         // Each glyph is a square of the font size; its corners go top left, top right, bottom
         // right, bottom left, as two triangles.

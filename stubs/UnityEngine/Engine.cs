@@ -127,6 +127,11 @@ namespace UnityEngine
             GUI.BeginFrame();
             foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "OnGUI", null, true);
             Guard(Application.RaiseBeforeRender);
+            foreach (MonoBehaviour b in Live())
+            {
+                UI.Graphic graphic = b as UI.Graphic;
+                if (graphic != null && graphic.dirty) Guard(graphic.Rebuild);
+            }
             if (Rendering != null) Guard(Rendering);
             ResumeCoroutines(true);
             RunDestroys();
@@ -297,6 +302,9 @@ namespace UnityEngine
                 if (!co.routine.MoveNext())
                 {
                     Finish(co);
+                    // As in Unity, a coroutine waiting on this one goes on in the same frame.
+                    foreach (Coroutine waiting in _coroutines.ToArray())
+                        if (waiting.waitingOn == co && waiting.owner.IsAlive() && waiting.owner.gameObject.activeInHierarchy) Advance(waiting);
                     return;
                 }
             }
@@ -410,13 +418,19 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
+        // As in Unity, the whole hierarchy is still there while its scripts' OnDestroy run (parent first).
         static void DestroyTree(GameObject go)
         {
-            foreach (Transform child in go.transform.children.ToArray()) DestroyTree(child.gameObject);
+            foreach (MonoBehaviour b in go.GetComponentsInChildren<MonoBehaviour>(true))
+                if (b.awoken && b.IsAlive()) Send(b, "OnDestroy", null, true);
+            MarkDestroyed(go);
+        }
+
+        static void MarkDestroyed(GameObject go)
+        {
+            foreach (Transform child in go.transform.children.ToArray()) MarkDestroyed(child.gameObject);
             foreach (Component c in go.components.ToArray())
             {
-                MonoBehaviour b = c as MonoBehaviour;
-                if (b != null && b.awoken) Send(b, "OnDestroy", null, true);
                 c.destroyed = true;
                 Forget(c);
             }

@@ -1,0 +1,184 @@
+// Jobs 8, 9, 11 and 13 played from the home scene in the host's input forms: the DLC purchase and
+// restore (only the test's own StandInSetPaid pays), sign-in's agreement and user centre, the
+// headset mode, the AR safety rules; then the rules they rest on.
+using System.Reflection;
+using BrivoRix.Unity3d;
+using Slate;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class PlatformTests : World
+{
+    const string LevelOne = "Res/Level/level_01/level01";
+
+    static bool Playing(string cutscene)
+    {
+        return GameObject.Find(cutscene).GetComponent<Cutscene>().isActive;
+    }
+
+    static bool Shown(string ui)
+    {
+        return GameObject.Find(ui) != null;
+    }
+
+    static bool MenuOpen()
+    {
+        return Shown("UI_PURCHASE_MENU") && GameObject.Find("UI_PURCHASE_MENU").GetComponent<Canvas>().enabled;
+    }
+
+    // The DLC map with levels 1-8 cleared, its buy button pressed: the purchase menu opens.
+    LevelSelectManager ToPurchaseMenu()
+    {
+        SaveLoadManager.Instance.PlaySection.Save((int)AppManager.SECTION.DLC);
+        SaveLoadManager.Instance.DlcRecLevel.Save(8);
+        LevelSelectManager map = ToMap();
+        Player.Add("button UI_PURCHASE_BUTTON/purchase/Button");
+        Until(MenuOpen);
+        return map;
+    }
+
+    // Level 1 entered from the map as the player does: looks at its selector and taps it.
+    void ToLevelOne()
+    {
+        ToMap();
+        Player.Add("pose 0 0 0 0 -47.73 0");
+        Player.Add("tap 960 540");
+        Player.Add("pose 0 0 0 0 0 0");
+        Until(() => SceneManager.GetActiveScene().name == LevelOne && GameManager.instance.gameState == GameManager.GameState.STARTING_LEVEL);
+    }
+
+    [Fact]
+    public void AnUnpaidPurchaseFailsAndDlcThreeStaysShutWhileAPaidRestoreOpensItAndSavesTheRecord()
+    {
+        LevelSelectManager map = ToPurchaseMenu();
+        Player.Add("button UI_PURCHASE_MENU/Purchase");
+        Until(() => Shown("UI_PURCHASE_FAIL_NOTIFY"));
+        map.OnSelectLevel(3);
+        Assert.True(Playing("Level203Shake"));
+        Assert.Equal("", SaveLoadManager.Instance.PurchaseRecord.Load());
+
+        SdkU3d.StandInSetPaid(PurchaseManager.ProductId);
+        Player.Add("button UI_PURCHASE_MENU/Recover");
+        Until(() => Shown("UI_RECOVER_SUCCESS_NOTIFY"));
+        Assert.Equal(PurchaseManager.ProductId, SaveLoadManager.Instance.PurchaseRecord.Load());
+        map.OnSelectLevel(3);
+        Assert.True(Playing("Level203Cutscene"));
+    }
+
+    [Fact]
+    public void TheAgreementAcceptedOnceIsNotAskedAgainAndTheUserCentreOpensThroughTheSdk()
+    {
+        Launch();
+        Until(() => Shown("UserAgreement(Clone)"));
+        Player.Add("button UserAgreement(Clone)/Agree");
+        Player.Add("button UserCenterUI(Clone)");
+        Until(() => Log.Contains("CallbackMessage - OnLeaveSdk: code=0, msg="));
+        Assert.Contains("Open User Center", Log);
+        Assert.False(Shown("UserAgreement(Clone)"));
+
+        Restart();
+        Launch();
+        Until(() => LoginManager.Instance.HasLogin);
+        Frames(10);
+        Assert.False(Shown("UserAgreement(Clone)"));
+    }
+
+    [Fact]
+    public void TheSwitchTurnsTheHeadsetModeOnAKeyOpensItsMenuAndBackReturnsToTheMap()
+    {
+        ToLevelOne();
+        Player.Add("button UI(Clone)/mainUI/ListLayer/modeBtn");
+        Until(() => GameObject.Find("UI(Clone)/ModeUI").GetComponent<Canvas>().enabled);
+        Player.Add("Y");
+        Until(() => HoloModeSwitch.Instance.InHoloKitMode);
+
+        Player.Add("U");
+        Until(() => GameObject.Find("HoloUI(Clone)/MainUI").GetComponent<Canvas>().enabled);
+        Player.Add("Y");
+        Until(() => GameObject.Find("HoloUI(Clone)/BackUI").GetComponent<Canvas>().enabled);
+        Player.Add("Y");
+        Until(() => SceneManager.GetActiveScene().name == Scenes.Home);
+    }
+
+    [Fact]
+    public void FiveSecondsOfLostTrackingInALevelBringTheRescanNoticeAndTheMap()
+    {
+        ToLevelOne();
+        Player.Add("track lost");
+        Frames(140);
+        Assert.Equal(LevelOne, SceneManager.GetActiveScene().name);
+        Until(() => Shown("UI_STAY_BG_RESCAN_NOTIFY"), 20);
+        Until(() => SceneManager.GetActiveScene().name == Scenes.Home);
+    }
+
+    // The purchase rules: a restore the store does not answer in time ends in the timeout notice
+    // and the levels stay shut; a paid purchase at the gate of a shut level enters that level.
+    [Fact]
+    public void PurchaseRulesAnUnansweredRestoreTimesOutAndAPaidPurchaseAtTheGateEntersTheLevel()
+    {
+        LevelSelectManager map = ToPurchaseMenu();
+        typeof(PurchaseManager).GetField("FullQueryTimeBound", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(PurchaseManager.Instatnce, 0f);
+        Player.Add("button UI_PURCHASE_MENU/Recover");
+        Until(() => Shown("UI_RECOVER_TIMEOUT_NOTIFY"));
+        Assert.Equal(-1, NewGameManager.instance.DLCPurchased);
+        Player.Add("button UI_PURCHASE_MENU/Close");
+        Frames(3);
+        map.OnSelectLevel(3);
+        Until(() => Shown("UI_PURCHASE_STORE_DETERMINE"));
+
+        SdkU3d.StandInSetPaid(PurchaseManager.ProductId);
+        Player.Add("button UI_PURCHASE_STORE_DETERMINE/Confirm");
+        Until(MenuOpen);
+        Player.Add("button UI_PURCHASE_MENU/Purchase");
+        Until(() => NewGameManager.instance.curScene == 3);
+        Assert.Equal(PurchaseManager.ProductId, SaveLoadManager.Instance.PurchaseRecord.Load());
+    }
+
+    // Bought from the base map's button, the DLC stays bought while the map switches to it.
+    [Fact]
+    public void APaidPurchaseFromTheBaseMapSwitchesToTheDlcAndStaysBought()
+    {
+        SdkU3d.StandInSetPaid(PurchaseManager.ProductId);
+        ToMap();
+        Player.Add("button UI_PURCHASE_BUTTON/purchase/Button");
+        Until(MenuOpen);
+        Player.Add("button UI_PURCHASE_MENU/Purchase");
+        Until(() => LevelSelectManager.Instance.SelectLvMode == (int)AppManager.SECTION.DLC);
+        Frames(60);
+        Assert.Equal(1, NewGameManager.instance.DLCPurchased);
+        Assert.Equal(PurchaseManager.ProductId, SaveLoadManager.Instance.PurchaseRecord.Load());
+    }
+
+    // The AR rules: a resumed app leaves the level only after a long pause, once armed by a resume;
+    // at the placed map, walking 7 m gives its notice and 10 m (off the floor) leaves for a new
+    // scan, while a flat walk past 11 m after the last level starts the easter egg (a red sky).
+    [Fact]
+    public void ArRulesALongPauseLeavesTheLevelAndSevenMetresWarnBeforeTenLeave()
+    {
+        ToLevelOne();
+        Player.Add("pause 0");
+        Frames(2);
+        ARManager.Instance._pauseBound = 0.05;
+        Player.Add("pause 0.1");
+        Until(() => Shown("UI_STAY_BG_RESCAN_NOTIFY"), 3);
+        Until(() => SceneManager.GetActiveScene().name == Scenes.Home);
+
+        Restart();
+        LevelSelectManager map = ToMap();
+        Player.Add("pose 7.5 0 0 0 0 0");
+        Until(() => Shown("UI_DISTANCE_SEVEN_NOTIFY"));
+        Assert.False(Shown("UI_DISTANCE_TEN_NOTIFY"));
+        Player.Add("pose 10.5 0.5 0 0 0 0");
+        Until(() => Shown("UI_DISTANCE_TEN_NOTIFY"));
+        Until(() => LevelSelectManager.Instance != map);
+
+        // With all twelve levels cleared, a flat walk past 11 m turns the sky red.
+        Restart();
+        SaveLoadManager.Instance.RecLevel.Save(12);
+        ToMap();
+        Player.Add("pose 11.5 0 0 0 0 0");
+        Until(() => SkyboxController.Instance.skyboxes[0].GetColor("_Color") == Color.red);
+        Assert.False(Shown("UI_DISTANCE_TEN_NOTIFY"));
+    }
+}
