@@ -1,6 +1,6 @@
 // The DLC's scenes, as Unity's scene files would hold them: one per DLC level, registered after the
-// home scene and listed in NewGameManager.sceneList (the home scene at 0, DLC level n at n), and
-// the in-level UI they share. A level's steps, key points, mechanisms and collect items come from
+// home scene and listed in NewGameManager.sceneList (the home scene at 0, DLC level n at n); their
+// in-level UI is in Menus.cs. A level's steps, key points, mechanisms and collect items come from
 // its rows in the BinData tables (level id 200 + n); the rest is its short list below.
 using System;
 using System.Collections;
@@ -151,26 +151,5 @@ public static partial class Scenes
                 paths.AddRange(Paths(path.Substring(0, open) + choice + path.Substring(close + 1)));
         }
         return paths;
-    }
-
-    // The DLC's in-level UI (NewGameManager.CESUIPrefab, copied when a level turns active): mainUI
-    // with the trigger (NewTriggerUIManager: its cancel layer, drop sound, button and effects), the
-    // panels' canvases DestroyUI turns off, the share buttons InstantiateUI hides, the credits.
-    static GameObject CesUIPrefab()
-    {
-        Transform root = Engine.NewPrefab("CESUI").transform;
-        NewTriggerUIManager trigger = Add<NewTriggerUIManager>("mainUI", root);
-        trigger.gameObject.AddComponent<Canvas>();
-        trigger.gameObject.AddComponent<AudioSource>();
-        Inactive("mainUI/ListCancelLayer", root);
-        Engine.Wire(Add<Button>("mainUI/triggerBtn", root), trigger.ClickHandler);
-        Obj("mainUI/triggerBtn/triggerOutline", root);
-        TriggerEffects(trigger, root);
-        foreach (string panel in new[] { "BackUI", "ResetUI", "SettingUI", "PictureUI", "HelpUI", "ModeUI" })
-            Add<Canvas>(panel, root).enabled = false;
-        foreach (string share in Paths("PictureUI/SharePlatform/{Wechat,Weibo,Facebook}"))
-            Obj(share, root);
-        StaffUI(root);
-        return root.gameObject;
     }
 }

@@ -1,6 +1,8 @@
-// The base game's in-level menu (GameManager.normalUIPrefab) and the scenes' old item panel: the
-// blank parts that TestScript, TriggerUIManager and ItemUIManager look up, each button wired to
-// its handler as the inspector would, and the cutscenes the handlers play by name.
+// The in-level menus, the base game's (GameManager.normalUIPrefab, TestScript) and the DLC's
+// (NewGameManager.CESUIPrefab, NewMenuBarUIManager), and the scenes' old item panel: the blank
+// parts that the menus, their triggers and ItemUIManager look up, each button wired to its
+// handler as the inspector would, and the cutscenes the handlers play by name.
+using System;
 using Slate;
 using UnityEngine;
 using UnityEngine.Events;
@@ -9,10 +11,30 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
     // Each handler plays one of these before it acts (TriggerClick, the trigger's, is the scene's).
-    const string MenuCutscenes = "BackClick ListCloseClick ResetClick YesCutScene backConfirmCS UsrCenterClick SettingClick "
+    const string MenuCutscenes = "BackClick ListCloseClick ResetClick YesCutScene backConfirmCS SettingClick "
         + "MusicLeftClick MusicRightClick LanguageLeftClick LanguageRightClick SettingCS PictureClick PictureUISaveClick "
         + "PictureUICloseClick YixinClick WeixinClick WeiboClick FacebookClick HelpClick HelpUILeftClick HelpUIRightClick "
         + "HelpUICloseClick ModeClick ModeCS";
+    // The buttons both menus hold, "path=handler" (TestScript and NewMenuBarUIManager name their
+    // handlers alike), in Paths' {a,b} form.
+    const string MenuButtons = "mainUI/{ListBtn=ListPress,ListCancelLayer=ListCancelPress,HelpBtn=onHelpBtnClick};"
+        + "mainUI/ListLayer/{backBtn=BackPress,resetBtn=ResetPress,voiceOpenBtn=voiceOpenBtnClick,voiceCloseBtn=voiceCloseBtnClick,"
+        + "settingBtn=onSettingBtnClick,pictureBtn=onPictureBtnClick,donateBtn=onDonateBtnClick,modeBtn=onModeBtnClick,itemBtn=collectBtnClick};"
+        + "BackUI/{Yes=BackYes,No=BackNo};ResetUI/{Yes=ResetYes,No=ResetNo};SettingUI/MusicSetting/{Left=onVoiceDownBtnClick,Right=onVoiceUpBtnClick};"
+        + "SettingUI/LanguageSetting/{Left=onLanguageLeftBtnClick,Right=onLanguageRightBtnClick};"
+        + "SettingUI/{Confirm=onSettingConfirmBtnClick,Cancel=onSettingCancelBtnClick};PictureUI/{Save=onPictureSaveBtnClick,Close=onPictureCloseBtnClick};"
+        + "PictureUI/SharePlatform/{QQ=onPictureShareQQBtnClick,Wechat=onPictureShareWechatBtnClick,Weibo=onPictureShareWeiboBtnClick,"
+        + "Facebook=onPictureShareFacebookBtnClick};HelpUI/Canvas/{Left=onHelpLeftBtnClick,Right=onHelpRightBtnClick};"
+        + "HelpUI/Close=onHelpCloseBtnClick;DonateUI/Close=onDonateCloseBtnClick;ModeUI/Cancel=onModeCancelBtnClick";
+    // The texts the menus write in the chosen language (the settings' language name is shaped by
+    // the menu itself), then the menus' fields, "field=path".
+    const string MenuLabels = "BackUI/BackText;ResetUI/ResetText;ModeUI/ModeText;DonateUI/Canvas/Desc/Text;"
+        + "HelpUI/Canvas/Page{1,2}/{Title,Step1/Text,Step2/Text}";
+    const string MenuFields = "triggerBtn=mainUI/triggerBtn;listBtn=mainUI/ListBtn;voiceOpenBtn=mainUI/ListLayer/voiceOpenBtn;"
+        + "voiceCloseBtn=mainUI/ListLayer/voiceCloseBtn;backCanvas=BackUI;backText=BackUI/BackText;coverYes=BackUI/coverYes;"
+        + "coverNO=BackUI/coverNO;backYes=BackUI/Yes;backNO=BackUI/No;resetCanvas=ResetUI;resetText=ResetUI/ResetText;"
+        + "ImageActYes=ResetUI/ImageActYes;ImageActNo=ResetUI/ImageActNo;resetYes=ResetUI/Yes;resetNO=ResetUI/No;settingCanvas=SettingUI;"
+        + "pictureCanvas=PictureUI;helpCanvas=HelpUI;donateCanvas=DonateUI;modeCanvas=ModeUI;modeText=ModeUI/ModeText";
 
     // A button (with its Image) whose click calls the handler, as wired in the inspector.
     static Button Wired(string path, Transform parent, UnityAction handler)
@@ -40,95 +62,65 @@ public static partial class Scenes
         Wired("Panel", panel.transform, panel.AddComponent<ItemUIManager>().clickItemUI);
     }
 
-    // The in-level UI: the main menu (mainUI, its TestScript, the buttons it hides and its list),
-    // the menu's dialogs (inactive) and panels (canvas off) as closed at the start, the share
-    // buttons, the credits.
-    static GameObject MenuUIPrefab()
+    // An in-level menu: mainUI with its trigger (trigger) and the menu (menu), the trigger button
+    // and its effects, the buttons wired to the menu's handlers, the parts its fields hold, the
+    // settings' volume bars and language name, the screenshot's image, the panels closed (canvas
+    // off), the handlers' cutscenes and the credits. Returns the menu.
+    static MonoBehaviour Menu(string name, Type trigger, Type menu, string cutscenes)
     {
-        GameObject ui = Engine.NewPrefab("UI");
-        Transform root = ui.transform;
+        Transform root = Engine.NewPrefab(name).transform;
         GameObject main = Obj("mainUI", root);
         main.AddComponent<Canvas>();
-        TriggerUIManager trigger = main.AddComponent<TriggerUIManager>();
         main.AddComponent<Animator>();
-        main.AddComponent<UIFocus>();
-        TestScript menu = main.AddComponent<TestScript>();
-        foreach (string name in MenuCutscenes.Split(' '))
-            Add<Cutscene>("Cutscenes/" + name, root);
-        foreach (string path in new[] { "mainUI/triggerBtn/triggerOutline", "mainUI/triggerBtn/Effect_button_tianchong_end",
-            "mainUI/triggerBtn/Effect_button_tianchong_dianji", "mainUI/triggerBtn/Effect_button_tianchong" })
-            Obj(path, root);
-        menu.triggerBtn = Obj("mainUI/triggerBtn", root);
-        Engine.Wire(menu.triggerBtn.AddComponent<Button>(), trigger.ClickHandler);
-        TriggerEffects(trigger, root);
+        MonoBehaviour triggerUI = (MonoBehaviour)main.AddComponent(trigger);
+        MonoBehaviour manager = (MonoBehaviour)main.AddComponent(menu);
+        Engine.Wire(Add<Button>("mainUI/triggerBtn", root), Handler(triggerUI, "ClickHandler"));
+        Obj("mainUI/triggerBtn/triggerOutline", root);
+        TriggerEffects(triggerUI, root);
+        foreach (string button in Paths(MenuButtons))
+            Wired(button.Split('=')[0], root, Handler(manager, button.Split('=')[1]));
+        Inactive("mainUI/ListCancelLayer", root);
+        foreach (string label in Paths(MenuLabels)) Label(label, root);
+        for (int i = 0; i < 3; i++) Add<Image>("SettingUI/MusicSetting/Line/Bar" + i, root);
+        Add<Text>("SettingUI/LanguageSetting/Text", root);
+        Add<Image>("PictureUI/Screen", root);
+        foreach (string field in MenuFields.Split(';')) Set(manager, field, root);
+        foreach (string panel in new[] { "SettingUI", "PictureUI", "HelpUI", "DonateUI", "ModeUI" })
+            root.Find(panel).GetComponent<Canvas>().enabled = false;
+        foreach (string cutscene in cutscenes.Split(' ')) Add<Cutscene>("Cutscenes/" + cutscene, root);
+        StaffUI(root);
+        return manager;
+    }
 
-        menu.listBtn = Wired("mainUI/ListBtn", root, menu.ListPress).gameObject;
-        Wired("mainUI/ListCancelLayer", root, menu.ListCancelPress).gameObject.SetActive(false);
-        Wired("mainUI/ListLayer/backBtn", root, menu.BackPress);
-        Wired("mainUI/ListLayer/resetBtn", root, menu.ResetPress);
-        menu.voiceOpenBtn = Wired("mainUI/ListLayer/voiceOpenBtn", root, menu.voiceOpenBtnClick);
-        menu.voiceCloseBtn = Wired("mainUI/ListLayer/voiceCloseBtn", root, menu.voiceCloseBtnClick);
-        Wired("mainUI/ListLayer/settingBtn", root, menu.onSettingBtnClick);
+    // The handler of that name on the component, as the inspector names it.
+    static UnityAction Handler(MonoBehaviour component, string method)
+    {
+        return (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), component, method);
+    }
+
+    // The base game's menu: TestScript with its focus, the user centre, the gallery from the map
+    // (src 0), the help button's red spot, the first visit's help of levels 1-3, and the dialogs,
+    // which TestScript shows by turning their objects on.
+    static GameObject MenuUIPrefab()
+    {
+        TestScript menu = (TestScript)Menu("UI", typeof(TriggerUIManager), typeof(TestScript), MenuCutscenes + " UsrCenterClick");
+        Transform root = menu.transform.parent;
+        menu.gameObject.AddComponent<UIFocus>();
         Wired("mainUI/ListLayer/usrCenterBtn", root, menu.onUsrBtnClick);
-        Wired("mainUI/ListLayer/pictureBtn", root, menu.onPictureBtnClick);
-        Wired("mainUI/ListLayer/donateBtn", root, menu.onDonateBtnClick);
-        Wired("mainUI/ListLayer/modeBtn", root, menu.onModeBtnClick);
-        Wired("mainUI/ListLayer/itemBtn", root, menu.collectBtnClick);
-        Wired("mainUI/HelpBtn", root, menu.onHelpBtnClick);
+        Wired("mainUI/CollectBtn", root, menu.onCollectBtnClick);
         Inactive("mainUI/HelpBtn/Image/RedSpot", root);
-
-        menu.backCanvas = Add<Canvas>("BackUI", root);
-        menu.backText = Label("BackUI/BackText", root);
-        menu.coverYes = Add<Image>("BackUI/coverYes", root);
-        menu.coverNO = Add<Image>("BackUI/coverNO", root);
-        menu.backYes = Wired("BackUI/Yes", root, menu.BackYes);
-        menu.backNO = Wired("BackUI/No", root, menu.BackNo);
-        menu.resetCanvas = Add<Canvas>("ResetUI", root);
-        menu.resetText = Label("ResetUI/ResetText", root);
-        menu.ImageActYes = Add<Image>("ResetUI/ImageActYes", root);
-        menu.ImageActNo = Add<Image>("ResetUI/ImageActNo", root);
-        menu.resetYes = Wired("ResetUI/Yes", root, menu.ResetYes);
-        menu.resetNO = Wired("ResetUI/No", root, menu.ResetNo);
+        for (int level = 1; level <= 3; level++) Inactive("HelpUI/Level" + level + "SpecialCanvas", root);
         menu.backCanvas.gameObject.SetActive(false);
         menu.resetCanvas.gameObject.SetActive(false);
+        return root.gameObject;
+    }
 
-        // Settings: three volume bars, the language's name (which the menu shapes itself).
-        menu.settingCanvas = Add<Canvas>("SettingUI", root);
-        for (int i = 0; i < 3; i++) Add<Image>("SettingUI/MusicSetting/Line/Bar" + i, root);
-        Wired("SettingUI/MusicSetting/Left", root, menu.onVoiceDownBtnClick);
-        Wired("SettingUI/MusicSetting/Right", root, menu.onVoiceUpBtnClick);
-        Add<Text>("SettingUI/LanguageSetting/Text", root);
-        Wired("SettingUI/LanguageSetting/Left", root, menu.onLanguageLeftBtnClick);
-        Wired("SettingUI/LanguageSetting/Right", root, menu.onLanguageRightBtnClick);
-        Wired("SettingUI/Confirm", root, menu.onSettingConfirmBtnClick);
-        Wired("SettingUI/Cancel", root, menu.onSettingCancelBtnClick);
-        menu.pictureCanvas = Add<Canvas>("PictureUI", root);
-        Add<Image>("PictureUI/Screen", root);
-        Wired("PictureUI/Save", root, menu.onPictureSaveBtnClick);
-        Wired("PictureUI/Close", root, menu.onPictureCloseBtnClick);
-        Wired("PictureUI/SharePlatform/QQ", root, menu.onPictureShareQQBtnClick);
-        Wired("PictureUI/SharePlatform/Wechat", root, menu.onPictureShareWechatBtnClick);
-        Wired("PictureUI/SharePlatform/Weibo", root, menu.onPictureShareWeiboBtnClick);
-        Wired("PictureUI/SharePlatform/Facebook", root, menu.onPictureShareFacebookBtnClick);
-        // Help: two pages (Canvas), the first visit's special page of levels 1-3 instead, Close.
-        menu.helpCanvas = Add<Canvas>("HelpUI", root);
-        foreach (string page in new[] { "Page1", "Page2" })
-            foreach (string text in new[] { "Title", "Step1/Text", "Step2/Text" })
-                Label("HelpUI/Canvas/" + page + "/" + text, root);
-        Wired("HelpUI/Canvas/Left", root, menu.onHelpLeftBtnClick);
-        Wired("HelpUI/Canvas/Right", root, menu.onHelpRightBtnClick);
-        for (int level = 1; level <= 3; level++) Inactive("HelpUI/Level" + level + "SpecialCanvas", root);
-        Wired("HelpUI/Close", root, menu.onHelpCloseBtnClick);
-        menu.donateCanvas = Add<Canvas>("DonateUI", root);
-        Label("DonateUI/Canvas/Desc/Text", root);
-        Wired("DonateUI/Close", root, menu.onDonateCloseBtnClick);
-        menu.modeCanvas = Add<Canvas>("ModeUI", root);
-        menu.modeText = Label("ModeUI/ModeText", root);
-        Wired("ModeUI/Cancel", root, menu.onModeCancelBtnClick);
-        foreach (Canvas panel in new[] { menu.settingCanvas, menu.pictureCanvas, menu.helpCanvas, menu.donateCanvas, menu.modeCanvas })
-            panel.enabled = false;
-
-        StaffUI(root);
-        return ui;
+    // The DLC's menu (copied when a level turns active): NewMenuBarUIManager, the trigger's drop
+    // sound, the help's hint cutscenes; its Start closes the dialogs.
+    static GameObject CesUIPrefab()
+    {
+        MonoBehaviour menu = Menu("CESUI", typeof(NewTriggerUIManager), typeof(NewMenuBarUIManager), MenuCutscenes + " HelpActivate HelpBtnBreath");
+        menu.gameObject.AddComponent<AudioSource>();
+        return menu.transform.parent.gameObject;
     }
 }

@@ -31,12 +31,14 @@ static class Panels
         Add(ui, UITYPE.UI_PURCHASE_STORE_DETERMINE, "PurchaseConfirmCancelUIHandler", p =>
             With<Button>(With<Text>(WithCanvas(p, false), "Text"), "Cancel", "Confirm"));
 
-        // Chinese and foreign captions share a handler; only the prefabs' layout differed. The slots
-        // follow the subtitle tables: subtitle1..6 at the end, loadsubtitle1..4 at the start.
+        // Chinese and foreign captions share a handler; only the prefabs' layout differed: the
+        // Chinese start caption's title stands vertical (its lines the handler puts one character a
+        // line), the foreign texts are shaped in Arabic. The slots follow the subtitle tables:
+        // subtitle1..6 at the end, loadsubtitle1..4 at the start.
         Add(ui, UITYPE.UI_END_SUBTITLE_CHINESE, "EndSubtitleUIHandler", EndSubtitles);
-        Add(ui, UITYPE.UI_END_SUBTITLE_FOREIGN, "EndSubtitleUIHandler", EndSubtitles);
-        Add(ui, UITYPE.UI_START_SUBTITLE_CHINESE, "StartSubtitleUIHandler", StartSubtitles);
-        Add(ui, UITYPE.UI_START_SUBTITLE_FOREIGN, "StartSubtitleUIHandler", StartSubtitles);
+        Add(ui, UITYPE.UI_END_SUBTITLE_FOREIGN, "EndSubtitleUIHandler", p => Shaped(EndSubtitles(p)));
+        Add(ui, UITYPE.UI_START_SUBTITLE_CHINESE, "StartSubtitleUIHandler", StartSubtitles<VerticalText>);
+        Add(ui, UITYPE.UI_START_SUBTITLE_FOREIGN, "StartSubtitleUIHandler", p => Shaped(StartSubtitles<Text>(p)));
 
         Add(ui, UITYPE.UI_LOADING, "LoadingUIHandler", p => p);
         Add(ui, UITYPE.UI_AUTO_RECOVER_PURCHASE_NOTIFY, "AutoRecoverPurchaseNotifyUIHandler", Notice);
@@ -53,7 +55,7 @@ static class Panels
         // src -1 opens the gallery at the current level (the map's menu passes its own src 0).
         Add(ui, UITYPE.UI_COLLECT_MENU, "CollectMenuHandler", p =>
         {
-            With<Image>(With<Text>(WithCanvas(p, false), "Title", "Item", "Desc"), "Image");
+            With<Image>(Shaped(With<Text>(WithCanvas(p, false), "Title", "Item", "Desc")), "Image");
             return With<Button>(p, "Close", "Left", "Right");
         }, "", -1);
         Add(ui, UITYPE.UI_COLLECT_NOTIFY, "ItemCollectNotifyUIHandler", Notice);
@@ -102,7 +104,14 @@ static class Panels
     static GameObject Notice(GameObject root)
     {
         root.AddComponent<CanvasGroup>();
-        return With<Button>(With<Text>(root, "Text"), "Panel");
+        return With<Button>(Shaped(With<Text>(root, "Text")), "Panel");
+    }
+
+    // Texts the handler writes in the chosen language: shaped when that is Arabic (ArabicText).
+    static GameObject Shaped(GameObject root)
+    {
+        foreach (Text text in root.GetComponentsInChildren<Text>(true)) text.gameObject.AddComponent<ArabicText>();
+        return root;
     }
 
     // RescanNotifyUIHandler also sets its Canvas's sorting order for the ten metre notice.
@@ -118,10 +127,10 @@ static class Panels
         return root;
     }
 
-    static GameObject StartSubtitles(GameObject root)
+    static GameObject StartSubtitles<TTitle>(GameObject root) where TTitle : Text
     {
         With<CanvasGroup>(WithCanvas(root, true), "HideGroup", "HideGroup/FadeGroup");
-        With<Text>(root, "HideGroup/FadeGroup/Title");
+        With<TTitle>(root, "HideGroup/FadeGroup/Title");
         for (int i = 0; i < 4; i++) With<Text>(root, "HideGroup/FadeGroup/Subtitles/TextObj" + i + "/Text");
         Child(root, "Panel");
         return root;

@@ -38,7 +38,7 @@ public class CollectMenuHandler : BaseUIHandler
 
     public override void HideUI()
     {
-        TestScript testScript = NewGameManager.GetUI().transform.Find("mainUI").GetComponent<TestScript>();
+        TestScript testScript = (NewGameManager.GetUI() ?? GameManager.instance.UIObj).transform.Find("mainUI").GetComponent<TestScript>();
 
         if (testScript != null)
         {
@@ -193,7 +193,7 @@ public class CollectMenuHandler : BaseUIHandler
         // visible.
         if (Input.GetKeyDown(KeyCode.Escape) && canvas.enabled)
         {
-            TestScript testScript = NewGameManager.GetUI().transform.Find("mainUI").GetComponent<TestScript>();
+            TestScript testScript = (NewGameManager.GetUI() ?? GameManager.instance.UIObj).transform.Find("mainUI").GetComponent<TestScript>();
 
             if (testScript != null)
             {

@@ -175,6 +175,8 @@ public class NewGameManager : MonoBehaviour
             // loading.
             UnityEngine.SceneManagement.SceneManager.sceneLoaded -= levelManager.OnSceneLoaded;
         }
+        // The level stops updating here: its steps are cleared below, before the fade ends.
+        SetGameState(GameState.GAME_LOAD);
         NewKeyPointManager.instance.Clear();
         NewMechanismManager.instance.Clear();
         NewStepManager.instance.Clear();

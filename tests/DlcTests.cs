@@ -9,34 +9,6 @@ using Xunit;
 
 public class DlcTests : World
 {
-    static string Scene(int n)
-    {
-        return "Res/Level/level_" + (200 + n) + "/level" + (200 + n);
-    }
-
-    // From the map, with the levels before it cleared and the map switched to the DLC, a tap on
-    // level n enters it; from 3 on the tap opens the store dialog, whose restore enters it.
-    void Enter(int n)
-    {
-        SaveLoadManager.Instance.DlcRecLevel.Save(n < 10 ? n : n - 3);
-        ToMap();
-        Player.Add("button HomeUI(Clone)/Switch/BaseBtn");
-        Player.Add("wait 3");
-        Player.Add("button UI_PURCHASE_NOTIFY/Panel");
-        Until(() => LevelSelectManager.Instance.SelectLvMode == 1 && GameObject.Find("UI_PURCHASE_NOTIFY") == null);
-        Player.Add("pose 0 0 0 0 0 0");
-        Tap("root/level_100/dlc/dlcMap/LevelItem" + n);
-        Player.Add("pose 0 0 0 0 0 0");
-        if (n >= 3)
-        {
-            Until(() => GameObject.Find("UI_PURCHASE_STORE_DETERMINE") != null);
-            Player.Add("button UI_PURCHASE_STORE_DETERMINE/Confirm");
-            Until(() => GameObject.Find("UI_PURCHASE_MENU") != null && GameObject.Find("UI_PURCHASE_MENU").GetComponent<Canvas>().enabled);
-            Player.Add("button UI_PURCHASE_MENU/Recover");
-        }
-        Until(() => SceneManager.GetActiveScene().name == Scene(n));
-    }
-
     // The level's moves, once it has started: "k N" stands at key point N's B looking at its A (a
     // hair above: a gaze exactly along BA can round the angle's cosine past 1) and presses the
     // trigger once the meter is full; "m N" taps mechanism N from above once it is ready.
@@ -66,11 +38,11 @@ public class DlcTests : World
     [Fact]
     public void ATapOnDlcLevelOneEntersItAndItsEndShowsTheCaptionSavesTheRecordAndLoadsLevelTwo()
     {
-        Enter(1);
+        EnterDlc(1);
         Play(1, "k 1, m 1, m 2, m 2, k 2");
 
         Until(() => NewUIManager.instance.CheckUI(NewUIManager.UITYPE.UI_END_SUBTITLE_FOREIGN));
-        Until(() => SceneManager.GetActiveScene().name == Scene(2));
+        Until(() => SceneManager.GetActiveScene().name == DlcLevel(2));
         Assert.Equal(2, SaveLoadManager.Instance.DlcRecLevel.Load(-1));
     }
 
@@ -91,7 +63,7 @@ public class DlcTests : World
     public void EachDlcLevelIsPlayedThroughItsOwnManagerToItsEndThenTheNextInOrder(int level, string moves, int next)
     {
         if (level >= 3) BrivoRix.Unity3d.SdkU3d.StandInSetPaid(PurchaseManager.ProductId);
-        Enter(level);
+        EnterDlc(level);
         Play(level, moves);
 
         if (level == 2)
@@ -106,7 +78,7 @@ public class DlcTests : World
         }
         else
         {
-            Until(() => SceneManager.GetActiveScene().name == Scene(next));
+            Until(() => SceneManager.GetActiveScene().name == DlcLevel(next));
         }
     }
 
@@ -114,7 +86,7 @@ public class DlcTests : World
     public void WithAnotherSavedLanguageADlcLevelsCaptionsComeFromThatLanguagesTable()
     {
         SaveLoadManager.Instance.Language.Save("French");
-        Enter(1);
+        EnterDlc(1);
         StartSubtitleUIHandler start = GameObject.Find("UI_START_SUBTITLE_FOREIGN").GetComponent<StartSubtitleUIHandler>();
         Assert.Equal(GameData.GameDataParser.GetValue<string>("Subtitle_French_Data", 201, "stageName"), start.titleText.text);
         Assert.Equal(GameData.GameDataParser.GetValue<List<string>>("Subtitle_French_Data", 201, "startSubtitles")[0], start.subtitleTexts[0].text);

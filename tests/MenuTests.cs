@@ -1,5 +1,6 @@
-// Jobs 6 and 7: the base game's in-level menu (TestScript) as a player uses it, with the host's
-// button line, and the language chosen in its settings or, on a first run, by the system.
+// Jobs 6 and 7: the in-level menus (TestScript in the base game, NewMenuBarUIManager in the DLC)
+// as a player uses them, with the host's button line, and the language chosen in the settings or,
+// on a first run, by the system.
 using ArabicSupport;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,18 +14,19 @@ public class MenuTests : World
         get { return GameManager.instance.UIObj.transform.Find("mainUI").GetComponent<TestScript>(); }
     }
 
-    // Presses a button of the level's menu once it shows (from the next frame on): its canvas on
-    // and, in the list, the list open.
-    void Press(string path)
+    // Presses a button of the level's menu (ui: the DLC's is CESUI) once it shows (from the next
+    // frame on, as a menu just made starts then): its canvas on and, in the list, the list open.
+    void Press(string path, string ui = "UI(Clone)")
     {
         Frames(1);
         Until(() =>
         {
-            GameObject button = GameObject.Find("UI(Clone)/" + path);
+            GameObject button = GameObject.Find(ui + "/" + path);
             return button != null && button.GetComponentInParent<Canvas>().enabled
-                && (!path.StartsWith("mainUI/ListLayer/") || GameObject.Find("UI(Clone)/mainUI/ListCancelLayer") != null);
+                && (!path.StartsWith("mainUI/ListLayer/") || GameObject.Find(ui + "/mainUI/ListCancelLayer") != null);
         });
-        Player.Add("button UI(Clone)/" + path);
+        Frames(1);
+        Player.Add("button " + ui + "/" + path);
         Frames(3);
     }
 
@@ -43,6 +45,29 @@ public class MenuTests : World
         Press("BackUI/Yes");
         Until(() => SceneManager.GetActiveScene().name == Scenes.Home);
         Until(() => GameObject.Find("root/level_100/base/board/LevelItem1") != null);
+    }
+
+    [Fact]
+    public void BackToTheMapFromADlcLevelAsksFirst()
+    {
+        EnterDlc(1);
+        Press("mainUI/ListBtn", "CESUI");
+        Press("mainUI/ListLayer/backBtn", "CESUI");
+        Press("BackUI/No", "CESUI");
+        Assert.False(GameObject.Find("CESUI/BackUI").GetComponent<Canvas>().enabled);
+        Assert.Equal(DlcLevel(1), SceneManager.GetActiveScene().name);
+
+        Press("mainUI/ListBtn", "CESUI");
+        Press("mainUI/ListLayer/backBtn", "CESUI");
+        Press("BackUI/Yes", "CESUI");
+        Until(() => SceneManager.GetActiveScene().name == Scenes.Home);
+        // The map's scan runs again; once it has found the plane the player taps Home.
+        Until(() =>
+        {
+            Home = Object.FindObjectOfType<HomeButton>();
+            if (Home != null && Home._chixuEffect.activeSelf) Home.HomePress();
+            return GameObject.Find("root/level_100/dlc/dlcMap/LevelItem1") != null;
+        });
     }
 
     [Fact]

@@ -153,6 +153,34 @@ public abstract class World : IDisposable
         Assert.Equal(level, GameManager.instance.curLevel);
     }
 
+    protected static string DlcLevel(int n)
+    {
+        return "Res/Level/level_" + (200 + n) + "/level" + (200 + n);
+    }
+
+    // From the map, with the levels before it cleared and the map switched to the DLC, a tap on
+    // DLC level n enters it; from 3 on the tap opens the store dialog, whose restore enters it.
+    protected void EnterDlc(int n)
+    {
+        SaveLoadManager.Instance.DlcRecLevel.Save(n < 10 ? n : n - 3);
+        ToMap();
+        Player.Add("button HomeUI(Clone)/Switch/BaseBtn");
+        Player.Add("wait 3");
+        Player.Add("button UI_PURCHASE_NOTIFY/Panel");
+        Until(() => LevelSelectManager.Instance.SelectLvMode == 1 && GameObject.Find("UI_PURCHASE_NOTIFY") == null);
+        Player.Add("pose 0 0 0 0 0 0");
+        Tap("root/level_100/dlc/dlcMap/LevelItem" + n);
+        Player.Add("pose 0 0 0 0 0 0");
+        if (n >= 3)
+        {
+            Until(() => GameObject.Find("UI_PURCHASE_STORE_DETERMINE") != null);
+            Player.Add("button UI_PURCHASE_STORE_DETERMINE/Confirm");
+            Until(() => GameObject.Find("UI_PURCHASE_MENU") != null && GameObject.Find("UI_PURCHASE_MENU").GetComponent<Canvas>().enabled);
+            Player.Add("button UI_PURCHASE_MENU/Recover");
+        }
+        Until(() => SceneManager.GetActiveScene().name == DlcLevel(n));
+    }
+
     public virtual void Dispose()
     {
         if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
