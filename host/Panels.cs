@@ -32,12 +32,13 @@ static class Panels
             With<Button>(With<Text>(WithCanvas(p, false), "Text"), "Cancel", "Confirm"));
 
         // Chinese and foreign captions share a handler; only the prefabs' layout differed: the
-        // Chinese lines are set in columns (VerticalText). The slots follow the subtitle tables:
+        // Chinese start caption's title stands vertical (its lines the handler puts one character a
+        // line), the foreign texts are shaped in Arabic. The slots follow the subtitle tables:
         // subtitle1..6 at the end, loadsubtitle1..4 at the start.
-        Add(ui, UITYPE.UI_END_SUBTITLE_CHINESE, "EndSubtitleUIHandler", EndSubtitles<VerticalText>);
-        Add(ui, UITYPE.UI_END_SUBTITLE_FOREIGN, "EndSubtitleUIHandler", EndSubtitles<Text>);
+        Add(ui, UITYPE.UI_END_SUBTITLE_CHINESE, "EndSubtitleUIHandler", EndSubtitles);
+        Add(ui, UITYPE.UI_END_SUBTITLE_FOREIGN, "EndSubtitleUIHandler", p => Shaped(EndSubtitles(p)));
         Add(ui, UITYPE.UI_START_SUBTITLE_CHINESE, "StartSubtitleUIHandler", StartSubtitles<VerticalText>);
-        Add(ui, UITYPE.UI_START_SUBTITLE_FOREIGN, "StartSubtitleUIHandler", StartSubtitles<Text>);
+        Add(ui, UITYPE.UI_START_SUBTITLE_FOREIGN, "StartSubtitleUIHandler", p => Shaped(StartSubtitles<Text>(p)));
 
         Add(ui, UITYPE.UI_LOADING, "LoadingUIHandler", p => p);
         Add(ui, UITYPE.UI_AUTO_RECOVER_PURCHASE_NOTIFY, "AutoRecoverPurchaseNotifyUIHandler", Notice);
@@ -54,7 +55,7 @@ static class Panels
         // src -1 opens the gallery at the current level (the map's menu passes its own src 0).
         Add(ui, UITYPE.UI_COLLECT_MENU, "CollectMenuHandler", p =>
         {
-            With<Image>(With<Text>(WithCanvas(p, false), "Title", "Item", "Desc"), "Image");
+            With<Image>(Shaped(With<Text>(WithCanvas(p, false), "Title", "Item", "Desc")), "Image");
             return With<Button>(p, "Close", "Left", "Right");
         }, "", -1);
         Add(ui, UITYPE.UI_COLLECT_NOTIFY, "ItemCollectNotifyUIHandler", Notice);
@@ -103,7 +104,14 @@ static class Panels
     static GameObject Notice(GameObject root)
     {
         root.AddComponent<CanvasGroup>();
-        return With<Button>(With<Text>(root, "Text"), "Panel");
+        return With<Button>(Shaped(With<Text>(root, "Text")), "Panel");
+    }
+
+    // Texts the handler writes in the chosen language: shaped when that is Arabic (ArabicText).
+    static GameObject Shaped(GameObject root)
+    {
+        foreach (Text text in root.GetComponentsInChildren<Text>(true)) text.gameObject.AddComponent<ArabicText>();
+        return root;
     }
 
     // RescanNotifyUIHandler also sets its Canvas's sorting order for the ten metre notice.
@@ -112,18 +120,18 @@ static class Panels
         return WithCanvas(Notice(root), true);
     }
 
-    static GameObject EndSubtitles<T>(GameObject root) where T : Text
+    static GameObject EndSubtitles(GameObject root)
     {
         root.AddComponent<CanvasGroup>();
-        for (int i = 0; i < 6; i++) With<T>(root, "Subtitles/TextObj" + i + "/Text");
+        for (int i = 0; i < 6; i++) With<Text>(root, "Subtitles/TextObj" + i + "/Text");
         return root;
     }
 
-    static GameObject StartSubtitles<T>(GameObject root) where T : Text
+    static GameObject StartSubtitles<TTitle>(GameObject root) where TTitle : Text
     {
         With<CanvasGroup>(WithCanvas(root, true), "HideGroup", "HideGroup/FadeGroup");
-        With<T>(root, "HideGroup/FadeGroup/Title");
-        for (int i = 0; i < 4; i++) With<T>(root, "HideGroup/FadeGroup/Subtitles/TextObj" + i + "/Text");
+        With<TTitle>(root, "HideGroup/FadeGroup/Title");
+        for (int i = 0; i < 4; i++) With<Text>(root, "HideGroup/FadeGroup/Subtitles/TextObj" + i + "/Text");
         Child(root, "Panel");
         return root;
     }
