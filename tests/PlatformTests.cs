@@ -152,7 +152,7 @@ public class PlatformTests : World
 
     // The AR rules: a resumed app leaves the level only after a long pause, once armed by a resume;
     // at the placed map, walking 7 m gives its notice and 10 m (off the floor) leaves for a new
-    // scan, while a flat walk past 11 m after the last level starts the easter egg (a red sky).
+    // scan, while a flat walk past 11 m after the last level starts the easter egg.
     [Fact]
     public void ArRulesALongPauseLeavesTheLevelAndSevenMetresWarnBeforeTenLeave()
     {
@@ -173,12 +173,19 @@ public class PlatformTests : World
         Until(() => Shown("UI_DISTANCE_TEN_NOTIFY"));
         Until(() => LevelSelectManager.Instance != map);
 
-        // With all twelve levels cleared, a flat walk past 11 m turns the sky red.
+        // Back at the map after the last level, a flat walk past 11, 13 and 15 m plays the easter
+        // egg: the sky turns red, the scan text calls out, then the game says goodbye and quits.
         Restart();
-        SaveLoadManager.Instance.RecLevel.Save(12);
-        ToMap();
-        Player.Add("pose 11.5 0 0 0 0 0");
-        Until(() => SkyboxController.Instance.skyboxes[0].GetColor("_Color") == Color.red);
+        Enter(12);
+        Until(() => SceneManager.GetActiveScene().name == Scenes.Home, 1800);
+        Frames(30);
+        foreach (string metres in new[] { "11.5", "13.5", "15.5" })
+        {
+            Player.Add("pose " + metres + " 0 0.5 0 90 0");
+            Frames(10);
+        }
+        Assert.Equal(Color.red, SkyboxController.Instance.skyboxes[0].GetColor("_Color"));
+        Until(() => Engine.QuitRequested);
         Assert.False(Shown("UI_DISTANCE_TEN_NOTIFY"));
     }
 }
