@@ -117,14 +117,12 @@ public static partial class Scenes
         Add<EngineEvents>("EngineEvents");
     }
 
-    // What every scene after the title holds: the AR session's managers and the scene loader (and
-    // the easter egg of walking away), the sky (base and DLC), the lens dirt, the old item panel's
-    // canvas, the trigger button's click cutscene and the text the scan and the AR notices write to.
+    // What every scene after the title holds: the AR session's managers (and the easter egg of
+    // walking away), the sky (base and DLC), the lens dirt, the old item panel's canvas, the trigger
+    // button's click cutscene and the text the scan and the AR notices write to.
     static void BuildRig()
     {
-        GameObject arkit = Obj("ARManager ARkit");
-        arkit.AddComponent<SceneLoader>();
-        arkit.AddComponent<ARManager>();
+        Add<ARManager>("ARManager");
         Add<UnityARCameraManager>("UnityARCameraManager")._easterEgg = Inactive("EasterEgg");
         Add<SkyboxController>("Skybox").skyboxes = new[] { new Material(Shader.Find("Skybox/Base")), new Material(Shader.Find("Skybox/Dlc")) };
         Add<DirtlensManager>("Dirtlens").dirtMaterial = new Material(Shader.Find("Custom/Dirtlens"));
@@ -211,6 +209,11 @@ public static partial class Scenes
         camera.AddComponent<Twirl>().shader = Shader.Find("Hidden/Twirl");
         camera.AddComponent<Vortex>().shader = Shader.Find("Hidden/Vortex");
         camera.AddComponent<UnityStandardAssets.ImageEffects.Bloom>();
+        // The scene loader, kept across loads as the camera: the levels are placed where the map
+        // was placed, until going back to the map resets it.
+        GameObject arkit = Obj("ARManager ARkit");
+        arkit.AddComponent<SceneLoader>();
+        arkit.AddComponent<DontDestroyOnLoad>();
         BuildRig();
         foreach (string name in new[] { "showTextCS", "Cutscene", "DLCStartCutscene", "MapButterfly10Cutscene", "MapButterfly11Cutscene",
             "PurchaseButtonNotice", "LoadingCS", "PBPurchaseButtonClick", "PUICloseButtonClick", "PUIPurchaseButtonClick",

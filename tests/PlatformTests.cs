@@ -151,8 +151,8 @@ public class PlatformTests : World
     }
 
     // The AR rules: a resumed app leaves the level only after a long pause, once armed by a resume;
-    // at the placed map, walking 7 m gives its notice and 10 m (off the floor) leaves for a new
-    // scan, while a flat walk past 11 m after the last level starts the easter egg.
+    // in a level, walking 7 m gives its notice and 10 m (off the floor) leaves it for the map, while
+    // a flat walk past 11 m after the last level starts the easter egg.
     [Fact]
     public void ArRulesALongPauseLeavesTheLevelAndSevenMetresWarnBeforeTenLeave()
     {
@@ -165,13 +165,13 @@ public class PlatformTests : World
         Until(() => SceneManager.GetActiveScene().name == Scenes.Home);
 
         Restart();
-        LevelSelectManager map = ToMap();
+        ToLevelOne();
         Player.Add("pose 7.5 0 0 0 0 0");
         Until(() => Shown("UI_DISTANCE_SEVEN_NOTIFY"));
         Assert.False(Shown("UI_DISTANCE_TEN_NOTIFY"));
         Player.Add("pose 10.5 0.5 0 0 0 0");
         Until(() => Shown("UI_DISTANCE_TEN_NOTIFY"));
-        Until(() => LevelSelectManager.Instance != map);
+        Until(() => SceneManager.GetActiveScene().name == Scenes.Home);
 
         // Back at the map after the last level, a flat walk past 11, 13 and 15 m plays the easter
         // egg: the sky turns red, the scan text calls out, then the game says goodbye and quits.
