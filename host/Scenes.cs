@@ -187,11 +187,19 @@ public static partial class Scenes
         return added;
     }
 
-    // A level's rows of one of the game's CSV tables, read as GameManager reads them.
+    // The game's CSV tables, each read once, as GameManager reads them.
+    static readonly Dictionary<string, Dictionary<int, List<Dictionary<string, string>>>> _tables =
+        new Dictionary<string, Dictionary<int, List<Dictionary<string, string>>>>();
+
+    // A level's rows of one of the game's CSV tables.
     static List<Dictionary<string, string>> Table(string name, int id)
     {
-        Dictionary<int, List<Dictionary<string, string>>> rows = new Dictionary<int, List<Dictionary<string, string>>>();
-        GameManager.DecodeCSV(GameManager.LoadCSV(Application.streamingAssetsPath + "/" + name + ".csv"), rows);
+        Dictionary<int, List<Dictionary<string, string>>> rows;
+        if (!_tables.TryGetValue(name, out rows))
+        {
+            _tables[name] = rows = new Dictionary<int, List<Dictionary<string, string>>>();
+            GameManager.DecodeCSV(GameManager.LoadCSV(Application.streamingAssetsPath + "/" + name + ".csv"), rows);
+        }
         return rows.ContainsKey(id) ? rows[id] : new List<Dictionary<string, string>>();
     }
 

@@ -1,7 +1,6 @@
 // Jobs 1, 2, 3, 12 and 14: the launch through the host's scenes up to the map, the map's unlock
 // rules and a tap on a level selector.
 using System.Collections.Generic;
-using Slate;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -9,11 +8,6 @@ using Xunit;
 
 public class LaunchTests : World
 {
-    static bool Playing(string cutscene)
-    {
-        return GameObject.Find(cutscene).GetComponent<Cutscene>().isActive;
-    }
-
     static string Text(string textId)
     {
         return GameManager.instance.ProcessString(GameManager.instance.SetUIText((GameManager.UIText)System.Enum.Parse(typeof(GameManager.UIText), textId)));

@@ -3,20 +3,12 @@
 // headset mode, the AR safety rules; then the rules they rest on.
 using System.Reflection;
 using BrivoRix.Unity3d;
-using Slate;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 public class PlatformTests : World
 {
-    const string LevelOne = "Res/Level/level_01/level01";
-
-    static bool Playing(string cutscene)
-    {
-        return GameObject.Find(cutscene).GetComponent<Cutscene>().isActive;
-    }
-
     static bool Shown(string ui)
     {
         return GameObject.Find(ui) != null;
@@ -36,16 +28,6 @@ public class PlatformTests : World
         Player.Add("button UI_PURCHASE_BUTTON/purchase/Button");
         Until(MenuOpen);
         return map;
-    }
-
-    // Level 1 entered from the map as the player does: looks at its selector and taps it.
-    void ToLevelOne()
-    {
-        ToMap();
-        Player.Add("pose 0 0 0 0 -47.73 0");
-        Player.Add("tap 960 540");
-        Player.Add("pose 0 0 0 0 0 0");
-        Until(() => SceneManager.GetActiveScene().name == LevelOne && GameManager.instance.gameState == GameManager.GameState.STARTING_LEVEL);
     }
 
     [Fact]
@@ -87,7 +69,7 @@ public class PlatformTests : World
     [Fact]
     public void TheSwitchTurnsTheHeadsetModeOnAKeyOpensItsMenuAndBackReturnsToTheMap()
     {
-        ToLevelOne();
+        Enter(1);
         Player.Add("button UI(Clone)/mainUI/ListLayer/modeBtn");
         Until(() => GameObject.Find("UI(Clone)/ModeUI").GetComponent<Canvas>().enabled);
         Player.Add("Y");
@@ -104,10 +86,10 @@ public class PlatformTests : World
     [Fact]
     public void FiveSecondsOfLostTrackingInALevelBringTheRescanNoticeAndTheMap()
     {
-        ToLevelOne();
+        Enter(1);
         Player.Add("track lost");
         Frames(140);
-        Assert.Equal(LevelOne, SceneManager.GetActiveScene().name);
+        Assert.Equal(Level(1), SceneManager.GetActiveScene().name);
         Until(() => Shown("UI_STAY_BG_RESCAN_NOTIFY"), 20);
         Until(() => SceneManager.GetActiveScene().name == Scenes.Home);
     }
@@ -156,7 +138,7 @@ public class PlatformTests : World
     [Fact]
     public void ArRulesALongPauseLeavesTheLevelAndSevenMetresWarnBeforeTenLeave()
     {
-        ToLevelOne();
+        Enter(1);
         Player.Add("pause 0");
         Frames(2);
         ARManager.Instance._pauseBound = 0.05;
@@ -165,7 +147,7 @@ public class PlatformTests : World
         Until(() => SceneManager.GetActiveScene().name == Scenes.Home);
 
         Restart();
-        ToLevelOne();
+        Enter(1);
         Player.Add("pose 7.5 0 0 0 0 0");
         Until(() => Shown("UI_DISTANCE_SEVEN_NOTIFY"));
         Assert.False(Shown("UI_DISTANCE_TEN_NOTIFY"));

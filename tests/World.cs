@@ -79,6 +79,11 @@ public abstract class World : IDisposable
         Engine.Step(deltaTime);
     }
 
+    protected static bool Playing(string cutscene)
+    {
+        return GameObject.Find(cutscene).GetComponent<Slate.Cutscene>().isActive;
+    }
+
     // The host's launch up to the home scene.
     protected void Launch()
     {
