@@ -12,10 +12,11 @@ static class Panels
     // children and components its handler looks up, the handler class name, and a UIConfig; and every UIFONTTYPE
     // with a blank Font.
     // Call it inside the scene's Engine.Build, before OnAfterDeserialize copies the lists into the maps.
-    // Cutscenes the handlers play by name (the scene author makes each an active object with a blank
-    // Slate.Cutscene): LoadingCS (loading); PBPurchaseButtonClick, PurchaseButtonNotice (purchase button);
-    // PUICloseButtonClick, PUIPurchaseButtonClick (purchase menu); PDConfirmButtonClick, PDCancleButtonClick
-    // (store dialog). The fade's own two, guochangCutscene and guochangBackCutscene, ride in its prefab.
+    // Cutscenes the handlers play by name (found while active, each a blank Slate.Cutscene): the purchase
+    // button's PBPurchaseButtonClick and PurchaseButtonNotice stand in the home scene, the one scene that
+    // shows it; those of the panels a level may show too ride in their prefabs: LoadingCS (loading),
+    // PUICloseButtonClick, PUIPurchaseButtonClick (purchase menu), PDConfirmButtonClick, PDCancleButtonClick
+    // (store dialog), as the fade's own two, guochangCutscene and guochangBackCutscene, do.
     public static void Fill(NewUIManager ui)
     {
         ui.UIDataList = new List<NewUIManager.UIDataDictListEntry>();
@@ -25,11 +26,13 @@ static class Panels
         Add(ui, UITYPE.UI_PURCHASE_MENU, "PurchaseMenuHandler", p =>
         {
             WithCanvas(p, false).AddComponent<CanvasScaler>();
+            With<Slate.Cutscene>(p, "PUICloseButtonClick", "PUIPurchaseButtonClick");
             With<Text>(p, "Title", "Banner", "Price", "Purchase/Text", "Recover/Text");
             return With<Button>(p, "Close", "Purchase", "Recover");
         });
         Add(ui, UITYPE.UI_PURCHASE_STORE_DETERMINE, "PurchaseConfirmCancelUIHandler", p =>
-            With<Button>(With<Text>(WithCanvas(p, false), "Text"), "Cancel", "Confirm"));
+            With<Slate.Cutscene>(With<Button>(With<Text>(WithCanvas(p, false), "Text"), "Cancel", "Confirm"),
+                "PDConfirmButtonClick", "PDCancleButtonClick"));
 
         // Chinese and foreign captions share a handler; only the prefabs' layout differed: the
         // Chinese start caption's title stands vertical (its lines the handler puts one character a
@@ -40,7 +43,7 @@ static class Panels
         Add(ui, UITYPE.UI_START_SUBTITLE_CHINESE, "StartSubtitleUIHandler", StartSubtitles<VerticalText>);
         Add(ui, UITYPE.UI_START_SUBTITLE_FOREIGN, "StartSubtitleUIHandler", p => Shaped(StartSubtitles<Text>(p)));
 
-        Add(ui, UITYPE.UI_LOADING, "LoadingUIHandler", p => p);
+        Add(ui, UITYPE.UI_LOADING, "LoadingUIHandler", p => With<Slate.Cutscene>(p, "LoadingCS"));
         Add(ui, UITYPE.UI_AUTO_RECOVER_PURCHASE_NOTIFY, "AutoRecoverPurchaseNotifyUIHandler", Notice);
         Add(ui, UITYPE.UI_RECOVER_SUCCESS_NOTIFY, "RecoverSuccessNotifyUIHandler", Notice);
         Add(ui, UITYPE.UI_RECOVER_FAIL_NOTIFY, "RecoverFailNotifyUIHandler", Notice);

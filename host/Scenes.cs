@@ -114,6 +114,9 @@ public static partial class Scenes
         start._logo_open = Inactive("logo_open", start.transform);
         start.ChineseTitle = Obj("ChineseTitle", start.transform);
         start._titleCutscene = title;
+        // The SDK answers in every scene, a level's purchase too: its callback object, made once in
+        // the first scene, is kept across loads.
+        Add<BrivoRix.Unity3d.SdkU3dCallbackMessage>("RObj").gameObject.AddComponent<DontDestroyOnLoad>();
         Add<EngineEvents>("EngineEvents");
     }
 
@@ -224,9 +227,7 @@ public static partial class Scenes
         arkit.AddComponent<DontDestroyOnLoad>();
         BuildRig();
         foreach (string name in new[] { "showTextCS", "Cutscene", "DLCStartCutscene", "MapButterfly10Cutscene", "MapButterfly11Cutscene",
-            "PurchaseButtonNotice", "LoadingCS", "PBPurchaseButtonClick", "PUICloseButtonClick", "PUIPurchaseButtonClick",
-            "PDConfirmButtonClick", "PDCancleButtonClick", "UserCenterButtonClick",
-            "UserLiscenceButtonClick" })
+            "PurchaseButtonNotice", "PBPurchaseButtonClick", "UserCenterButtonClick", "UserLiscenceButtonClick" })
             Add<Cutscene>(name);
         for (int i = 1; i <= 12; i++)
             Add<Cutscene>("Level" + i + "Cutscene");
@@ -287,12 +288,11 @@ public static partial class Scenes
         Add<MusicManager>("MusicManager").gameObject.AddComponent<AudioSource>();
         LoginManager login = Add<LoginManager>("LoginManager");
         login.BgMask = Add<Image>("BgMask", login.transform);
-        Add<BrivoRix.Unity3d.SdkU3dCallbackMessage>("RObj");
         Add<PurchaseManager>("PurchaseManager");
         Add<PreGameActiveProc>("PreGameActiveProc");
         Add<MistState>("ui_animafog").gameObject.AddComponent<Animator>();
         Add<LevelSelectEvent>("LevelSelectEvent")._fadeInMask = Add<Image>("FadeInMask", Obj("LevelSelectEvent").transform);
-        // The debug overlay, showing the game's log.
+        // The debug overlay, showing what a caller passes to UiLog.Log.
         Add<UiLog>("UiLog").txt = Add<Text>("UiLog/Text");
         BuildMap();
     }

@@ -85,7 +85,6 @@ public class ARManager : MonoBehaviour {
                     if (_resetOnTraceLimitTimer < 0.0f) {
                         // The reset fires once; Reset() arms it again.
                         _enableResetOnTraceLimit = false;
-                        NewUIManager.instance.LoadUI(NewUIManager.UITYPE.UI_STAY_BG_RESCAN_NOTIFY, null);
                         if (GameManager.instance.gameObject.activeInHierarchy) {
                             GameManager.instance.BackToChooseLevel();
                         } else {

@@ -86,7 +86,7 @@ public class PurchaseConfirmCancelUIHandler : BaseConfirmCancelUIHandler
             && !NewUIManager.instance.CheckUI(NewUIManager.UITYPE.UI_END_SUBTITLE_CHINESE)
             && !NewUIManager.instance.CheckUI(NewUIManager.UITYPE.UI_END_SUBTITLE_FOREIGN))
         {
-            TestScript mainUI = NewGameManager.GetUI().transform.Find("mainUI").GetComponent<TestScript>();
+            TestScript mainUI = (NewGameManager.GetUI() ?? GameManager.instance.UIObj).transform.Find("mainUI").GetComponent<TestScript>();
             if (mainUI != null)
             {
                 Debug.Log("Esc ConfirmCancelMenu");

@@ -251,7 +251,7 @@ public class PurchaseMenuHandler : BaseUIHandler
         if (Input.GetKeyDown(KeyCode.Escape) && canvas.enabled 
             && !NewUIManager.instance.FindUI(NewUIManager.UITYPE.UI_LOADING))
         {
-            TestScript mainUI = NewGameManager.GetUI().transform.Find("mainUI").GetComponent<TestScript>();
+            TestScript mainUI = (NewGameManager.GetUI() ?? GameManager.instance.UIObj).transform.Find("mainUI").GetComponent<TestScript>();
             if (mainUI != null)
             {
                 Debug.Log("Esc PurchaseMenu");

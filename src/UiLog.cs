@@ -28,17 +28,6 @@ public class UiLog : MonoBehaviour
             return;
         }
         _instance = this;   
-        Application.logMessageReceived += OnLogMessage;
-    }
-
-    void OnDestroy ()
-    {
-        Application.logMessageReceived -= OnLogMessage;
-    }
-
-    void OnLogMessage (string condition, string stackTrace, LogType type)
-    {
-        Log(condition);
     }
     void Start()
     {

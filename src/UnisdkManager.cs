@@ -58,10 +58,11 @@ public class UnisdkManager
         yield break;
     }
 
-    // A product the platform's notice offers at start comes from its server; none is offered here.
+    // The product the platform's notice offers at start, or "no productId" when it offers none.
     public string getAppNoticeProduct()
     {
-        return "no productId";
+        string productId = SdkU3d.getNoticeProduct();
+        return string.IsNullOrEmpty(productId) ? "no productId" : productId;
     }
 
     /// <summary>

@@ -48,7 +48,7 @@ public class DlcTests : World
 
     // Each level's own puzzle, played to its end, then the next level in the order 6 -> 10 -> 7 ->
     // 11 -> 8 (unpaid, level 2 leads to the store dialog for 3; level 9 ends on the credits and
-    // goes back to the map).
+    // goes back to the map; the dialog's Cancel leaves the level for the map).
     [Theory]
     [InlineData(2, "m 1, m 2, m 3", 3)]
     [InlineData(3, "k 1, k 2, m 3, m 2", 4)]
@@ -70,6 +70,8 @@ public class DlcTests : World
         {
             Until(() => NewUIManager.instance.CheckUI(NewUIManager.UITYPE.UI_PURCHASE_STORE_DETERMINE));
             Assert.Equal(next, NewGameManager.instance.tmpScene);
+            Player.Add("button UI_PURCHASE_STORE_DETERMINE/Cancel");
+            Until(() => SceneManager.GetActiveScene().name == Scenes.Home);
         }
         else if (level == 9)
         {

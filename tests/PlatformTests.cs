@@ -84,28 +84,49 @@ public class PlatformTests : World
     }
 
     [Fact]
-    public void FiveSecondsOfLostTrackingInALevelBringTheRescanNoticeAndTheMap()
+    public void FiveSecondsOfLostTrackingInALevelBringTheMap()
     {
         Enter(1);
         Player.Add("track lost");
         Frames(140);
         Assert.Equal(Level(1), SceneManager.GetActiveScene().name);
-        Until(() => Shown("UI_STAY_BG_RESCAN_NOTIFY"), 20);
-        Until(() => SceneManager.GetActiveScene().name == Scenes.Home);
+        Until(() => SceneManager.GetActiveScene().name == Scenes.Home, 20);
+        Assert.False(Shown("UI_STAY_BG_RESCAN_NOTIFY"));
+    }
+
+    // The start's offer: the purchase menu (which signs in for its price) comes before the start's
+    // login step, after which a new user is asked to agree.
+    [Fact]
+    public void APromotedProductShowsAnUnpaidPlayerThePurchaseMenuBeforeTheLoginAndClosingItGoesOnToTheLogin()
+    {
+        SdkU3d.StandInSetNoticeProduct(PurchaseManager.ProductId);
+        Launch();
+        Until(MenuOpen);
+        Frames(30);
+        Assert.False(Shown("UserAgreement(Clone)"));
+        Player.Add("button UI_PURCHASE_MENU/Close");
+        Until(() => Shown("UserAgreement(Clone)"));
+        Assert.False(Shown("UI_PURCHASE_MENU"));
     }
 
     // The purchase rules: a restore the store does not answer in time ends in the timeout notice
-    // and the levels stay shut; a paid purchase at the gate of a shut level enters that level.
+    // and the levels stay shut; at the map Escape closes the menu and the gate's dialog; a paid
+    // purchase at the gate of a shut level enters that level.
     [Fact]
-    public void PurchaseRulesAnUnansweredRestoreTimesOutAndAPaidPurchaseAtTheGateEntersTheLevel()
+    public void PurchaseRulesAnUnansweredRestoreTimesOutEscapeClosesAtTheMapAndAPaidPurchaseAtTheGateEntersTheLevel()
     {
         LevelSelectManager map = ToPurchaseMenu();
         typeof(PurchaseManager).GetField("FullQueryTimeBound", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(PurchaseManager.Instatnce, 0f);
         Player.Add("button UI_PURCHASE_MENU/Recover");
         Until(() => Shown("UI_RECOVER_TIMEOUT_NOTIFY"));
         Assert.Equal(-1, NewGameManager.instance.DLCPurchased);
-        Player.Add("button UI_PURCHASE_MENU/Close");
-        Frames(3);
+        Player.Add("Escape");
+        Until(() => !Shown("UI_PURCHASE_MENU"), 3);
+        map.OnSelectLevel(3);
+        Until(() => Shown("UI_PURCHASE_STORE_DETERMINE"));
+        Player.Add("Escape");
+        Until(() => !Shown("UI_PURCHASE_STORE_DETERMINE"), 3);
+        Assert.Equal(Scenes.Home, SceneManager.GetActiveScene().name);
         map.OnSelectLevel(3);
         Until(() => Shown("UI_PURCHASE_STORE_DETERMINE"));
 

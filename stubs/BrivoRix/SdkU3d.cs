@@ -3,7 +3,8 @@
 // {"callbackType", "code", "data"} sent to OnSdkMsgCallback of the object named by
 // setCallbackModule (of every active object that has it while none is named); code 0 is success.
 // Sign-in succeeds at once for the local user "local". Billing answers unpaid: an order check
-// fails and no order is paid, unless a test calls StandInSetPaid. No server is reached.
+// fails and no order is paid, unless a test calls StandInSetPaid; the store promotes no product,
+// unless a test calls StandInSetNoticeProduct. No server is reached.
 using System.Collections.Generic;
 using System.Globalization;
 using LitJson;
@@ -21,6 +22,7 @@ namespace BrivoRix.Unity3d
         static readonly List<NtOrderInfo> _checkedOrders = new List<NtOrderInfo>();
         static readonly List<string> _answers = new List<string>();
         static string _callbackModule;
+        static string _noticeProduct;
         static bool _hasLogin;
         static int _lastOrder;
 
@@ -36,6 +38,7 @@ namespace BrivoRix.Unity3d
             _checkedOrders.Clear();
             _answers.Clear();
             _callbackModule = "";
+            _noticeProduct = "";
             _hasLogin = false;
             _lastOrder = 0;
         }
@@ -169,6 +172,15 @@ namespace BrivoRix.Unity3d
         public static NtOrderInfo[] getCheckedOrders() { return _checkedOrders.ToArray(); }
 
         public static void removeCheckedOrders(string orderId) { _checkedOrders.RemoveAll(o => o.orderId == orderId); }
+
+        // The product the platform's notice promotes at start ("" when none).
+        public static string getNoticeProduct() { return _noticeProduct; }
+
+        /// <summary>
+        /// For tests only: the platform's notice promotes productId (it stays unpaid). Nothing in the
+        /// game, the host or the stand-in calls this.
+        /// </summary>
+        public static void StandInSetNoticeProduct(string productId) { _noticeProduct = productId; }
 
         /// <summary>
         /// For tests only: the account has paid for productId, as an order for it checked OK. Nothing

@@ -41,7 +41,8 @@ namespace UnityEngine.EventSystems
             get { return (handler, eventData) => handler.OnPointerClick((PointerEventData)eventData); }
         }
 
-        // Every handler of that kind on the object, if the object is active and the handler enabled.
+        // Every handler of that kind on the object, if the object is active and the handler enabled;
+        // a handler that throws is logged and the others still run.
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
             if (target == null || !target.activeInHierarchy) return false;
@@ -50,7 +51,8 @@ namespace UnityEngine.EventSystems
             {
                 Behaviour b = handler as Behaviour;
                 if (b != null && !b.isActiveAndEnabled) continue;
-                functor(handler, eventData);
+                try { functor(handler, eventData); }
+                catch (System.Exception e) { Debug.LogException(e); }
                 handled = true;
             }
             return handled;
