@@ -37,7 +37,7 @@ public static partial class Scenes
             "mechAttachedObjs=Stones/Stone{1,2,3,4}", "mechAttachedStates=1,2,3,4", "mechAttachedTargets=2,1,3,4" },
         new[] { "ShineLevelManager", "HeroineLandCutscene;HeroinePuzzledCutscene{1,2,3};{Bridge,Heroine,Lantern,Screen}Cutscene;"
             + "{Sun,Moon}ActivateCutscene=1;ClearCutscene", "mechs=20851,20852,20853", "audioSrc=", "MeshRenderer:Bridge", "DLevel8BridgeDissolve:Bridge" },
-        new[] { "HomeLevelManager", "MasterCutscene", "Dlevel9LaternDissolve:Lanterns", "DLevel9RoadDiassolve:Road", "DissolveMr=Road" },
+        new[] { "HomeLevelManager", "MasterCutscene=2", "Dlevel9LaternDissolve:Lanterns", "DLevel9RoadDiassolve:Road", "DissolveMr=Road" },
         new[] { "DreamLevelManager", "EnvironmentCutscene;StartCutsceneNew{1,2};{Middle,End,HeroineIdle,Clear}Cutscene",
             "mechs=21051,21052,21053", "DLevel10PostProc:PostProc" },
         new[] { "RainLevelManager", "Column{FlowerFlash,Complete,SunDisappear,Sunappear}Cutscene;PavilionRoofCompleteCutscene;"

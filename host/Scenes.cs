@@ -455,7 +455,7 @@ public class EngineEvents : MonoBehaviour
     static readonly string[] CutsceneEvents =
     {
         "carp_Cutscene 1 EnableFlag", "carp_Cutscene 5 StopCarpCutscene", "SunActivateCutscene 0 SetSunFlag true",
-        "MoonActivateCutscene 0 SetMoonFlag true", "HeroineIdleCutscene 0 ActivateMechanism", "MasterCutscene 0 PlayCutsceneEvent",
+        "MoonActivateCutscene 0 SetMoonFlag true", "HeroineIdleCutscene 0 ActivateMechanism", "MasterCutscene 1 PlayCutsceneEvent",
         "ToOutHole1 0 MoveBallToOutHole 0", "ToOutHole2 0 MoveBallToOutHole 1", "ToOutHole3 0 MoveBallToOutHole 2", "ToOutHole4 0 MoveBallToOutHole 3",
         "FromOutHole1 0 MoveBallFromOutHole 0", "FromOutHole2 0 MoveBallFromOutHole 1", "FromOutHole3 0 MoveBallFromOutHole 2",
         "FromOutHole4 0 MoveBallFromOutHole 3",

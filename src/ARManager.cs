@@ -18,14 +18,14 @@ public class ARManager : MonoBehaviour {
     public static ARManager Instance {
         get {
             if (_instance == null) {
-                _instance = new ARManager();
+                _instance = FindObjectOfType<ARManager>();
             }
             return _instance;
         }
     }
 
     void Awake() {
-        if (_instance != null) {
+        if (_instance != null && _instance != this) {
             Destroy(this.gameObject);
             return;
         }

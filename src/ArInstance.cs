@@ -31,7 +31,7 @@ public class ArInstance : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = new ArInstance();
+                _instance = FindObjectOfType<ArInstance>();
             }
 
         
@@ -46,7 +46,7 @@ public class ArInstance : MonoBehaviour
     {
         // Only the first ArInstance is kept; later ones destroy their own GameObject before they
         // can replace _instance.
-        if(_instance != null)
+        if (_instance != null && _instance != this)
         {
             Destroy(gameObject);
             return;

@@ -19,7 +19,7 @@ public class CameraController : MonoBehaviour {
     public static CameraController Instance {
         get {
             if (_instance == null) {
-                _instance = new CameraController();
+                _instance = FindObjectOfType<CameraController>();
             }
             return _instance;
         }
@@ -31,7 +31,7 @@ public class CameraController : MonoBehaviour {
     }
 
     void Awake() {
-        if (_instance != null) {
+        if (_instance != null && _instance != this) {
             Destroy(this.gameObject);
             return;
         }

@@ -79,7 +79,7 @@ public class ClickManager : MonoBehaviour {
         foreach (var t in  Input.touches) {
             if (t.phase == TouchPhase.Began) {
                 // Only the first finger down is tracked. Other fingers are ignored until that one
-                // ends.
+                // ends or is cancelled.
                 if (_fingerId == -1) {
                     _fingerId = t.fingerId;
                     _touchBegin = t.position;
@@ -97,7 +97,7 @@ public class ClickManager : MonoBehaviour {
                         }
                     }
                 }
-            } else if (t.phase == TouchPhase.Ended) {
+            } else if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) {
                 if (t.fingerId == _fingerId) {
                     _fingerId = -1;
                     _isSliding = false;
@@ -247,7 +247,7 @@ public class ClickManager : MonoBehaviour {
     }
 
     private void GameplayMonitor() {
-        for(int i = 0; i < _clickEffectQue.Count; i++) {
+        while(_clickEffectQue.Count > 0) {
             KeyValuePair<GameObject, float> tp = _clickEffectQue.Peek();
             // Effects older than 1 s are destroyed. The loop stops at the first younger one, since
             // everything behind it is newer.

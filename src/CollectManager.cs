@@ -52,8 +52,8 @@ public class CollectManager : MonoBehaviour
     {
         var stageItemData = GameData.Collect_Item_Data.GetDataMap();
 
-        // Null when nothing is saved; otherwise every item id in the data table must exist in the
-        // record, or the indexer lookup below fails.
+        // Null when nothing is saved; an item id missing from the record (an item added to the
+        // table after the save) starts uncollected.
         var record = LoadRecord();
 
         foreach (KeyValuePair<int/*itemid*/, GameData.Collect_Item_Data.Meta> pair in stageItemData)
@@ -72,8 +72,8 @@ public class CollectManager : MonoBehaviour
             else
             {
                 // Stored values are "true"/"false" strings keyed by item id text, matching what
-                // SaveRecord writes.
-                _items[levelId].Add(itemId, bool.Parse(record[itemId.ToString()].ToString()));
+                // SaveRecord writes; an item the save does not hold yet is not collected.
+                _items[levelId].Add(itemId, record.ContainsKey(itemId.ToString()) && bool.Parse(record[itemId.ToString()].ToString()));
             }
         }
 

@@ -266,7 +266,12 @@ public class DJAndroidArInterface: IAr
         UnityWebRequest www = UnityWebRequest.Get(streamConfigPath);
         yield return www.SendWebRequest();
         string result = www.downloadHandler.text;
-        File.WriteAllText(tConfigPath, result);
+        // A failed read is reported and leaves the config file as it was.
+        if (string.IsNullOrEmpty(www.error))
+            File.WriteAllText(tConfigPath, result);
+        else
+            Debug.Log("config file can not read: " + www.error);
+        www.Dispose();
 
         if (!File.Exists(tConfigPath))
         {

@@ -93,9 +93,8 @@ public class DLevel100Dissolve : MonoBehaviour {
 			_curOffset += Time.deltaTime * Speed;
 			Shader.SetGlobalFloat("_BoardEndOffset", _curOffset);
 			Shader.SetGlobalFloat("_MapStartOffset", _curOffset);
-			// This places the effect along the base board's axis, while the anchor set in
-			// DlcToBase is taken from the add-on map.
-			DlcToBaseEF.transform.position = _baseBoardTrans.position + _baseBoardTrans.right.normalized * _curOffset;
+			// The effect moves along the add-on map's axis, from the anchor set in DlcToBase.
+			DlcToBaseEF.transform.position = _dlcMapTrans.position + _dlcMapTrans.right.normalized * _curOffset;
 			yield return null;
 		}
 

@@ -14,7 +14,7 @@ public class DirtlensManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = new DirtlensManager();
+                _instance = FindObjectOfType<DirtlensManager>();
             }
             return _instance;
         }
@@ -28,7 +28,7 @@ public class DirtlensManager : MonoBehaviour
 
     void Awake()
     {
-        if (_instance != null)
+        if (_instance != null && _instance != this)
         {
             Destroy(gameObject);
             return;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -46,15 +47,14 @@ public class KeyState {
         for (int k = 0; k < 3; k++) {
             position_C[k] = list[k];
         }
-        // float.Parse uses the current culture, so a value like "0.5" depends on the machine's
-        // decimal separator.
-        down_up_ratio = float.Parse(dict["down_up_ratio"]);
-        left_up_ratio = float.Parse(dict["left_up_ratio"]);
-        right_up_ratio = float.Parse(dict["right_up_ratio"]);
-        positionRange = float.Parse(dict["positionRange"]);
-        positionTrigger = float.Parse(dict["positionTrigger"]);
-        rotationRange = float.Parse(dict["rotationRange"]);
-        rotationTrigger = float.Parse(dict["rotationTrigger"]);
+        // The tables write "0.5" with a dot, whatever the machine's decimal separator.
+        down_up_ratio = float.Parse(dict["down_up_ratio"], CultureInfo.InvariantCulture);
+        left_up_ratio = float.Parse(dict["left_up_ratio"], CultureInfo.InvariantCulture);
+        right_up_ratio = float.Parse(dict["right_up_ratio"], CultureInfo.InvariantCulture);
+        positionRange = float.Parse(dict["positionRange"], CultureInfo.InvariantCulture);
+        positionTrigger = float.Parse(dict["positionTrigger"], CultureInfo.InvariantCulture);
+        rotationRange = float.Parse(dict["rotationRange"], CultureInfo.InvariantCulture);
+        rotationTrigger = float.Parse(dict["rotationTrigger"], CultureInfo.InvariantCulture);
         triggerLogoPosition = new Vector3();
         str = dict["triggerLogoPosition"];
         list = new List<float>();

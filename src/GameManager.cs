@@ -264,7 +264,9 @@ public class GameManager : MonoBehaviour
         while (!reader.isDone) { };
         // Lines are split only on "\r\n"; a file saved with bare "\n" endings comes back as one
         // line and DecodeCSV then fails on csv[1].
-        return new List<string>(reader.text.Split(new string[] { "\r\n" }, StringSplitOptions.None));
+        List<string> lines = new List<string>(reader.text.Split(new string[] { "\r\n" }, StringSplitOptions.None));
+        reader.Dispose();
+        return lines;
     }
     public static void DecodeCSV(List<string> csv, Dictionary<int, List<Dictionary<string, string>>> info)
     {
@@ -532,9 +534,10 @@ public class GameManager : MonoBehaviour
     public static void LuaTableToList<T>(string table, List<T> result)
     {
         if (table.Length == 0) return;
-        // Creates a new Lua state on every call and evaluates the string as a Lua expression. An
-        // empty string returns early, leaving result unchanged. Each value is converted with
-        // Convert.ChangeType, so numbers from Lua can be stored as int.
+        // Creates a new Lua state on every call, evaluates the string as a Lua expression and
+        // disposes the state once the values are read. An empty string returns early, leaving
+        // result unchanged. Each value is converted with Convert.ChangeType, so numbers from Lua
+        // can be stored as int.
         LuaState lua = new LuaState();
         lua.DoString("data = " + table);
         LuaTable luatable = (LuaTable)lua["data"];
@@ -542,6 +545,7 @@ public class GameManager : MonoBehaviour
         {
             result.Add((T)Convert.ChangeType(id, typeof(T)));
         }
+        lua.Dispose();
     }
     public static void LuaTableToList<T>(LuaTable table, List<T> result)
     {

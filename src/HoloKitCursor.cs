@@ -10,16 +10,16 @@ public class HoloKitCursor : MonoBehaviour {
 	public static HoloKitCursor Instance {
 		get {
 			if (_instance == null) {
-				// When no instance has been registered, this creates a bare script object with no
-				// GameObject attached.
-				_instance = new HoloKitCursor();
+				// When no instance has registered yet, the scene's cursor is looked up (null when
+				// there is none).
+				_instance = FindObjectOfType<HoloKitCursor>();
 			}
 			return _instance;
 		}
 	}
 
 	void Awake() {
-		if (_instance != null) {
+		if (_instance != null && _instance != this) {
 			// Later copies destroy themselves so that one cursor persists across scenes.
 			Destroy(this.gameObject);
 			return;

@@ -27,14 +27,14 @@ public class HoloLevelPlayController : MonoBehaviour {
 	public static HoloLevelPlayController Instance {
 		get {
 			if (_instance == null) {
-				_instance = new HoloLevelPlayController();
+				_instance = FindObjectOfType<HoloLevelPlayController>();
 			}
 			return _instance;
 		}
 	}
 
 	void Awake() {
-		if (_instance != null) {
+		if (_instance != null && _instance != this) {
 			Destroy(this.gameObject);
 			return;
 		}

@@ -27,14 +27,14 @@ public class HoloLogicBtnManager : MonoBehaviour {
 	public static HoloLogicBtnManager Instance {
 		get {
 			if (_instance == null) {
-				_instance = new HoloLogicBtnManager();
+				_instance = FindObjectOfType<HoloLogicBtnManager>();
 			}
 			return _instance;
 		}
 	}
 
 	void Awake() {
-		if (_instance != null) {
+		if (_instance != null && _instance != this) {
 			Destroy(this.gameObject);
 			return;
 		}

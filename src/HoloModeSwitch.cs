@@ -9,13 +9,13 @@ public class HoloModeSwitch : MonoBehaviour {
 	public static HoloModeSwitch Instance {
 		get {
 			if (_instance == null) {
-				_instance = new HoloModeSwitch();
+				_instance = FindObjectOfType<HoloModeSwitch>();
 			}
 			return _instance;
 		}
 	}
 	void Awake() {
-		if (_instance != null) {
+		if (_instance != null && _instance != this) {
 			Destroy(this.gameObject);
 			return;
 		}

@@ -41,10 +41,10 @@ public class HomeLevelManager : NewLevelManager {
                 {
                     if (levelFinishCond.CheckCondition())
                     {
-                        // Nothing changes state here, so while the finish condition holds this
-                        // starts the cutscene on every update until PlayCutsceneEvent sets
-                        // LEVEL_FINISH.
+                        // LEVEL_PERFORM has no case below, so the cutscene starts once and the
+                        // level waits until PlayCutsceneEvent sets LEVEL_FINISH.
                         NewGameManager.PlayCutscene("MasterCutscene", "Intro");
+                        SetLevelState(NewLevelManager.LevelState.LEVEL_PERFORM);
                     }
         
                     break;
@@ -68,7 +68,7 @@ public class HomeLevelManager : NewLevelManager {
         staffUI.GetComponent<Canvas>().enabled = true;
         Animator animator = staffUI.GetComponent<Animator>();
         animator.Play("StaffPanelAppear");
-        // Setting LEVEL_FINISH ends the repeated MasterCutscene calls in UpdateLevel.
+        // LEVEL_FINISH marks the level done once its cutscene has played.
         SetLevelState(NewLevelManager.LevelState.LEVEL_FINISH);
         SceneManager.sceneLoaded -= OnSceneLoaded;
         

@@ -51,7 +51,8 @@ public class IpxTextFixer : MonoBehaviour {
                 _fontSize = ipxText.fontSize;
             }
         }
-        else if (ipxText)
+        // In edit mode Awake has not run and no size is cached: the size is left as it is.
+        else if (ipxText && _fontSize > 0)
         {
             ipxText.fontSize = _fontSize;
         }

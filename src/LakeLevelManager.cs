@@ -346,9 +346,9 @@ public class LakeLevelManager : NewLevelManager{
         {
             return;
         }
-        // A timer of exactly zero marks the start of a window: the start position is taken and
-        // swimming sound restarts from silence.
-        if(sampleTimer == 0.0f)
+        // A timer of exactly zero marks the start of a window; the swimming sound starts from
+        // silence at the first one and then plays on.
+        if(sampleTimer == 0.0f && !swimmingAudio.isPlaying)
         {
             samplePos = NewGameManager.instance.cameraTransform.position;
             swimmingAudio.volume = 0.0f;
@@ -366,8 +366,7 @@ public class LakeLevelManager : NewLevelManager{
             // Each fade lasts one sampling window, so a new fade starts about when the last one
             // ends.
             StartCoroutine(SetSEVolume(dst, sampleTime));
-            // Reset to zero so the next update starts a new window and restarts the swimming
-            // sound.
+            // Reset to zero so the next update starts a new window.
             sampleTimer = 0.0f;
             samplePos = curPos;
         }
@@ -376,13 +375,13 @@ public class LakeLevelManager : NewLevelManager{
     private IEnumerator SetSEVolume(float dst, float time)
     {
         float timer = 0.0f;
-        // timer runs from 0 to 1 over time seconds, despite the name, so the loop condition timer
-        // < time stops at 1 only when time is 1; the volume is set to dst at the end either way.
+        // timer runs from 0 to 1 over time seconds, despite the name; the volume is set to dst at
+        // the end.
         float speed = 1.0f / time;
         float src = swimmingAudio.volume;
         if (swimmingAudio.isPlaying)
         {
-            while (timer < time)
+            while (timer < 1.0f)
             {
                 swimmingAudio.volume = Mathf.Lerp(src, dst, timer);
                 timer += speed * Time.deltaTime;

@@ -279,7 +279,7 @@ public class LevelManager
             Vector3 fromObjsToCam = camPosition - keyPositionA;
 
             // compute the angle between the camera and the object
-            float angle = Mathf.Acos(Vector3.Dot(GameManager.instance.camTransform.forward.normalized, -fromObjsToCam.normalized))
+            float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(GameManager.instance.camTransform.forward.normalized, -fromObjsToCam.normalized), -1f, 1f))
             / 6.283f * 360.0f;
             // 触发需要的角度
             float factor1 = (angle - ss.keyState.rotationRange)

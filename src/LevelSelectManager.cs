@@ -30,7 +30,7 @@ public class LevelSelectManager : MonoBehaviour
         {
             if (null == _instance)
             {
-                _instance = new LevelSelectManager();
+                _instance = FindObjectOfType<LevelSelectManager>();
             }
             return _instance;
         }
@@ -38,7 +38,7 @@ public class LevelSelectManager : MonoBehaviour
 
     void Awake()
     {
-        if (null != _instance)
+        if (null != _instance && _instance != this)
         {
             GameObject.Destroy(gameObject);
             return;
@@ -239,9 +239,6 @@ public class LevelSelectManager : MonoBehaviour
 
         string cutscene = string.Empty;
         CutsceneController _cutsceneController = new CutsceneController();
-        // Locks the map switch as soon as a level is picked; it is released again only on the
-        // extra-map locked path in the callback.
-        _switchLock = true;     //锁死模式开关
         switch (_selectLevelMode)
         {
             case (int)AppManager.SECTION.BASE:
@@ -274,8 +271,7 @@ public class LevelSelectManager : MonoBehaviour
                     }
                     else
                     {
-                        // Bought but not open yet: the pick is refused and the switch released.
-                        _switchLock = false;
+                        // Bought but not open yet: the pick is refused.
                         return;
                     }
                     Debug.Log("########MapButterfly" + levelId + "Cutscene");
@@ -302,6 +298,9 @@ public class LevelSelectManager : MonoBehaviour
                 break;
         }
 
+        // Locks the map switch once a pick is accepted (a refused pick leaves it as it was); it is
+        // released again only on the extra-map locked path in the callback.
+        _switchLock = true;     //锁死模式开关
         _selectedLevelId = levelId;
         _state = LevelSelectState.EnterLevel;
         Debug.Log("cut scene name: " + cutscene);

@@ -47,7 +47,7 @@ public class LittleGirlCutsceneController : MonoBehaviour {
     void Start () 
     {
 
-        // Set in Start, so GetInstance before Start builds a separate instance outside the scene.
+        // Set in Start; GetInstance before Start finds this component in the scene.
         _theOnlyInstance = this;
 
         _status = LittleGirlState.IsInIdle;
@@ -95,7 +95,7 @@ public class LittleGirlCutsceneController : MonoBehaviour {
 			{
 				if(null == _theOnlyInstance)
 				{
-					_theOnlyInstance = new LittleGirlCutsceneController();
+					_theOnlyInstance = FindObjectOfType<LittleGirlCutsceneController>();
 				}
 			}
 		}
@@ -169,11 +169,12 @@ public class LittleGirlCutsceneController : MonoBehaviour {
     }
 
     /// <summary>
-    /// This overload and the one with a default StopMode are ambiguous for Stop(); only the other
-    /// one resets the state to idle.
+    /// Stop() calls this overload rather than the one with a default StopMode; both reset the state
+    /// to idle.
     /// </summary>
     public void Stop()
     {
+        _status = LittleGirlState.IsInIdle;
         _cutsceneInstance.Stop();
     }
 

@@ -32,7 +32,7 @@ public class LoginManager : MonoBehaviour {
     public static LoginManager Instance {
         get {
             if (_instance == null) {
-                _instance = new LoginManager();
+                _instance = FindObjectOfType<LoginManager>();
             }
 
             return _instance;
@@ -40,7 +40,7 @@ public class LoginManager : MonoBehaviour {
     }
 
     void Awake() {
-        if (_instance != null) {
+        if (_instance != null && _instance != this) {
             Destroy(gameObject);
             return;
         }

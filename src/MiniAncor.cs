@@ -12,10 +12,10 @@ public class MiniAncor : MonoBehaviour {
     {
         get
         {
-            //若没有实例，new一个
+            //若没有实例，找场景里的那个
             if (_instance == null)
             {
-                _instance = new MiniAncor();
+                _instance = FindObjectOfType<MiniAncor>();
             }
 
             return _instance;
@@ -26,7 +26,7 @@ public class MiniAncor : MonoBehaviour {
 	void Awake () {
         // Later copies destroy themselves. Only the surviving instance reaches Start and is kept
         // across scene loads.
-        if(_instance != null)
+        if (_instance != null && _instance != this)
         {
             Destroy(gameObject);
             return;

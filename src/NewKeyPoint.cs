@@ -94,7 +94,7 @@ public class NewKeyPoint
                     // Angle in degrees between the camera's forward and the direction from the
                     // camera to A. With rotationRange 10 and rotationTrigger 30, 10 or less gives
                     // 1, 20 gives 0.5 and 30 or more gives 0.
-                    float rotationDegree = UnityEngine.Mathf.Acos(UnityEngine.Vector3.Dot(front, -cameraAim.normalized)) / 6.283f * 360f;
+                    float rotationDegree = UnityEngine.Mathf.Acos(UnityEngine.Mathf.Clamp(UnityEngine.Vector3.Dot(front, -cameraAim.normalized), -1f, 1f)) / 6.283f * 360f;
                     float rotationProgress = (rotationDegree - rotationRange) / (rotationTrigger - rotationRange);
                     rotationProgress = 1f - UnityEngine.Mathf.Clamp01(rotationProgress);
                     // A zero rotation score ends the check early with progress 0.

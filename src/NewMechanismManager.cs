@@ -41,10 +41,20 @@ public class NewMechanismManager : MonoBehaviour, ISerializationCallbackReceiver
     // Use this for initialization
     void Start()
     {
-        // Unlike AddMechanism, Start calls both condition handlers without a null check.
+        // As AddMechanism does, a missing handler is reported and skipped.
         foreach (KeyValuePair<int, NewMechanism> pair in _mechanisms)
         {
+            if (pair.Value.setMechanismActiveCondition == null)
+            {
+                NewGameManager.ShowMessageBox("Mech.setMechanismActiveCondition is null!");
+                continue;
+            }
             pair.Value.setMechanismActiveCondition(pair.Key);
+            if (pair.Value.setMechanismFinishCondition == null)
+            {
+                NewGameManager.ShowMessageBox("Mech.setMechanismFinishCondition is null!");
+                continue;
+            }
             pair.Value.setMechanismFinishCondition(pair.Key);
         }
     }
@@ -54,7 +64,9 @@ public class NewMechanismManager : MonoBehaviour, ISerializationCallbackReceiver
     {
         foreach (KeyValuePair<int, NewMechanism> pair in _mechanisms)
         {
-            pair.Value.updateMechanism(pair.Key);
+            // A mechanism whose handlers were not attached (as after deserialization) is skipped.
+            if (pair.Value.updateMechanism != null)
+                pair.Value.updateMechanism(pair.Key);
         }
     }
 

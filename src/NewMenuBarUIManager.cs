@@ -550,7 +550,12 @@ public class NewMenuBarUIManager : MonoBehaviour
 		int width = Screen.width;
 		int height = Screen.height;
 		// Full-screen RGB24 texture with no mipmaps; it stays alive in _shareTex for the save and
-		// share actions.
+		// share actions, until the next capture releases it and its sprite.
+		if (_shareTex != null)
+		{
+			Destroy(pictureCanvas.transform.Find("Screen").GetComponent<Image>().sprite);
+			Destroy(_shareTex);
+		}
 		_shareTex = new Texture2D (width, height, TextureFormat.RGB24, false);
 		_shareTex.ReadPixels(new Rect (0, 0, width, height), 0, 0,true);
 		_shareTex.Apply();
@@ -560,8 +565,10 @@ public class NewMenuBarUIManager : MonoBehaviour
 		ts.GetComponent<Image>().sprite = sprite;
 
 		byte[] imagebytes = _shareTex.EncodeToPNG();
-		// Writes a copy of the capture under streamingAssetsPath, replacing any earlier capture.
-		File.WriteAllBytes(Application.streamingAssetsPath+"/screencapture.png", imagebytes);
+		// Writes a copy of the capture to the cache folder, replacing any earlier capture; the share
+		// buttons hand on its path, kept without ".png" as the base menu keeps it.
+		_sharePath = Application.temporaryCachePath + "/screencapture";
+		File.WriteAllBytes(_sharePath + ".png", imagebytes);
 
 	}
 

@@ -183,6 +183,8 @@ public class ProgressBar : MonoBehaviour
   void Hide()
   {
     SetBarAlpha(0);
+    // A full bar had taken mech input away; hiding it gives the input back.
+    if(_FullEffect && _FullEffect.activeSelf) HoloLevelPlayController.Instance._controlMode |= HoloLevelPlayController.HoloLevelPlayControlMode.ENABLE_MECH_INPUT;
     if(_FullEffect) _FullEffect.SetActive(false);
     if(_ClickEffect) _ClickEffect.SetActive(false);
   }

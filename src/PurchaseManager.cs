@@ -38,13 +38,13 @@ public class PurchaseManager : MonoBehaviour {
     public static PurchaseManager Instatnce {
         get{
             if (_instance == null) {
-                _instance = new PurchaseManager ();
+                _instance = FindObjectOfType<PurchaseManager>();
             }
             return _instance;
         }
     }
     private void Awake() {
-        if (_instance != null) {
+        if (_instance != null && _instance != this) {
             Destroy (gameObject);
             return;
         } else {

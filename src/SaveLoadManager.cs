@@ -76,7 +76,11 @@ public class SaveLoadManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = new SaveLoadManager ();
+                _instance = FindObjectOfType<SaveLoadManager>();
+                if (_instance == null)
+                {
+                    _instance = new GameObject("SaveLoadManager").AddComponent<SaveLoadManager>();
+                }
             }
             return _instance;
         }
@@ -85,7 +89,7 @@ public class SaveLoadManager : MonoBehaviour
     void Awake ()
     {
         //当_instance为空时
-        if (_instance != null)
+        if (_instance != null && _instance != this)
         {
             Destroy(gameObject);//销毁正在自己
             return;

@@ -32,6 +32,16 @@ public class SceneHeightDissolveEffect : MonoBehaviour
 
     }
 
+    // The material copies made in Start go with the effect.
+    void OnDestroy()
+    {
+        if (_mats == null) return;
+        for(int i=0;i< _mats.Count;++i)
+        {
+            Destroy(_mats[i]);
+        }
+    }
+
     void Update()
     {
         if (_isActive)

@@ -27,10 +27,9 @@ public class SceneLoader : MonoBehaviour
     {
         get
         {
-            // If no component has registered yet, this builds a bare object outside any
-            // GameObject.
+            // If no component has registered yet, the scene's loader is looked up.
             if(_instance == null)
-                _instance = new SceneLoader();
+                _instance = FindObjectOfType<SceneLoader>();
             return _instance;
         }
     }
@@ -39,7 +38,7 @@ public class SceneLoader : MonoBehaviour
     void Awake()
     {
         // A second loader destroys its own GameObject so the first one stays the instance.
-        if (_instance != null)
+        if (_instance != null && _instance != this)
         {
             Destroy(gameObject);
             return;
@@ -116,16 +115,18 @@ public class SceneLoader : MonoBehaviour
 
         //如果场景文件在编辑器主动创建，则与ID无关
         _curSceneObj = GameObject.Find("root");
-        // The lines after this one still use the root, so a level without one fails right here.
+        // A level without a root is only logged; it is not placed, and the load goes on.
         if (_curSceneObj  == null)
             Debug.Log("##############No Root In This Level@@@@@@@@@@@@@");
+        else
+        {
+            _curSceneObj.transform.position = pos;
+            _curSceneObj.transform.rotation = Quaternion.Euler(_curSceneObj.transform.rotation.eulerAngles + _anchorRotation);
 
-        _curSceneObj.transform.position = pos;
-        _curSceneObj.transform.rotation = Quaternion.Euler(_curSceneObj.transform.rotation.eulerAngles + _anchorRotation);
-
-        SceneData sceneData = _curSceneObj.GetComponent<SceneData>();
-        if (sceneData == null)
-            Debug.Log("##############No Scene Data In This Level@@@@@@@@@@@@@");
+            SceneData sceneData = _curSceneObj.GetComponent<SceneData>();
+            if (sceneData == null)
+                Debug.Log("##############No Scene Data In This Level@@@@@@@@@@@@@");
+        }
         _sceneIsLoaded = true;
         DoGameplayLoad();
     }

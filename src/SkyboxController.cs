@@ -15,7 +15,7 @@ public class SkyboxController : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = new SkyboxController();
+                _instance = FindObjectOfType<SkyboxController>();
             }
             return _instance;
         }
@@ -31,7 +31,7 @@ public class SkyboxController : MonoBehaviour
 
     void Awake()
     {
-        if (_instance != null)
+        if (_instance != null && _instance != this)
         {
             Destroy(gameObject);
             return;

@@ -848,6 +848,12 @@ public class TestScript : MonoBehaviour
         int width = Screen.width;
         int height = Screen.height;
 
+        // The previous capture's texture and sprite are released first.
+        if (shareTex != null)
+        {
+            Destroy(pictureCanvas.transform.Find("Screen").GetComponent<Image>().sprite);
+            Destroy(shareTex);
+        }
         shareTex = new Texture2D(width, height, TextureFormat.RGB24, false);
         // Reads the whole screen at its current size. The sprite below uses the same rectangle, so
         // both must keep Screen.width and Screen.height in step.
@@ -887,26 +893,35 @@ public class TestScript : MonoBehaviour
         Debug.Log("Save Access " + saveAccess);
 
         // An access value of 0 is treated as granted, and anything else reports failure. The
-        // success notice is sent before the copy is attempted.
+        // success notice is sent once the copy is done; a copy that fails (no such folder, as on
+        // iOS) reports failure.
         if (saveAccess == 0)
         {
-            GameManager.instance.SetSE("Awake");
-            NativeFunctions.NativeNotify(GameManager.instance.ProcessString(GameManager.instance.SetUIText(GameManager.UIText.SAVE_PHOTO_SUCCESS_TEXT)));
-
-            string picName = "YuME_" + DateTime.Now.ToShortTimeString();//返回存储图片名
+            // The time's ':' is not allowed in a file name there.
+            string picName = "YuME_" + DateTime.Now.ToShortTimeString().Replace(':', '-');//返回存储图片名
             string savePath = "/storage/emulated/0/DCIM/" + picName + ".png";
             string sourcePath = sharePath + ".png";
             Debug.Log("Save Access " + savePath + " " + sourcePath);
 
-            // Copies with overwrite when a file of the same name already exists in the target
-            // folder. A plain copy is used otherwise.
-            if (System.IO.File.Exists(savePath))
+            try
             {
-                System.IO.File.Copy(sourcePath, savePath, true);
+                // Copies with overwrite when a file of the same name already exists in the target
+                // folder. A plain copy is used otherwise.
+                if (System.IO.File.Exists(savePath))
+                {
+                    System.IO.File.Copy(sourcePath, savePath, true);
+                }
+                else
+                {
+                    System.IO.File.Copy(sourcePath, savePath);
+                }
+                GameManager.instance.SetSE("Awake");
+                NativeFunctions.NativeNotify(GameManager.instance.ProcessString(GameManager.instance.SetUIText(GameManager.UIText.SAVE_PHOTO_SUCCESS_TEXT)));
             }
-            else
+            catch (System.Exception e)
             {
-                System.IO.File.Copy(sourcePath, savePath);
+                Debug.Log("Save Access Fail " + e.Message);
+                NativeFunctions.NativeNotify(GameManager.instance.ProcessString(GameManager.instance.SetUIText(GameManager.UIText.SAVE_PHOTO_FAIL_TEXT)));
             }
         }
         else

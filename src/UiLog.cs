@@ -13,7 +13,7 @@ public class UiLog : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = new UiLog ();
+                _instance = FindObjectOfType<UiLog>();
             }
             return _instance;
         }
@@ -22,7 +22,7 @@ public class UiLog : MonoBehaviour
     void Awake ()
     {
         //当_instance为空时
-        if (_instance != null)
+        if (_instance != null && _instance != this)
         {
             Destroy(gameObject);//销毁正在自己
             return;

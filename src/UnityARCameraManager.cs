@@ -36,13 +36,12 @@ public class UnityARCameraManager : MonoBehaviour
     private static UnityARCameraManager _instance;
 
     /// <summary>
-    /// Falls back to creating an instance with new when none is registered. That object is not
-    /// attached to any GameObject.
+    /// Falls back to the scene's manager when none is registered yet (null when there is none).
     /// </summary>
     public static UnityARCameraManager Instance { 
         get{
             if(_instance == null) {
-                _instance = new UnityARCameraManager();
+                _instance = FindObjectOfType<UnityARCameraManager>();
             } 
             return _instance;
         }
@@ -51,7 +50,7 @@ public class UnityARCameraManager : MonoBehaviour
     // Use this for initialization
     void Awake() {
         // Only the first instance is kept; any later copy destroys its own GameObject.
-        if(_instance != null) {
+        if (_instance != null && _instance != this) {
             Destroy(gameObject);
             return;
         }

@@ -23,6 +23,8 @@ public class CollectTests : World
     [Fact]
     public void ATapOnACollectItemShowsTheNoticeSavesTheItemAndCountsIt()
     {
+        // A save from before the table's later items: only item 11 in it.
+        SaveLoadManager.Instance.CollectRecord.Save("{\"11\":false}");
         Collect(12);
 
         Assert.Equal(string.Format(Text(48, "English"), Text(1012, "English")), GameObject.Find("UI_COLLECT_NOTIFY/Text").GetComponent<Text>().text);

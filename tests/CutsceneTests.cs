@@ -1,5 +1,6 @@
 // Job 17 (visual effects): LittleGirlCutsceneController's idle loop on blank cutscenes: idle,
-// a puzzled clip after 10 to 15 s, idle again; a shock overrides both.
+// a puzzled clip after 10 to 15 s, idle again; a shock overrides both; a section played through it
+// and stopped hands back to idle.
 using Slate;
 using UnityEngine;
 using Xunit;
@@ -47,5 +48,27 @@ public class CutsceneTests : World
         }
         Assert.True(idle.isActive);
         Assert.False(doubt.isActive);
+    }
+
+    [Fact]
+    public void TheControllerFoundBeforeItsStartPlaysASectionAndStopGoesBackToIdle()
+    {
+        Cutscene idle = Placeholder("LittleGirlIdleCutscene");
+        Placeholder("LittleGirlDoubtCutscene");
+        Placeholder("LittleGirlShockCutscene");
+        Cutscene talk = Placeholder("LittleGirlTalkCutscene");
+        talk.length = 5f;
+        LittleGirlCutsceneController girl = new GameObject("LittleGirl").AddComponent<LittleGirlCutsceneController>();
+        Assert.Same(girl, LittleGirlCutsceneController.GetInstance());
+
+        Frames(1);
+        girl.instance("LittleGirlTalkCutscene");
+        girl.PlayOnlyOneSection("Intro");
+        Frames(2);
+        Assert.False(idle.isActive);
+        girl.Stop();
+        Frames(1);
+        Assert.False(talk.isActive);
+        Assert.True(idle.isActive);
     }
 }

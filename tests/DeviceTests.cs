@@ -1,4 +1,6 @@
-// Job 2 (home and AR scan): the AR session stand-in's plane reaches the game's own anchor manager.
+// Job 2 (home and AR scan): the AR session stand-in's plane reaches the game's own anchor manager;
+// the scene's singletons (the AR camera, the anchor, sign-in's LoginManager) are their scene
+// objects even when read before their Awake, as another object's Awake may read them.
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -8,8 +10,21 @@ public class DeviceTests : World
     [Fact]
     public void SessionPlaneBecomesTheGamesPlaneObject()
     {
-        Engine.Build(() => new GameObject("ArInstance").AddComponent<ArInstance>());
+        Engine.Build(() =>
+        {
+            new GameObject("ArInstance").AddComponent<ArInstance>();
+            MiniAncor anchor = new GameObject("MiniAncor").AddComponent<MiniAncor>();
+            GameObject camera = new GameObject("Main Camera");
+            camera.AddComponent<Camera>();
+            CameraController controller = camera.AddComponent<CameraController>();
+            LoginManager login = new GameObject("LoginManager").AddComponent<LoginManager>();
+            login.BgMask = login.gameObject.AddComponent<UnityEngine.UI.Image>();
+            Assert.Same(anchor, MiniAncor.Instance);
+            Assert.Same(controller, CameraController.Instance);
+            Assert.Same(login, LoginManager.Instance);
+        });
         Frames(4);
+        Assert.NotNull(GameObject.Find("LoginManager"));
 
         Assert.True(MiniAncor.Instance.FindAnchor());
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "config.txt")));

@@ -10,8 +10,8 @@ using Xunit;
 public class DlcTests : World
 {
     // The level's moves, once it has started: "k N" stands at key point N's B looking at its A (a
-    // hair above: a gaze exactly along BA can round the angle's cosine past 1) and presses the
-    // trigger once the meter is full; "m N" taps mechanism N from above once it is ready.
+    // gaze exactly along BA, whose cosine can round past 1) and presses the trigger once the meter
+    // is full; "m N" taps mechanism N from above once it is ready.
     void Play(int level, string moves)
     {
         Until(() => NewGameManager.instance.gameState == NewGameManager.GameState.GAME_START);
@@ -22,7 +22,7 @@ public class DlcTests : World
             int id = (200 + level) * 100 + (words[0] == "k" ? 10 : 50) + int.Parse(words[1]);
             if (words[0] == "k")
             {
-                Pose(content.Find("KeyPointObjectB" + id).position, content.Find("KeyPointObjectA" + id).position + new Vector3(0f, 0.01f, 0f));
+                Pose(content.Find("KeyPointObjectB" + id).position, content.Find("KeyPointObjectA" + id).position);
                 Frames(3);
                 Until(() => GameObject.Find("CESUI/mainUI/triggerBtn/Effect_full_notify") != null);
                 Player.Add("button CESUI/mainUI/triggerBtn");
@@ -82,6 +82,28 @@ public class DlcTests : World
         {
             Until(() => SceneManager.GetActiveScene().name == DlcLevel(next));
         }
+    }
+
+    // A mechanism whose handlers were not attached (as after deserialization) is reported and
+    // skipped; the others are set up.
+    [Fact]
+    public void AMechanismWithoutHandlersIsReportedAndSkipped()
+    {
+        NewMechanism bare = new NewMechanism(20151);
+        NewMechanism set = new NewMechanism(20152);
+        int calls = 0;
+        set.setMechanismActiveCondition = id => calls++;
+        set.setMechanismFinishCondition = id => calls++;
+        set.updateMechanism = id => calls++;
+        Engine.Build(() =>
+        {
+            new GameObject("NewGameManager").AddComponent<NewGameManager>();
+            NewMechanismManager mechanisms = new GameObject("NewMechanismManager").AddComponent<NewMechanismManager>();
+            mechanisms.mechanismList.Add(new NewMechanismManager.NewMechanismDictListEntry(20151, bare));
+            mechanisms.mechanismList.Add(new NewMechanismManager.NewMechanismDictListEntry(20152, set));
+        });
+        Frames(2);
+        Assert.Equal(4, calls);
     }
 
     [Fact]

@@ -79,6 +79,27 @@ public class LaunchTests : World
         Assert.True(Playing("Level202Cutscene"));
     }
 
+    // A refused pick leaves the map's switch free; the sweep back to the base map runs along the
+    // DLC map's own axis, wherever that map lies.
+    [Fact]
+    public void ARefusedPickLeavesTheSwitchFreeAndTheSweepBackRunsAlongTheDlcMap()
+    {
+        SaveLoadManager.Instance.PlaySection.Save((int)AppManager.SECTION.DLC);
+        LevelSelectManager map = ToMap();
+        Transform dlcMap = map._dlcMap.transform;
+        dlcMap.parent.position += new Vector3(0.3f, 0f, 0.2f);
+        dlcMap.parent.rotation = Quaternion.Euler(0f, 90f, 0f);
+
+        map.OnSelectLevel(5);
+        Assert.Contains("############level select get a wrong level id: 5", Log);
+        Player.Add("button HomeUI(Clone)/Switch/DlcBtn");
+        GameObject sweep = map.GetComponent<DLevel100Dissolve>().DlcToBaseEF;
+        Until(() => sweep.activeSelf);
+        Frames(2);
+        Assert.Equal(0f, Vector3.Cross(sweep.transform.position - dlcMap.position, dlcMap.right).magnitude, 3);
+        Until(() => map.SelectLvMode == (int)AppManager.SECTION.BASE);
+    }
+
     [Fact]
     public void ATapOnALevelSelectorSelectsThatLevel()
     {

@@ -1,5 +1,6 @@
 // Job 4: the base levels, played from the map as a player plays them, in the host's input forms:
 // the device's pose, taps on level selectors and mechanisms, the trigger button.
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -23,10 +24,44 @@ public class LevelTests : World
         Transform root = GameObject.Find("root").transform;
         float before = root.eulerAngles.y;
 
+        // A touch the system cancels does not hold the next swipe back.
+        Engine.Touches(new Touch { fingerId = 3, position = new Vector2(600f, 540f), phase = TouchPhase.Began });
+        Frames(1);
+        Engine.Touches(new Touch { fingerId = 3, position = new Vector2(600f, 540f), phase = TouchPhase.Canceled });
+        Frames(1);
         Player.Add("swipe 600 540 1000 540");
         Frames(15);
 
         Assert.Equal((before - 160f + 360f) % 360f, root.eulerAngles.y, 1);
+    }
+
+    // On a machine whose decimal separator is a comma, the tables' "0.5" still reads as a half.
+    [Fact]
+    public void OnACommaDecimalMachineLevelOneStillPlaysToItsEnd()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try
+        {
+            Enter(1);
+            Trigger(1, 1);
+            Until(() => SceneManager.GetActiveScene().name == Level(2));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    // A level scene without a root is logged and the load goes on.
+    [Fact]
+    public void ALevelWithoutARootIsLoggedAndLoadsOn()
+    {
+        Launch();
+        Object.Destroy(GameObject.Find("root"));
+        Frames(1);
+        SceneLoader.Instance.SceneLoadRequest(0);
+        Assert.Contains("##############No Root In This Level@@@@@@@@@@@@@", Log);
     }
 
     // Each level's own puzzle, played to its end: "k N" stands at key point N and presses the

@@ -20,6 +20,7 @@ public class SdkTests : World
             login.BgMask = loginObject.AddComponent<Image>();
             new GameObject("NewGameManager").AddComponent<NewGameManager>();
             new GameObject("ClickManager").AddComponent<ClickManager>().enabled = false;
+            new GameObject("ARManager").AddComponent<ARManager>();
             // The purchase-fail notice as a bare hierarchy, the way its handler looks it up.
             GameObject notice = Engine.NewPrefab("PurchaseFailNotify");
             notice.AddComponent<CanvasGroup>();

@@ -62,6 +62,7 @@ namespace GameData
 		    WWW www = new WWW(GetFilePath(clsType.Name));
 		    while (!www.isDone);
 		    var datas = www.bytes;
+		    www.Dispose();
 
 		    return GameDataParser.Unpack<T>(datas);
 		}

@@ -65,7 +65,7 @@ namespace InsightAR
             return plane;
         }
 
-        public static void SetColumn(Matrix4x4 mat, int i, InsightARVector4 ivect)
+        public static void SetColumn(ref Matrix4x4 mat, int i, InsightARVector4 ivect)
         {
             Vector4 c = new Vector4(ivect.x, ivect.y, ivect.z, ivect.w);
             mat.SetColumn(i, c);

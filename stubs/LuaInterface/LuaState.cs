@@ -32,6 +32,12 @@ namespace LuaInterface
             return values;
         }
 
+        // Closes the interpreter.
+        public void Dispose()
+        {
+            _lua.Dispose();
+        }
+
         // The global of that name, or a dotted path such as "a.b"; null when it is not set.
         public object this[string fullPath]
         {

@@ -15,6 +15,11 @@ namespace UnityEngine.Networking
 
         public DownloadHandler downloadHandler { get; private set; }
 
+        // The WWW stand-in's error once sent, null when the read succeeded.
+        public string error { get { return downloadHandler.www == null ? null : downloadHandler.www.error; } }
+
+        public void Dispose() { }
+
         public static UnityWebRequest Get(string uri)
         {
             return new UnityWebRequest(uri);

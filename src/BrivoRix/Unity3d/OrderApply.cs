@@ -70,7 +70,7 @@ namespace BrivoRix.Unity3d
 			string sign = System.Convert.ToBase64String(HmacSha1Sign(ApiKey, content));
 
 			Dictionary<string, string> headers = new Dictionary<string, string>();
- 			headers.Add("Conent-Type", "application/x-www-form-urlencoded; charset=utf-8");
+ 			headers.Add("Content-Type", "application/x-www-form-urlencoded; charset=utf-8");
 			headers.Add("Authorization", "MPAY :" + sign);
 			headers.Add("X-Mpay-Timestamp", "" + timestamp);
 

@@ -70,6 +70,8 @@ namespace UnityStandardAssets.ImageEffects
             // ceil(30000 / 21666) = 2 meshes.
             int meshCount = Mathf.CeilToInt((1.0f * totalTris) / (1.0f * maxTris));
 
+            // The meshes built for another size are destroyed first.
+            Cleanup();
             meshes = new Mesh[meshCount];
 
             int tris = 0;
