@@ -35,7 +35,8 @@ public class LevelTests : World
         Assert.Equal((before - 160f + 360f) % 360f, root.eulerAngles.y, 1);
     }
 
-    // On a machine whose decimal separator is a comma, the tables' "0.5" still reads as a half.
+    // On a machine whose decimal separator is a comma, the tables' dot decimals (step 1's "2.0")
+    // still read as written.
     [Fact]
     public void OnACommaDecimalMachineLevelOneStillPlaysToItsEnd()
     {
