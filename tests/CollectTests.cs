@@ -1,4 +1,4 @@
-// Job 10: the collect items of a DLC level tapped as a player taps them, the collect button's count
+// The collect items of a DLC level tapped as a player taps them, the collect button's count
 // and the gallery it opens, in the host's input forms.
 using LitJson;
 using UnityEngine;

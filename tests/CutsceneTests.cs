@@ -1,4 +1,4 @@
-// Job 17 (visual effects): LittleGirlCutsceneController's idle loop on blank cutscenes: idle,
+// Visual effects: LittleGirlCutsceneController's idle loop on blank cutscenes: idle,
 // a puzzled clip after 10 to 15 s, idle again; a shock overrides both; a section played through it
 // and stopped hands back to idle.
 using Slate;

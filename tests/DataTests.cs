@@ -1,4 +1,4 @@
-// Job 15 (data tables and helpers) and job 14 (progress and settings kept).
+// Data tables and helpers, and progress and settings kept.
 using System;
 using System.Buffers;
 using System.Collections.Generic;

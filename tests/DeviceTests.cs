@@ -1,4 +1,4 @@
-// Job 2 (home and AR scan): the AR session stand-in's plane reaches the game's own anchor manager;
+// Home and AR scan: the AR session stand-in's plane reaches the game's own anchor manager;
 // the scene's singletons (the AR camera, the anchor, sign-in's LoginManager) are their scene
 // objects even when read before their Awake, as another object's Awake may read them.
 using System.IO;

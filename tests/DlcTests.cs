@@ -1,4 +1,4 @@
-// Jobs 5 and 7: the DLC levels, played from the DLC map as a player plays them, in the host's input
+// The DLC levels, played from the DLC map as a player plays them, in the host's input
 // forms: the map's switch, taps on level selectors and mechanisms, the device's pose, the trigger
 // button; from level 3 on, the store dialog's restore of the purchase the test has paid.
 using System;

@@ -1,4 +1,4 @@
-// Job 17 (visual effects): the effect components hand what they compute to the renderer
+// Visual effects: the effect components hand what they compute to the renderer
 // stand-in; VerticalText turns a Text's glyphs into a column.
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 7 (language): Arabic UI text is shaped when Arabic is the saved language.
+// Language: Arabic UI text is shaped when Arabic is the saved language.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 1, 2, 3, 12 and 14: the launch through the host's scenes up to the map, the map's unlock
+// The launch through the host's scenes up to the map, the map's unlock
 // rules and a tap on a level selector.
 using System.Collections.Generic;
 using UnityEngine;

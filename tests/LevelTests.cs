@@ -1,4 +1,4 @@
-// Job 4: the base levels, played from the map as a player plays them, in the host's input forms:
+// The base levels, played from the map as a player plays them, in the host's input forms:
 // the device's pose, taps on level selectors and mechanisms, the trigger button.
 using System.Globalization;
 using UnityEngine;

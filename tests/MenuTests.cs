@@ -1,4 +1,4 @@
-// Jobs 6 and 7: the in-level menus (TestScript in the base game, NewMenuBarUIManager in the DLC)
+// The in-level menus (TestScript in the base game, NewMenuBarUIManager in the DLC)
 // as a player uses them, with the host's button line, and the language chosen in the settings or,
 // on a first run, by the system.
 using ArabicSupport;

@@ -1,4 +1,4 @@
-// Jobs 8, 9, 11 and 13 played from the home scene in the host's input forms: the DLC purchase and
+// From the home scene, in the host's input forms: the DLC purchase and
 // restore (only the test's own StandInSetPaid pays), sign-in's agreement and user centre, the
 // headset mode, the AR safety rules; then the rules they rest on.
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Job 9 (sign-in, through the SDK's answers) and job 16 (the SDK demo screen), on the game's own
+// Sign-in, through the SDK's answers, and the SDK demo screen, on the game's own
 // classes with the BrivoRix SDK stand-in answering through SdkU3dCallbackMessage.
 using System.Collections.Generic;
 using BrivoRix.Unity3d;
