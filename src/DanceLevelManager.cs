@@ -240,7 +240,7 @@ public class DanceLevelManager : NewLevelManager
         if (finishMechs != null)
         {
             condition.condState |= NewGameCondition.Condition.COND_INDEX_MECH;
-            List<Dictionary<int, int>> list1 = new List<Dictionary<int, int>>();
+            List<Dictionary<int, int>> condIndexMechanisms = new List<Dictionary<int, int>>();
             for (int i = 0; i < finishState.Count; i++)
             {
                 List<int> states = finishState[i];
@@ -249,9 +249,9 @@ public class DanceLevelManager : NewLevelManager
                 {
                     dic.Add(finishMechs[j], states[j]);
                 }
-                list1.Add(dic);
+                condIndexMechanisms.Add(dic);
             }
-            condition.condIndexMechanisms = list1;
+            condition.condIndexMechanisms = condIndexMechanisms;
         }
         mech.mechanismFinishCond = condition;
     }
@@ -265,9 +265,9 @@ public class DanceLevelManager : NewLevelManager
     {
         NewGameCondition cond = new NewGameCondition();
         cond.condState = NewGameCondition.Condition.COND_LEVEL;
-        Dictionary<int, LevelState> levelId_idx = new Dictionary<int, LevelState>();
-        levelId_idx.Add(levelId, LevelState.LEVEL_ACTIVE);
-        cond.condLevel = levelId_idx;
+        Dictionary<int, LevelState> condLevel = new Dictionary<int, LevelState>();
+        condLevel.Add(levelId, LevelState.LEVEL_ACTIVE);
+        cond.condLevel = condLevel;
         // Steps form a chain. Each one needs the level ACTIVE, and every step after the first also
         // needs the previous step FINISHED. id must be in levelSteps, because IndexOf gives -1
         // otherwise and levelSteps[-2] throws.
@@ -275,9 +275,9 @@ public class DanceLevelManager : NewLevelManager
         if (index != 0)
         {
             cond.condState |= NewGameCondition.Condition.COND_STEP;
-            Dictionary<int, NewStep.StepState> stepId_idx = new Dictionary<int, NewStep.StepState>();
-            stepId_idx.Add(levelSteps[index - 1], NewStep.StepState.STEP_FINISH);
-            cond.condStep = stepId_idx;
+            Dictionary<int, NewStep.StepState> condStep = new Dictionary<int, NewStep.StepState>();
+            condStep.Add(levelSteps[index - 1], NewStep.StepState.STEP_FINISH);
+            cond.condStep = condStep;
         }
         NewStep step = NewStepManager.instance.GetStep(id);
         step.stepActiveCond = cond;

@@ -283,7 +283,7 @@ public class DesertLevelManager : NewLevelManager
         if (finishMechs != null)
         {
             condition.condState |= NewGameCondition.Condition.COND_INDEX_MECH;
-            List<Dictionary<int, int>> list1 = new List<Dictionary<int, int>>();
+            List<Dictionary<int, int>> condIndexMechanisms = new List<Dictionary<int, int>>();
             for (int i = 0; i < finishState.Count; i++)
             {
                 List<int> states = finishState[i];
@@ -292,9 +292,9 @@ public class DesertLevelManager : NewLevelManager
                 {
                     dic.Add(finishMechs[j], states[j]);
                 }
-                list1.Add(dic);
+                condIndexMechanisms.Add(dic);
             }
-            condition.condIndexMechanisms = list1;
+            condition.condIndexMechanisms = condIndexMechanisms;
         }
         mech.mechanismFinishCond = condition;
     }

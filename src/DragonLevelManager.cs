@@ -77,9 +77,9 @@ public class DragonLevelManager : NewLevelManager
         else
         {
             tmpInside = new LinkedList<BALLTYPE>(inside);
-            BALLTYPE lastNode = tmpInside.First.Value;
+            BALLTYPE firstNode = tmpInside.First.Value;
             tmpInside.RemoveFirst();
-            tmpInside.AddLast(lastNode);
+            tmpInside.AddLast(firstNode);
             inside = new List<BALLTYPE>(tmpInside);
 
             tmpInsideObjs = new LinkedList<GameObject>(insideObjs);

@@ -124,24 +124,24 @@ public class HillLevelManager : NewLevelManager{
         // Every step requires the level to be LEVEL_ACTIVE; the third step also needs the first
         // two in STEP_FINISH, so it cannot activate while either of their cutscenes is still
         // running.
-        NewGameCondition finishCond = new NewGameCondition();
-        finishCond.condState = NewGameCondition.Condition.COND_LEVEL;
+        NewGameCondition activeCond = new NewGameCondition();
+        activeCond.condState = NewGameCondition.Condition.COND_LEVEL;
         Dictionary<int, NewLevelManager.LevelState> condLevel = new Dictionary<int, NewLevelManager.LevelState>();
         condLevel.Add(levelId, NewLevelManager.LevelState.LEVEL_ACTIVE);
-        finishCond.condLevel = condLevel;
+        activeCond.condLevel = condLevel;
 
         // levelSteps must hold at least three ids for the index 2 branch to read levelSteps[0] and
         // levelSteps[1].
         int index = levelSteps.IndexOf(id);
         if (index == 2)
         {
-            finishCond.condState |= NewGameCondition.Condition.COND_STEP;
+            activeCond.condState |= NewGameCondition.Condition.COND_STEP;
             Dictionary<int, NewStep.StepState> condStep = new Dictionary<int, NewStep.StepState>();
             condStep.Add(levelSteps[0], NewStep.StepState.STEP_FINISH);
             condStep.Add(levelSteps[1], NewStep.StepState.STEP_FINISH);
-            finishCond.condStep = condStep;
+            activeCond.condStep = condStep;
         }
-        NewStepManager.instance.GetStep(id).stepActiveCond = finishCond;
+        NewStepManager.instance.GetStep(id).stepActiveCond = activeCond;
     }
 
     public override void SetStepFinishCondition(int id)
@@ -216,8 +216,8 @@ public class HillLevelManager : NewLevelManager{
                         // The saved language is looked up with the system language as the key;
                         // both Chinese variants share one subtitle UI and every other language
                         // gets the foreign one.
-                        var userState = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
-                        if (userState == NewUIManager.UILANGUAGE.CHINESESIMPLIFIED || userState == NewUIManager.UILANGUAGE.CHINESETRADITIONAL)
+                        var savedLanguage = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
+                        if (savedLanguage == NewUIManager.UILANGUAGE.CHINESESIMPLIFIED || savedLanguage == NewUIManager.UILANGUAGE.CHINESETRADITIONAL)
                         {
                             NewUIManager.instance.LoadUI(NewUIManager.UITYPE.UI_END_SUBTITLE_CHINESE, null);
                         }

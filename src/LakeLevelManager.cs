@@ -242,8 +242,8 @@ public class LakeLevelManager : NewLevelManager{
                         NewGameManager.DestroyUI();
                         NewUIManager.instance.UnLoadUI(NewUIManager.UITYPE.UI_COLLECT_BUTTON);
                         NewGameManager.PlayCutsceneAndGetResponse("ship_Cutscene", "Intro", () => {
-                            var userState = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
-                            if (userState == NewUIManager.UILANGUAGE.CHINESESIMPLIFIED || userState == NewUIManager.UILANGUAGE.CHINESETRADITIONAL)
+                            var language = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
+                            if (language == NewUIManager.UILANGUAGE.CHINESESIMPLIFIED || language == NewUIManager.UILANGUAGE.CHINESETRADITIONAL)
                             {
                                 NewUIManager.instance.LoadUI(NewUIManager.UITYPE.UI_END_SUBTITLE_CHINESE, null);
                             }

@@ -56,8 +56,7 @@ public class LevelManager
         List<int> mechanismsList = new List<int>();
         GameManager.LuaTableToList(mechanismsStr, mechanismsList);
         foreach(int i in mechanismsList) {
-            MechanismState mehansimSate = new MechanismState(mechanismInfo[i][0]);
-            _mechanismStates.Add(i, mehansimSate);
+            _mechanismStates.Add(i, new MechanismState(mechanismInfo[i][0]));
         }
         
         // 初始化字幕表
@@ -135,8 +134,7 @@ public class LevelManager
     ********************/
     public virtual bool CheckMechanism()
     {
-        Dictionary<int, int> mechanism = _levelconfig.clearMechanismDict;
-        return CheckMechanism(mechanism);
+        return CheckMechanism(_levelconfig.clearMechanismDict);
     }
 
     public virtual bool CheckMechanism(Dictionary<int, int> mechanism)
@@ -161,8 +159,7 @@ public class LevelManager
 
     public virtual bool CheckStep()
     {
-        List<int> step = _levelconfig.clearSteps;
-        return CheckStep(step);
+        return CheckStep(_levelconfig.clearSteps);
     }
 
     public virtual bool CheckStep(List<int> step)
@@ -327,8 +324,8 @@ public class LevelManager
 
 
             float keywidth = (keyPositionC - top_n).magnitude;
-            // up顶点的高度
-            float cameraDistanceUp = keywidth * ss.keyState.right_up_ratio;
+            // right顶点的高度
+            float cameraDistanceRight = keywidth * ss.keyState.right_up_ratio;
             // down顶点高度
             float cameraDistanceDown = keywidth * ss.keyState.down_up_ratio;
 
@@ -339,15 +336,13 @@ public class LevelManager
             // 由于是左右手，因此cross顺序改变
             Vector3 topNormal = (keyPositionC - top_n).normalized;
             // Unity uses a left-handed coordinate system, so the operands are ordered to make
-            // vLeftDir point to the side intended for "right" below.
-            Vector3 vLeftDir = Vector3.Cross(-camToKeyDir, topNormal);
+            // vRightDir point to the side intended for "right" below.
+            Vector3 vRightDir = Vector3.Cross(-camToKeyDir, topNormal);
 
             Vector3 top = keyPositionC;
-            // cameraDistanceUp, which comes from right_up_ratio, places the right support point.
-            // The names do not match the points they position.
-            Vector3 right = top_n + cameraDistanceUp * vLeftDir;
+            Vector3 right = top_n + cameraDistanceRight * vRightDir;
             Vector3 bottom = top_n + cameraDistanceDown * -topNormal;
-            Vector3 left = top_n + cameraDistanceLeft * -vLeftDir;
+            Vector3 left = top_n + cameraDistanceLeft * -vRightDir;
 
 
             Vector3 fromTopToRight = (right - top).normalized;

@@ -111,10 +111,10 @@ public class NewGameCondition
         if ((condState & Condition.COND_INDEX_MECH) != 0)
         {
             bool isAnyOk = true;
-            foreach (Dictionary<int, int> list in condIndexMechanisms)
+            foreach (Dictionary<int, int> mechIndexes in condIndexMechanisms)
             {
                 isAnyOk = true;
-                foreach (KeyValuePair<int, int> iter in list)
+                foreach (KeyValuePair<int, int> iter in mechIndexes)
                 {
                     NewMechanism mechanism = NewMechanismManager.instance.GetMechanism(iter.Key);
                     if (mechanism.mechanismIndex != iter.Value)

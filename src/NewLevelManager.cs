@@ -185,9 +185,9 @@ public class NewLevelManager : MonoBehaviour
         {
             finishCond.condState |= NewGameCondition.Condition.COND_ALL_KEYPOINT;
             List<DictListEntry<int, NewKeyPoint.KeyPointState>> condKeyPoints = new List<DictListEntry<int, NewKeyPoint.KeyPointState>>();
-            foreach (int stepKeyPoints in step.stepKeyPoints)
+            foreach (int keyPointId in step.stepKeyPoints)
             {
-                condKeyPoints.Add(new DictListEntry<int, NewKeyPoint.KeyPointState>(stepKeyPoints,NewKeyPoint.KeyPointState.KEYPOINT_FINISH));
+                condKeyPoints.Add(new DictListEntry<int, NewKeyPoint.KeyPointState>(keyPointId,NewKeyPoint.KeyPointState.KEYPOINT_FINISH));
             }
             finishCond.condKeyPoints = condKeyPoints;
         }
@@ -196,11 +196,11 @@ public class NewLevelManager : MonoBehaviour
         {
             finishCond.condState |= NewGameCondition.Condition.COND_STATE_MECH;
             Dictionary<int, NewMechanism.MechanismState> condStateMechanisms = new Dictionary<int, NewMechanism.MechanismState>();
-            foreach (int stepMechanisms in step.stepMechanisms)
+            foreach (int mechanismId in step.stepMechanisms)
             {
                 // A mechanism id listed twice for one step throws on Add, whereas repeated key
                 // point ids are accepted by the list.
-                condStateMechanisms.Add(stepMechanisms, NewMechanism.MechanismState.MECH_FINISH);
+                condStateMechanisms.Add(mechanismId, NewMechanism.MechanismState.MECH_FINISH);
             }
             finishCond.condStateMechanisms = condStateMechanisms;
         }

@@ -58,7 +58,7 @@ public class RescanNotifyUIHandler : BaseNotifyUIHandler
     }
 
     // wait for seconds and then hide
-    IEnumerator WaitForSecondsToEnableClick(float time)
+    IEnumerator WaitForSecondsToHide(float time)
     {
         float timer = 0f;
 
@@ -75,6 +75,6 @@ public class RescanNotifyUIHandler : BaseNotifyUIHandler
     // on this UI completed show
     public override void OnShowUICompleted()
     {
-        StartCoroutine(WaitForSecondsToEnableClick(this.durationTime));
+        StartCoroutine(WaitForSecondsToHide(this.durationTime));
     }
 }

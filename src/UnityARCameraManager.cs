@@ -84,11 +84,11 @@ public class UnityARCameraManager : MonoBehaviour
             {
                 // Offset from the scene point to the camera; its y part is the height above the
                 // scene.
-                Vector3 upDirComponent = m_camera.transform.position - position;
-                Vector3 horizenComponent = upDirComponent;
+                Vector3 offset = m_camera.transform.position - position;
+                Vector3 horizenComponent = offset;
                 horizenComponent.y = 0;
                 double horDis = horizenComponent.magnitude;
-                double allDis = upDirComponent.magnitude;
+                double allDis = offset.magnitude;
 
 		// Cooldown between seven-metre warnings, counting down by frame time so the prompt repeats
 		// at most every 8 seconds while the player stays between 7 and 10 m.
@@ -110,7 +110,7 @@ public class UnityARCameraManager : MonoBehaviour
                     // the horizontal part must fall under 99.8% of the full distance, or the
                     // camera must sit more than 0.01 above the scene point. For example, 10.5 m
                     // flat with y of 0 does not trigger, while y of 0.02 does.
-                    if (horDis < allDis * 0.998 || upDirComponent.y > 0.01)
+                    if (horDis < allDis * 0.998 || offset.y > 0.01)
                     {
                         NewUIManager.instance.LoadUI(NewUIManager.UITYPE.UI_DISTANCE_TEN_NOTIFY, null);
                         // Set before leaving so later frames skip all distance checks until Reset

@@ -27,14 +27,14 @@ public class VerticalText : Text
 
         // Assumes six vertices per glyph (two triangles); a trailing partial group would index
         // past the end.
-        for (int count = 0; count < v.Length; count += 6)
+        for (int i = 0; i < v.Length; i += 6)
         {
             // Half the glyph's height and width are kept so each glyph is rebuilt at its original
             // size.
-            float offsetY = Mathf.Abs(v[count + 1].position.y - v[count + 2].position.y) / 2.0f;
-            float offsetX = Mathf.Abs(v[count + 1].position.x - v[count].position.x) / 2.0f;
+            float offsetY = Mathf.Abs(v[i + 1].position.y - v[i + 2].position.y) / 2.0f;
+            float offsetX = Mathf.Abs(v[i + 1].position.x - v[i].position.x) / 2.0f;
 
-            Vector3 center = (v[count].position + v[count + 2].position) / 2;
+            Vector3 center = (v[i].position + v[i + 2].position) / 2;
 
             float radian = Mathf.PI / 2f;
             Matrix4x4 rotation = new Matrix4x4();
@@ -63,19 +63,19 @@ public class VerticalText : Text
 
             // Each quad is rebuilt axis-aligned around its new center, in the same six-vertex
             // order.
-            v[count].position = center + new Vector3(-offsetX, offsetY, 0);
-            v[count + 1].position = center + new Vector3(offsetX, offsetY, 0);
-            v[count + 2].position = center + new Vector3(offsetX, -offsetY, 0);
-            v[count + 3].position = center + new Vector3(offsetX, -offsetY, 0);
-            v[count + 4].position = center + new Vector3(-offsetX, -offsetY, 0);
-            v[count + 5].position = center + new Vector3(-offsetX, offsetY, 0);
+            v[i].position = center + new Vector3(-offsetX, offsetY, 0);
+            v[i + 1].position = center + new Vector3(offsetX, offsetY, 0);
+            v[i + 2].position = center + new Vector3(offsetX, -offsetY, 0);
+            v[i + 3].position = center + new Vector3(offsetX, -offsetY, 0);
+            v[i + 4].position = center + new Vector3(-offsetX, -offsetY, 0);
+            v[i + 5].position = center + new Vector3(-offsetX, offsetY, 0);
 
-            verts[count] = v[count];
-            verts[count + 1] = v[count + 1];
-            verts[count + 2] = v[count + 2];
-            verts[count + 3] = v[count + 3];
-            verts[count + 4] = v[count + 4];
-            verts[count + 5] = v[count + 5];
+            verts[i] = v[i];
+            verts[i + 1] = v[i + 1];
+            verts[i + 2] = v[i + 2];
+            verts[i + 3] = v[i + 3];
+            verts[i + 4] = v[i + 4];
+            verts[i + 5] = v[i + 5];
         }
 
         // The mesh is replaced wholesale by the moved triangle stream.

@@ -20,9 +20,7 @@ namespace BrivoRix.Unity3d
 			byte[] array = Encoding.GetEncoding("utf-8").GetBytes(input);
 			MemoryStream inputStream = new MemoryStream(array);
 
-			byte[] result = hmacsha1.ComputeHash(inputStream);
-
-			return result;
+			return hmacsha1.ComputeHash(inputStream);
 		}
 
 		private static int CurrentTimestamp()
@@ -80,22 +78,22 @@ namespace BrivoRix.Unity3d
 				//idle
 			}
 
-			var orderId = new Payment();
+			var payment = new Payment();
 			if (www.error == null) 
 			{
 				string json = www.text;
 				JsonData order = JsonMapper.ToObject (json);
 				JsonData orderData = order ["order"];
-				orderId.success = true;
-				orderId.order_id = (string)orderData ["id"];
+				payment.success = true;
+				payment.order_id = (string)orderData ["id"];
 			} 
 			else 
 			{
-				orderId.success = false;
-				orderId.error_msg = www.error;
+				payment.success = false;
+				payment.error_msg = www.error;
 			}
 
-			return orderId;
+			return payment;
 		}
 	}
 
