@@ -588,13 +588,11 @@ public class GameManager : MonoBehaviour
     }
     public GameObject InstantiateLoadSubtitle()
     {
-        GameObject subtitle = Instantiate(loadSubtitlePrefab, Vector3.zero, Quaternion.identity);
-        return subtitle;
+        return Instantiate(loadSubtitlePrefab, Vector3.zero, Quaternion.identity);
     }
     public GameObject InstantiateEndSubtitle()
     {
-        GameObject subtitle = Instantiate(endSubtitlePrefab, Vector3.zero, Quaternion.identity);
-        return subtitle;
+        return Instantiate(endSubtitlePrefab, Vector3.zero, Quaternion.identity);
     }
 
     // UI操作
@@ -885,11 +883,10 @@ public class GameManager : MonoBehaviour
         Dictionary<string, string> replacements = new Dictionary<string, string>();
         replacements.Add("\"", string.Empty);
         replacements.Add("\\n", "\n");
-        string processedString = replacements.Aggregate(str, (current, replacement) =>
+        return replacements.Aggregate(str, (current, replacement) =>
         {
             return current.Replace(replacement.Key, replacement.Value);
         });
-        return processedString;
     }
 
     public void RequestReview()

@@ -146,7 +146,7 @@ public class LevelSelectManager : MonoBehaviour
             bool isFather = BrivoRix.Unity3d.SdkU3d.hasFeature("FEATURE_HAS_MANAGER"); //是否是父账户模式，返回是则有会有登陆界面
             if (isFather)
             {
-                UserCenterUI = Instantiate(UserCenterUI) as GameObject;
+                UserCenterUI = Instantiate(UserCenterUI);
                 _userCenterBtnCls = UserCenterUI.GetAddComponent<UserCenterButton>();
             }
         }
@@ -557,11 +557,11 @@ public class LevelSelectManager : MonoBehaviour
         switch(_selectLevelMode)
         {
             case (int)AppManager.SECTION.BASE:
-                zhunxing = Instantiate(_zhunxing) as GameObject;
+                zhunxing = Instantiate(_zhunxing);
                 zhunxing.name = "zhunxin";
                 break;
             case (int)AppManager.SECTION.DLC:
-                zhunxing = Instantiate(_dlcZhunxing) as GameObject;
+                zhunxing = Instantiate(_dlcZhunxing);
                 zhunxing.name = "zhunxin";
                 break;
         }

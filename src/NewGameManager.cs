@@ -331,8 +331,7 @@ public class NewGameManager : MonoBehaviour
     }
     public static GameObject InstantiateObject(GameObject prefab, Vector3 position, Quaternion rotation, Transform parent)
     {
-        GameObject obj = Instantiate(prefab, position, rotation, parent) as GameObject;
-        return obj;
+        return Instantiate(prefab, position, rotation, parent);
     }
 
     //Cutscene call

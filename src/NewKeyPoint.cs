@@ -172,8 +172,7 @@ public class NewKeyPoint
                     // Scales cameraAim so its AB component equals C's. This gives where the line
                     // from A through the camera meets the plane of the rectangle.
                     UnityEngine.Vector3 projectPd = cameraAim / dotProductProjOnAaa * dotProductResult + Pa;
-                    UnityEngine.Vector3 perpendicularToAaaLine3d = PcOnLineAB;
-                    UnityEngine.Vector3 projectPd2Pc = projectPd - perpendicularToAaaLine3d;
+                    UnityEngine.Vector3 projectPd2Pc = projectPd - PcOnLineAB;
                     // Distances of the projected point from the foot toward each edge.
                     float projectPdTrans2feetLengthOnLeft = UnityEngine.Vector3.Dot(projectPd2Pc, VleftPerpendicularFoot);
                     float projectPdTrans2feetLengthOnRight = UnityEngine.Vector3.Dot(projectPd2Pc, VrightPerpendicularFoot);

@@ -207,8 +207,7 @@ namespace GameData
 
 			MessagePackSerializer<T> msgpack = MessagePackSerializer.Get<T>();
 			idStream.Position = 0;
-			T cls = msgpack.Unpack(idStream);
-			return cls;
+			return msgpack.Unpack(idStream);
 		}
 
 		public static T GetValue<T>(object instance, string fieldName)

@@ -76,14 +76,12 @@ namespace InsightAR
         /// </summary>
         public static Vector3 GetPosition(Matrix4x4 matrix)
         {
-            Vector3 position = (Vector3)matrix.GetColumn(3);
-            return position;
+            return matrix.GetColumn(3);
         }
 
         public static Quaternion GetRotation(Matrix4x4 matrix)
         {
-            Quaternion rotation = QuaternionFromMatrix(matrix);
-            return rotation;
+            return QuaternionFromMatrix(matrix);
         }
 
         ///    Extract rotation quaternion from transform matrix.

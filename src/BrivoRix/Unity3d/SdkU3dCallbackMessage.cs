@@ -175,10 +175,9 @@ namespace BrivoRix.Unity3d
                 switch (code)
                 {
                     case 200:
-                        string aa = "jfLogin OK!";
                         int aid = (int)result["aid"];
                         
-                        log(aa + aid);
+                        log("jfLogin OK!" + aid);
                         SdkU3d.setPropStr("USERINFO_AID", aid.ToString());
 
                         string usr_url = (string)result["username"];
