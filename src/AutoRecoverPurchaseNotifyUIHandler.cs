@@ -9,7 +9,7 @@ public class AutoRecoverPurchaseNotifyUIHandler : BaseNotifyUIHandler
     {
         language = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
 
-        title.text = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData(41), language);
+        title.text = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_AUTO_RECOVER_PURCHASE), language);
 
         Font font = null;
 

@@ -86,9 +86,7 @@ public class CollectManager : MonoBehaviour
         var json = SaveLoadManager.Instance.CollectRecord.Load(string.Empty);
         Debug.Log("load " + json);
         // Only an exactly empty string counts as no save; any other text goes to the JSON parser.
-        JsonData jsonData = json == string.Empty ? null : JsonMapper.ToObject(json);
-
-        return jsonData;
+        return json == string.Empty ? null : JsonMapper.ToObject(json);
     }
 
     private void SaveRecord()
@@ -187,7 +185,7 @@ public class CollectManager : MonoBehaviour
         //Notify UI
         var uiConfig = new NewUIManager.UIConfig();
         var lang = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
-        var defaultText = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData(48), lang);
+        var defaultText = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_ITEM_COLLECT), lang);
         var nameId = GameData.Collect_Item_Data.GetData(itemId).nameId;
         var itemName = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData(nameId), lang);
         // The UI text with id 48 is a format string whose {0} receives the item name.
@@ -223,7 +221,7 @@ public class CollectManager : MonoBehaviour
         // Counts entries whose value is true; an unknown level gives 0.
         return _items.TryGetValue(levelId, out items) ? items
             .GroupBy(i => i.Value)
-            .Where(i => { bool b = true; return i.Key == b; })
+            .Where(i => i.Key)
             .SelectMany(i => i)
             .Count() : 0;
     }

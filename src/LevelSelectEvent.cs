@@ -20,13 +20,13 @@ public class LevelSelectEvent : MonoBehaviour
         }
 
         // 登录成功后调用
-        int createRoleRes = UnisdkManager.Instance.SendLoad();
+        int loadRes = UnisdkManager.Instance.SendLoad();
         // 玩家是第一次打开
-        int firstOpenFlag = SaveLoadManager.Instance.FirstOpenFlag.Load(0);
+        int firstOpenFlag = SaveLoadManager.Instance.FirstOpenFlag.Load((int)AppManager.FIRSTOPENFLAG.INIT);
         // Flag 1 is moved to 2; other values are left alone.
         if (firstOpenFlag == 1)
         {
-            SaveLoadManager.Instance.FirstOpenFlag.Save(2);
+            SaveLoadManager.Instance.FirstOpenFlag.Save((int)AppManager.FIRSTOPENFLAG.OPENAFTERQUESTION);
         }
 
         _fadeInMask.color = Color.black;
@@ -73,7 +73,7 @@ public class LevelSelectEvent : MonoBehaviour
                     var title = GameManager.instance.ProcessString(GameManager.instance.SetUIText(GameManager.UIText.CAMERA_ACCESS_FAIL_TITLE_TEXT));
                     // The system language is the fallback when no language has been saved.
                     string language = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
-                    var text = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData(56), language);
+                    var text = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_CAMERA_ACCESS_FAIL_DESC_ANDROID), language);
                     var action = GameManager.instance.ProcessString(GameManager.instance.SetUIText(GameManager.UIText.CONFIRM_TEXT));
                     NativeFunctions.NativeConfirmNotify(title, text, action);
                     _homeUI.SetActive(false);

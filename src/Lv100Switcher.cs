@@ -36,8 +36,8 @@ public class Lv100Switcher : MonoBehaviour {
 
         // Row 63 of UI_Language_Data holds the switch notice text. DFPYuanW5GB is the font unless
         // the language is Thai or Russian.
-        int id = 63;
-        string simplify = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData(id),
+        int id = (int)NewUIManager.UITEXTTYPE.UI_SWITCH_NOTIFY_TEXT;
+        string noticeText = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData(id),
             language);
 
         Font language_font = NewUIManager.instance.GetFont(NewUIManager.UIFONTTYPE.DFPYuanW5GB);
@@ -50,7 +50,7 @@ public class Lv100Switcher : MonoBehaviour {
         {
             language_font = NewUIManager.instance.GetFont(NewUIManager.UIFONTTYPE.Arial);
         }
-        SwitchNotiText.text = simplify;
+        SwitchNotiText.text = noticeText;
         SwitchNotiText.font = language_font;
     }
 	
@@ -66,7 +66,7 @@ public class Lv100Switcher : MonoBehaviour {
 	    {
 	        // The hint shows only in base mode while DlcRecLevel still reads its -1 default.
 	        if (SaveLoadManager.Instance.DlcRecLevel.Load(-1) == -1 
-                && LevelSelectManager.Instance.SelectLvMode == 0)
+                && LevelSelectManager.Instance.SelectLvMode == (int)AppManager.SECTION.BASE)
 	        {
 	            NoticeRedSpot.SetActive(true);
 	            _noticePlayed = true;
@@ -109,7 +109,7 @@ public class Lv100Switcher : MonoBehaviour {
         switch (mode)
         {
             //base
-            case 0:
+            case (int)AppManager.SECTION.BASE:
                 SwitchBtnBase.SetActive(true);
                 SwitchBtnDlc.SetActive(false);
                 // Only the base-to-DLC effect is cleared here; the DLC-to-base effect keeps its
@@ -117,7 +117,7 @@ public class Lv100Switcher : MonoBehaviour {
                 BaseToDlcBtnEF.SetActive(false);
                 break;
             //dlc
-            case 1:
+            case (int)AppManager.SECTION.DLC:
                 SwitchBtnBase.SetActive(false);
                 SwitchBtnDlc.SetActive(true);
                 DlcToBaseBtnEF.SetActive(false);
@@ -134,7 +134,7 @@ public class Lv100Switcher : MonoBehaviour {
 
         switch (mode)
         {
-            case 0:
+            case (int)AppManager.SECTION.BASE:
                 // Only the alpha changes: the button image becomes fully transparent.
                 _baseBtnImg.color = new Color(
                     _baseBtnImg.color.r,
@@ -146,7 +146,7 @@ public class Lv100Switcher : MonoBehaviour {
                 BaseToDlcBtnEF.SetActive(false);
                 BaseToDlcBtnEF.SetActive(true);
                 break;
-            case 1:
+            case (int)AppManager.SECTION.DLC:
                 _dlcBtnImg.color = new Color(
                     _dlcBtnImg.color.r,
                     _dlcBtnImg.color.g,
@@ -164,7 +164,7 @@ public class Lv100Switcher : MonoBehaviour {
     {
         // This runs before the switch, so it sees the mode being left. The hint clears only when
         // leaving base mode.
-        if (!_baseToDlcPressed && _noticePlayed && LevelSelectManager.Instance.SelectLvMode == 0)
+        if (!_baseToDlcPressed && _noticePlayed && LevelSelectManager.Instance.SelectLvMode == (int)AppManager.SECTION.BASE)
         {
             _baseToDlcPressed = true;
             _noticePlayed = false;

@@ -27,9 +27,8 @@ public class NewUIManager : MonoBehaviour, ISerializationCallbackReceiver
     }
 
     /// <summary>
-    /// Values are explicit and not in declaration order. They match the literal ids the purchase
-    /// screens pass to UI_Language_Data.GetData (36 purchase hint, 50 purchase fail), so
-    /// renumbering breaks those lookups.
+    /// Values are explicit and not in declaration order. They are the row ids the screens pass to
+    /// UI_Language_Data.GetData, so renumbering breaks those lookups.
     /// </summary>
     public enum UITEXTTYPE
     {
@@ -216,7 +215,7 @@ public class NewUIManager : MonoBehaviour, ISerializationCallbackReceiver
 
         if (ui == null)
         {
-            ui = Instantiate(_UIData[type].UIObject) as GameObject;
+            ui = Instantiate(_UIData[type].UIObject);
 
             // UIHandler must be a name Type.GetType resolves, and the type must derive from
             // BaseUIHandler for the GetComponent calls below.
@@ -262,8 +261,7 @@ public class NewUIManager : MonoBehaviour, ISerializationCallbackReceiver
 
     public GameObject FindUI(UITYPE type)
     {
-        GameObject ui = GameObject.Find(type.ToString());
-        return ui;
+        return GameObject.Find(type.ToString());
     }
 
     public GameObject LoadHomeUI()

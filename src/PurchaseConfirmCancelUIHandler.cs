@@ -32,7 +32,7 @@ public class PurchaseConfirmCancelUIHandler : BaseConfirmCancelUIHandler
     {
         language = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
         // Id 36 is UI_TEXT_PURCHASE_HINT.
-        title.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData(36), language);
+        title.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_PURCHASE_HINT), language);
 
         // Only Thai and Russian change the font. Other languages, or a null font entry, keep the
         // prefab's font.

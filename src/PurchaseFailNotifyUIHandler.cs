@@ -10,7 +10,7 @@ public class PurchaseFailNotifyUIHandler : BaseNotifyUIHandler
     {
         language = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
         // Id 50 is UI_TEXT_PURCHASE_FAIL.
-        title.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData(50), language);
+        title.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_PURCHASE_FAIL), language);
 
         Font font = null;
         if (language == NewUIManager.UILANGUAGE.THAI)

@@ -49,17 +49,17 @@ public class PurchaseMenuHandler : BaseUIHandler
     {
         language = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
         // The title is two lines: id 59, then id 34.
-        string titleTextNoSeperator = GameDataParser.GetValue<string>(UI_Language_Data.GetData(59), language);
-        string titleTextSeperator = GameDataParser.GetValue<string>(UI_Language_Data.GetData(34), language);
+        string titleTextNoSeperator = GameDataParser.GetValue<string>(UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_SPRING_FESTIVAL_ANDROID), language);
+        string titleTextSeperator = GameDataParser.GetValue<string>(UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_CHINA_CHAPTER), language);
 
-        bannerText.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData(37), language);
-        recoverText.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData(40), language);
+        bannerText.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_DLC_BANNAR), language);
+        recoverText.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_RECOVER), language);
 
         // The label reflects ownership at InitData time. HideUI destroys the menu, so the next
         // LoadUI rebuilds it with a fresh label.
         purchaseText.text = NewGameManager.instance.DLCPurchased == 1
-            ? GameDataParser.GetValue<string>(UI_Language_Data.GetData(39), language)
-            : GameDataParser.GetValue<string>(UI_Language_Data.GetData(38), language);
+            ? GameDataParser.GetValue<string>(UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_PURCHASED), language)
+            : GameDataParser.GetValue<string>(UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_PURCHASE), language);
 
         titleText.text = titleTextNoSeperator + "\n" + titleTextSeperator;
         // The price may still be missing here; PurchaseMenuOpenSucc writes it again once it

@@ -12,7 +12,7 @@ public class PurchaseNotifyUIHandler : BaseNotifyUIHandler
     public override void InitData(NewUIManager.UIConfig data)
     {
         language = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
-        title.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData (58), language);
+        title.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_DLC_HINT_ANDROID), language);
         Font font = null;
         if (language == NewUIManager.UILANGUAGE.THAI)
         {

@@ -11,7 +11,7 @@ public class RecoverFailNotifyUIHandler : BaseNotifyUIHandler
     public override void InitData(NewUIManager.UIConfig data)
     {
         language = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
-        title.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData (43), language);
+        title.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_RECOVER_FAIL), language);
         Font font = null;
         // Thai and Russian text need a dedicated font; other languages keep the prefab's font.
         if (language == NewUIManager.UILANGUAGE.THAI)

@@ -11,7 +11,7 @@ public class RecoverSuccessNotifyUIHandler : BaseNotifyUIHandler
     public override void InitData(NewUIManager.UIConfig data)
     {
         language = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
-        title.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData (42), language);
+        title.text = GameDataParser.GetValue<string>(UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_RECOVER_SUCCESS), language);
         Font font = null;
         if (language == NewUIManager.UILANGUAGE.THAI)
         {

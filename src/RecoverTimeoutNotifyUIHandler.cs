@@ -11,7 +11,7 @@ public class RecoverTimeoutNotifyUIHandler : BaseNotifyUIHandler
         // The saved language falls back to the device's system language name when nothing has been
         // stored yet.
         language = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
-        title.text = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData(44), language);
+        title.text = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_RECOVER_TIMEOUT), language);
         Font curLanguageFont = null;
         if (language == NewUIManager.UILANGUAGE.THAI)
         {

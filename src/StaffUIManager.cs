@@ -23,7 +23,7 @@ public class StaffUIManager : MonoBehaviour
         {
             // Falls back to the system language name when no language was saved.
             language = SaveLoadManager.Instance.Language.Load((Application.systemLanguage).ToString());
-            toBeContinuedText.text = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData(49),language);
+            toBeContinuedText.text = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_TO_BE_CONTINUED),language);
         } 
     }
 

@@ -135,7 +135,7 @@ public class StartAniController : MonoBehaviour
             transform.Find("Text").GetComponent<Text>().font = normFont;
         }
         
-        transform.Find("Text").GetComponent<Text>().text = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData(60), language);
+        transform.Find("Text").GetComponent<Text>().text = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_EARPHONE_REMIND_ANDROID), language);
 
         Slate.CutsceneController titleCutsceneController = new Slate.CutsceneController();
 		titleCutsceneController.instance("TitleAniCutscene");

@@ -170,7 +170,7 @@ public class TestScript : MonoBehaviour
                                     level1Obj.transform.Find("showText").gameObject.SetActive(true);
                                     //------------语言修改
                                     
-                                    GameData.UI_Language_Data.Meta item_64_Data = (GameData.UI_Language_Data.Meta)GameData.UI_Language_Data.GetData(64);
+                                    GameData.UI_Language_Data.Meta item_64_Data = GameData.UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_LEVEL1_HELP);
                                     level1Obj.transform.Find("showText").GetComponent<Text>().text =
                                     GameData.GameDataParser.GetValue<string>(item_64_Data, language);
                                     //------------语言修改
@@ -224,7 +224,7 @@ public class TestScript : MonoBehaviour
         if (level1Obj != null && level1Obj.GetComponent<Canvas>().enabled == true)
         {
             //------------语言修改
-            GameData.UI_Language_Data.Meta item_64_Data = (GameData.UI_Language_Data.Meta)GameData.UI_Language_Data.GetData(64);
+            GameData.UI_Language_Data.Meta item_64_Data = GameData.UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_LEVEL1_HELP);
             level1Obj.transform.Find("showText").GetComponent<Text>().text =
             GameData.GameDataParser.GetValue<string>(item_64_Data, language);
             //------------语言修改
@@ -275,8 +275,8 @@ public class TestScript : MonoBehaviour
                     if (interval <= 0f){
                         interval = 4f;
 
-                        GameData.UI_Language_Data.Meta item_111_Data = (GameData.UI_Language_Data.Meta)GameData.UI_Language_Data.GetData(61);
-                        string showtext = GameData.GameDataParser.GetValue<string>(item_111_Data, language);
+                        GameData.UI_Language_Data.Meta item_61_Data = GameData.UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_EXIT_REMIND_ANDROID);
+                        string showtext = GameData.GameDataParser.GetValue<string>(item_61_Data, language);
                         Debug.Log(showtext);
                         NativeFunctions.ShowToast(showtext, 4.0f);
                     }else{

@@ -12,7 +12,7 @@ public class TriggerNotifyUIHandler : BaseNotifyUIHandler
     {
         // The saved language falls back to the system language name when none is stored.
         language = SaveLoadManager.Instance.Language.Load(Application.systemLanguage.ToString());
-        title.text = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData(65), language);
+        title.text = GameData.GameDataParser.GetValue<string>(GameData.UI_Language_Data.GetData((int)NewUIManager.UITEXTTYPE.UI_TEXT_CANNOT_TRIGGER), language);
         Font curLanguageFont = null;
         if (language == NewUIManager.UILANGUAGE.THAI)
         {
